@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AnimationEndedEvent : MonoBehaviour {
+
+    public BuilderBossController builderController;
+
+    public void NotifyBoss(string attack)
+    {
+        builderController.WarningAnimationEnded(attack);
+    }
+}

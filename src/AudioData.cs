@@ -1,0 +1,11 @@
+using UnityEngine;
+using System.Collections.Generic;
+using PlayerData;
+
+[CreateAssetMenu (fileName = "AudioData", menuName = "AudioData", order = 5)]
+public class AudioData : ScriptableObject
+{
+	public string ForceUpdateString;
+	public List<AudioHQEvent> AudioEvents = new List<AudioHQEvent>();
+	public List<AudioHQSettings> MainAudioSettings = new List<AudioHQSettings>();
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace LannoDor
+{
+    public class LannoDorManager : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class LaserNugMatchRotation : MonoBehaviour {
+
+    public Transform matchedObj;
+    public float Rotation;
+
+    private void OnEnable() {
+        this.transform.rotation = Quaternion.Euler(0, Rotation - matchedObj.rotation.y, 0);
+    }
+
+    private void Update() {
+        this.transform.rotation = Quaternion.Euler(0, Rotation - matchedObj.rotation.y, 0);
+    }
+}

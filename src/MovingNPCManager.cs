@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MovingNPCManager : MonoBehaviour
+{
+    void Awake()
+    {
+        transform.GetChild(UnityEngine.Random.Range(0, transform.childCount)).gameObject.SetActive(true);
+    }
+}

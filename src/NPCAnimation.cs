@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class NPCAnimation : MonoBehaviour
+{
+    public string animBoolToPlay;
+
+    void Start()
+    {
+        GetComponent<Animator>().SetTrigger(animBoolToPlay);
+    }
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Nugz_Test : MonoBehaviour
+{
+    void Start()
+    {
+        GetComponent<DiglettEnemyController>().Initialize();
+    }
+}

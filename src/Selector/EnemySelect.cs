@@ -1,0 +1,38 @@
+using UnityEngine;
+using UI;
+using PlayerData;
+using GalbeRoRecreated;
+using Training;
+using Enemies;
+
+namespace Selector
+{
+    public class EnemySelect : ObjectSelect
+    {
+        
+        public GameObject Locker;
+        public DungeonData.DoorObj Door;
+
+        public override void SelectObject()
+        {
+            if(objects[curSelection].GetComponent<EnemySelection>())
+            {
+                ArenaTrainingManager.instance.spawnGroup = false;
+                ArenaTrainingManager.instance.EnemyToSpawn = objects[curSelection].GetComponent<EnemySelection>().EnemyData;
+            }
+            else
+            {
+                ArenaTrainingManager.instance.spawnGroup = true;
+                ArenaTrainingManager.instance.groupDifficulty = (PlayerDataManager.DifficultyTypes)System.Enum.Parse(typeof(PlayerDataManager.DifficultyTypes), objects[curSelection].name);
+            }
+            LeaveSelect();
+        }
+
+        public override void LeaveSelect()
+        {
+            PlayerLeave();
+            Locker.SetActive(true);
+            Door.Lock(false);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using Enemies;
+
+namespace Selector
+{
+    public class EnemySelection : MonoBehaviour
+    {
+        public Enemy EnemyData;
+    }
+}

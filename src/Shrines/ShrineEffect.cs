@@ -1,0 +1,10 @@
+using PlayerItems;
+
+namespace Shrines
+{
+    public class ShrineEffect
+    {
+        public StatBonus r;
+        public bool add;
+    }
+}
