@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Experimental.Director;
 
 using DralaVia.Pooling;
 using ParticlePlayground;

@@ -1,5 +1,4 @@
 using DralaVia.Core;
-using Unity.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
