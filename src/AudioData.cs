@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PlayerData;
 
 [CreateAssetMenu (fileName = "AudioData", menuName = "AudioData", order = 5)]
 public class AudioData : ScriptableObject

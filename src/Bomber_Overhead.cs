@@ -1,5 +1,5 @@
 using UnityEngine;
-using SneakySystems.Pooling;
+using DralaVia.Pooling;
 
 public class Bomber_Overhead : MonoBehaviour, iPoolable
 {

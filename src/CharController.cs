@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Rewired.Data.Mapping;
 
 public class CharController : MonoBehaviour
 {

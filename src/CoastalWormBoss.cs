@@ -97,7 +97,7 @@ public class CoastalWormBoss : MonoBehaviour
             AudioHQ.instance.Play_SX_Boss_WS_Ambient();
         }
 
-        SneakySystems.Pooling.ObjectPoolingManager.instance.CreatePool(mortar, 8, 2, false);
+        DralaVia.Pooling.ObjectPoolingManager.instance.CreatePool(mortar, 8, 2, false);
         
     }
     
@@ -414,7 +414,7 @@ public class CoastalWormBoss : MonoBehaviour
 
         while (i < 4)
         {
-            GameObject tmpRock = SneakySystems.Pooling.ObjectPoolingManager.instance.Instantiate(mortar, new Vector3(), new Quaternion());
+            GameObject tmpRock = DralaVia.Pooling.ObjectPoolingManager.instance.Instantiate(mortar, new Vector3(), new Quaternion());
             tmpRock.transform.position = mortarSpawnLocation.position;
             yield return new WaitForSeconds(0.15f);
             i += 1;

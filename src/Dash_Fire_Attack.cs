@@ -22,7 +22,7 @@ public class Dash_Fire_Attack : MonoBehaviour {
         playerNum = num;
         passiveAbilities = PlayersManagementSystem.instance.GetPlayerController(playerNum).gameObject.GetComponent<PassiveAbilitiesPlayer>();
         enemiesAttacked = new List<EnemyData>();
-        AudioHQ.instance.play_sx_tutorial_flamethrower_loop(gameObject);
+        AudioHQ.instance.Play_SX_Tutorial_Flamethrower_Loop(gameObject);
         StartCoroutine(waitStop());
     }
 
@@ -34,7 +34,7 @@ public class Dash_Fire_Attack : MonoBehaviour {
         _Particles.emit = true;
         canDamage = true;
         yield return new WaitForSeconds(Duration - 1.0f);
-        AudioHQ.instance.Stop_sx_tutorial_flamethrower_loop(gameObject);
+        AudioHQ.instance.Stop_SX_Tutorial_Flamethrower_Loop(gameObject);
         yield return new WaitForSeconds(1.0f);
         _Particles.emit = false;
         canDamage = false;

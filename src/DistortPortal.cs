@@ -6,8 +6,6 @@ using LannoDor;
 using PlayerItems;
 using ParticlePlayground;
 using PlayerData;
-using PlayerItems.Projectiles;
-using ProgressionSystem.AbilitySystem;
 
 
 public class DistortPortal : MonoBehaviour

@@ -24,7 +24,7 @@ public class DungeonTeleporter : MonoBehaviour
             PlayersManagementSystem.instance.DisableAllPlayersMovement();
             PlayerDataManager._CurrentDifficulty++;
             PlayersManagementSystem.instance.SaveStats();
-            SneakySystems.Pooling.ObjectPoolingManager.instance.CleanupPrefabs();
+            DralaVia.Pooling.ObjectPoolingManager.instance.CleanupPrefabs();
             SceneManager.LoadScene(SceneManager.GetActiveScene().name);
         }
         else

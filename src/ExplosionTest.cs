@@ -19,7 +19,7 @@ public class ExplosionTest : MonoBehaviour
 
     private void Awake()
     {
-        if(transform.root.GetComponent<SneakySystems.Pooling.PoolID>() == null)
+        if(transform.root.GetComponent<DralaVia.Pooling.PoolID>() == null)
             StartCoroutine(Explode());
     }
 

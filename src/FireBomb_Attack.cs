@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DralaVia.Pooling;
-using DralaVia.PlayerDataSystem;
 using ParticlePlayground;
 
 public class FireBomb_Attack : MonoBehaviour, iPoolable

@@ -138,7 +138,7 @@ public class JournalPageObject : MonoBehaviour
 
     void ButtonInput()
     {
-        if (Game_InputManager.instance.CheckUIActionInput(InputData.UIActions.Submit))
+        if (Game_InputManager.instance.CheckUIActionInput(InputData.UIActions.Submit, playerInteracting.playerNum))
         {
             if (!specialInput)
             {
@@ -150,7 +150,7 @@ public class JournalPageObject : MonoBehaviour
             }
             ResetAInput();
         }
-        else if (Game_InputManager.instance.CheckUIActionInput(InputData.UIActions.Cancel))
+        else if (Game_InputManager.instance.CheckUIActionInput(InputData.UIActions.Cancel, playerInteracting.playerNum))
         {
             ResetBInput();
         }

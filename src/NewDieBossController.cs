@@ -2,10 +2,8 @@ using UnityEngine;
 using Enemies;
 using PlayerData;
 using DungeonData;
-using Dungeon;
 using System.Collections;
 using Loot;
-using PlayerController;
 using System.Collections.Generic;
 using DralaVia.Pooling;
 

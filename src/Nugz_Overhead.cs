@@ -2,7 +2,6 @@ using UnityEngine;
 using ParticlePlayground;
 
 using DralaVia.Pooling;
-using InControl;
 
 public class Nugz_Overhead : MonoBehaviour, iPoolable
 {

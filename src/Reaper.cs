@@ -1,4 +1,3 @@
-using InControl;
 using Pathfinding;
 
 using System.Collections;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using DungeonData;
 using PlayerItems;
-using NewSpecialRoomSystem;
 
 public class RecallPortal : MonoBehaviour
 {

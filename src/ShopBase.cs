@@ -1,7 +1,7 @@
 using UnityEngine;
 using UI;
 using DungeonData;
-using SneakySystems.Pooling;
+using DralaVia.Pooling;
 using Rewired;
 using UnityEngine.Events;
 using LannoDor;
@@ -167,7 +167,7 @@ public class ShopBase : MonoBehaviour {
         }
         if (Stock <= 0)
         {
-            Game_InputManager.instance.ResetUIActionInput(InputData.UIActions.Submit);
+            Game_InputManager.instance.ResetUIActionInput(InputData.UIActions.Submit, playerNum);
             UI_Manager.instance._DialogueManager.StartConversation(outOfStockConvo, null, 0);
             animator.SetTrigger(OutStockAnim);
         }
@@ -243,13 +243,13 @@ public class ShopBase : MonoBehaviour {
     public void ResetAInput()
     {
         Input.ResetInputAxes();
-        Game_InputManager.instance.ResetUIActionInput(LannoDor.InputData.UIActions.Submit);
+        Game_InputManager.instance.ResetUIActionInput(LannoDor.InputData.UIActions.Submit, playerInteracting.playerNum);
     }
 
     public void ResetBInput()
     {
         Input.ResetInputAxes();
-        Game_InputManager.instance.ResetUIActionInput(LannoDor.InputData.UIActions.Cancel);
+        Game_InputManager.instance.ResetUIActionInput(LannoDor.InputData.UIActions.Cancel, playerInteracting.playerNum);
     }
 
     public virtual void Setup()

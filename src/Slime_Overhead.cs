@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using DralaVia.Pooling;
-using InControl;
 using Enemies;
 using ParticlePlayground;
 

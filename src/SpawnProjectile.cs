@@ -3,7 +3,7 @@ using UnityEngine.Events;
 using LannoDor;
 using Loot;
 using PlayerItems;
-using SneakySystems.Pooling;
+using DralaVia.Pooling;
 
 public class SpawnProjectile : MonoBehaviour {
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using SneakySystems.Pooling;
+using DralaVia.Pooling;
 
 public class SpikeBall : MonoBehaviour, iPoolable
 {

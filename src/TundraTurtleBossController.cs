@@ -1,4 +1,4 @@
-using SneakySystems.Pooling;
+using DralaVia.Pooling;
 using UnityEngine;
 
 public class TundraTurtleBossController : TurtleBossController

@@ -373,7 +373,7 @@ public class WormBoss : MonoBehaviour {
             //AUDIO - Worm's head locks on while the rocks are being contructed
             if (AudioHQ.instance != null) {
                 if ( AudioHQ.instance.RockSpitPrepOn == false ) { 
-                    AudioHQ.instance.play_sx_boss_worm_rockspit_prep(AudioLocation);
+                    AudioHQ.instance.Play_SX_Boss_Worm_RockSpit_Prep(AudioLocation);
                 }
             }
 

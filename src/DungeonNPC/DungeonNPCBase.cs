@@ -276,7 +276,7 @@ namespace DungeonNPC
         {
             for (int i = 0; i <= payment; i++)
             {
-                SneakySystems.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Currency"), new Vector3(this.transform.localPosition.x, 1.5f, this.transform.localPosition.z), Quaternion.identity);
+                DralaVia.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Currency"), new Vector3(this.transform.localPosition.x, 1.5f, this.transform.localPosition.z), Quaternion.identity);
 
                 yield return new WaitForSeconds(.25f);
             }
@@ -285,7 +285,7 @@ namespace DungeonNPC
 
         public void GrantBossCore()
         {
-            SneakySystems.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Currency_Boss"), new Vector3(this.transform.localPosition.x, 1.5f, this.transform.localPosition.z), Quaternion.identity);
+            DralaVia.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Currency_Boss"), new Vector3(this.transform.localPosition.x, 1.5f, this.transform.localPosition.z), Quaternion.identity);
             UI.UI_Manager.instance._NotificationUI.Notification("+1 Ultra Core", 0);
         }
 
@@ -295,18 +295,18 @@ namespace DungeonNPC
 
             if (random < 10)
             {
-                SneakySystems.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Shield"), new Vector3(this.transform.localPosition.x, 1.75f, this.transform.localPosition.z) + this.transform.forward + this.transform.right, Quaternion.identity);
-                SneakySystems.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Shield"), new Vector3(this.transform.localPosition.x, 1.75f, this.transform.localPosition.z) + this.transform.forward - this.transform.right, Quaternion.identity);
+                DralaVia.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Shield"), new Vector3(this.transform.localPosition.x, 1.75f, this.transform.localPosition.z) + this.transform.forward + this.transform.right, Quaternion.identity);
+                DralaVia.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Shield"), new Vector3(this.transform.localPosition.x, 1.75f, this.transform.localPosition.z) + this.transform.forward - this.transform.right, Quaternion.identity);
             }
             else
             {
-                SneakySystems.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Shield"), new Vector3(this.transform.localPosition.x, 1.75f, this.transform.localPosition.z) + this.transform.forward + this.transform.right, Quaternion.identity);
+                DralaVia.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Shield"), new Vector3(this.transform.localPosition.x, 1.75f, this.transform.localPosition.z) + this.transform.forward + this.transform.right, Quaternion.identity);
             }
         }
 
         public void GrantHealth()
         {
-            SneakySystems.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Health"), new Vector3(this.transform.localPosition.x, 1.75f, this.transform.localPosition.z) + this.transform.forward + this.transform.right, Quaternion.identity);
+            DralaVia.Pooling.ObjectPoolingManager.instance.Instantiate(Resources.Load<GameObject>("Items/Pickup_Health"), new Vector3(this.transform.localPosition.x, 1.75f, this.transform.localPosition.z) + this.transform.forward + this.transform.right, Quaternion.identity);
         }
 
         public void GrantStatRune(int playerNum, UnityEngine.Events.UnityAction<PlayerItems.StatBonus, int> callback = null)

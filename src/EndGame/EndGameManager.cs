@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using CharacterSystem;
 using EndGame;
 using DungeonData;
 using LannoDor;
@@ -113,7 +112,7 @@ public class EndGameManager : MonoBehaviour
 	{
 		if (isOpen) // input check for window
 		{
-			if (Game_InputManager.instance.CheckUIActionInput(InputData.UIActions.Submit))
+			if (Game_InputManager.instance.CheckUIActionInput(InputData.UIActions.Submit, 0))
 			{
 				if (!canContinue)
 				{
@@ -125,8 +124,8 @@ public class EndGameManager : MonoBehaviour
 					if (UI_Manager.instance)
 						UI_Manager.instance.Continue();
 				}
-				Game_InputManager.instance.ResetUIActionInput(InputData.UIActions.Submit);
-				Game_InputManager.instance.ResetUIActionInput(InputData.UIActions.Cancel);
+				Game_InputManager.instance.ResetUIActionInput(InputData.UIActions.Submit, 0);
+				Game_InputManager.instance.ResetUIActionInput(InputData.UIActions.Cancel, 0);
 				Input.ResetInputAxes();
 			}
 		}

@@ -1,4 +1,3 @@
-using DralaVia.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CharacterSystem;
 
 namespace Loot
 {

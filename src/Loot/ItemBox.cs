@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using SneakySystems.Pooling;
+using DralaVia.Pooling;
 using PlayerData;
 using UI;
 using UnityEngine;

@@ -5,7 +5,6 @@ using DralaVia.Pooling;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Ext.Uni;
 
 namespace Loot
 {

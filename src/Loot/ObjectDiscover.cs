@@ -29,7 +29,7 @@ public class ObjectDiscover : MonoBehaviour
 	{
 		if (playerTouching)
 		{
-			if (LannoDor.Game_InputManager.instance.CheckUIActionInput(LannoDor.InputData.UIActions.Interact))
+			if (LannoDor.Game_InputManager.instance.CheckUIActionInput(LannoDor.InputData.UIActions.Interact, 0))
 			{
 				ActivatedItem();
 				UI.UI_Manager.instance.ShowPlayerButton(false);

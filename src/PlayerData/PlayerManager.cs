@@ -1512,7 +1512,7 @@ namespace PlayerData
                 AudioHQ.instance.Stop_MX();
             }
 
-            if ((PlayerDataManager._CurrentDifficulty == PlayerDataManager.DifficultyTypes.Medium && PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Adventurer))
+            if ((PlayerDataManager._CurrentDifficulty == PlayerDataManager.DifficultyTypes.Medium && PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Forest))
             {
                 GameObject dungeonDoor = (GameObject)Instantiate(Resources.Load("Environment/PortalDoor"),
                     BossSpawnManager.instance.GetDebugBossLairEndTeleport(1).position, Quaternion.Euler(new Vector3(0, 30f, 0)));
@@ -1534,7 +1534,7 @@ namespace PlayerData
 
                 yield break;
             }
-            if (PlayerDataManager._CurrentDifficulty == PlayerDataManager.DifficultyTypes.Hard && PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Adventurer)
+            if (PlayerDataManager._CurrentDifficulty == PlayerDataManager.DifficultyTypes.Hard && PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Coastal)
             {
                 GameObject dungeonDoor = (GameObject)Instantiate(Resources.Load("Environment/PortalDoor"),
                  BossSpawnManager.instance.GetDebugBossLairEndTeleport(1).position, Quaternion.Euler(new Vector3(0, 30f, 0)));

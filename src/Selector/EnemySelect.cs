@@ -1,7 +1,6 @@
 using UnityEngine;
 using UI;
 using PlayerData;
-using GalbeRoRecreated;
 using Training;
 using Enemies;
 

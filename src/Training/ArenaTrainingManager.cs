@@ -134,7 +134,7 @@ namespace Training
 
             if (FindObjectOfType<Loot.ItemBox>() != null)
             {
-                SneakySystems.Pooling.ObjectPoolingManager.instance.Destroy(FindObjectOfType<Loot.ItemBox>().gameObject);
+                DralaVia.Pooling.ObjectPoolingManager.instance.Destroy(FindObjectOfType<Loot.ItemBox>().gameObject);
             }
             switch (PlayerDataManager._CurrentDifficulty)
             {

@@ -297,7 +297,7 @@ namespace UI {
 
 			CanvasSwap(_OptionsManager.ControlsOptionUI, true);
 			EventSystem.current.SetSelectedGameObject(_OptionsManager.RemapperButton);
-			Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel);
+			Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel, 0);
 			inRemapper = false;
 		}
 
@@ -324,14 +324,14 @@ namespace UI {
 				}
 			}
 
-			if (currentState == UIState.Paused && Game_InputManager.instance.CheckUIActionInput(UIActions.Cancel)) {
+			if (currentState == UIState.Paused && Game_InputManager.instance.CheckUIActionInput(UIActions.Cancel, 0)) {
 				// Unpause
 				if (areYouSureUp) {
 					DenyConfirmationScreen();
-					Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel);
+					Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel, 0);
 				}
 				else {
-					Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel);
+					Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel, 0);
 					Input.ResetInputAxes();
 					AudioHQ.instance.Play_SX_UI_Menu_Close();
 					Continue();
@@ -342,16 +342,16 @@ namespace UI {
 					&& ((Game_InputManager.instance.GetPlayer(0).GetButtonDown(8) && PlayersManagementSystem.instance.GetPlayerController(0).isAlive)
 					|| (Game_InputManager.instance.GetPlayer(1).GetButtonDown(8) && PlayersManagementSystem.instance.playerCount > 1 && PlayersManagementSystem.instance.GetPlayerController(1).isAlive))) {
 					PauseGame(!paused, Game_InputManager.instance.GetPlayer(0).GetButtonDown(8) ? 0 : 1);
-					Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel);
-					Game_InputManager.instance.ResetUIActionInput(UIActions.Submit);
+					Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel, 0);
+					Game_InputManager.instance.ResetUIActionInput(UIActions.Submit, 0);
 					AudioHQ.instance.Play_SX_UI_Menu_Open();
 				}
-				else if (currentState == UIState.Paused && Game_InputManager.instance.CheckUIActionInput(UIActions.Submit)) {
+				else if (currentState == UIState.Paused && Game_InputManager.instance.CheckUIActionInput(UIActions.Submit, 0)) {
 					Continue();
 					Input.ResetInputAxes();
 					AudioHQ.instance.Play_SX_UI_Menu_Close();
 				}
-				else if (currentState == UIState.Options && Game_InputManager.instance.CheckUIActionInput(UIActions.Cancel)) {
+				else if (currentState == UIState.Options && Game_InputManager.instance.CheckUIActionInput(UIActions.Cancel, 0)) {
 					// Back
 					if (_OptionsManager.resetPromptUp) {
 						_OptionsManager.DenyResetData();
@@ -372,41 +372,41 @@ namespace UI {
 						LeaveOptions();
 						AudioHQ.instance.Play_SX_UI_Menu_Back();
 					}
-					Game_InputManager.instance.ResetUIActionInput(UIActions.Submit);
-					Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel);
+					Game_InputManager.instance.ResetUIActionInput(UIActions.Submit, 0);
+					Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel, 0);
 					Input.ResetInputAxes();
 				}
-				else if (currentState == UIState.HubTeleport && Game_InputManager.instance.CheckUIActionInput(UIActions.Cancel)) {
+				else if (currentState == UIState.HubTeleport && Game_InputManager.instance.CheckUIActionInput(UIActions.Cancel, 0)) {
 					CanvasSwap(_HubTeleporterUI, false);
 					currentState = UIState.None;
-					Game_InputManager.instance.ResetUIActionInput(UIActions.Submit);
-					Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel);
-					Game_InputManager.instance.ResetGameActionInput(GameActions.Recall);
+					Game_InputManager.instance.ResetUIActionInput(UIActions.Submit, 0);
+					Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel, 0);
+					Game_InputManager.instance.ResetGameActionInput(GameActions.Recall, 0);
 					Input.ResetInputAxes();
 					EventSystem.current.SetSelectedGameObject(null);
 					PlayersManagementSystem.instance.EnableAllPlayersMovement();
 				}
-				else if (inHub && SceneManager.GetActiveScene().name != "_DungeonTut" && !PlayersManagementSystem.instance.GetPlayerController(0).GetIsAttacking() && currentState == UIState.None && Game_InputManager.instance.CheckGameActionInput(GameActions.Recall) && !inCutscene) {
+				else if (inHub && SceneManager.GetActiveScene().name != "_DungeonTut" && !PlayersManagementSystem.instance.GetPlayerController(0).GetIsAttacking() && currentState == UIState.None && Game_InputManager.instance.CheckGameActionInput(GameActions.Recall, 0) && !inCutscene) {
 					if (!DialogueUp && !CameraController.Get.movingCamera) {
 						CanvasSwap(_HubTeleporterUI, true);
 						currentState = UIState.HubTeleport;
-						Game_InputManager.instance.ResetUIActionInput(UIActions.Submit);
-						Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel);
-						Game_InputManager.instance.ResetGameActionInput(GameActions.Recall);
+						Game_InputManager.instance.ResetUIActionInput(UIActions.Submit, 0);
+						Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel, 0);
+						Game_InputManager.instance.ResetGameActionInput(GameActions.Recall, 0);
 						Input.ResetInputAxes();
 						EventSystem.current.SetSelectedGameObject(HubTeleporterTopButton);
 						PlayersManagementSystem.instance.DisableAllPlayersMovement();
 					}
 				}
-				else if (currentState == UIState.DungeonClear && Game_InputManager.instance.CheckUIActionInput(UIActions.Submit)) {
+				else if (currentState == UIState.DungeonClear && Game_InputManager.instance.CheckUIActionInput(UIActions.Submit, 0)) {
 					if (allowContinueDungeonClearUI) {
 						CanvasSwap(DungeonClearCanvas, false);
 						currentState = UIState.None;
 						EventSystem.current.SetSelectedGameObject(null);
 						PlayersManagementSystem.instance.EnableAllPlayersMovement();
-						Game_InputManager.instance.ResetUIActionInput(UIActions.Submit);
-						Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel);
-						Game_InputManager.instance.ResetGameActionInput(GameActions.Recall);
+						Game_InputManager.instance.ResetUIActionInput(UIActions.Submit, 0);
+						Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel, 0);
+						Game_InputManager.instance.ResetGameActionInput(GameActions.Recall, 0);
 						Input.ResetInputAxes();
 					}
 				}
@@ -556,7 +556,7 @@ namespace UI {
 			while (_ControllerCanvas.alpha < 1) {
 				_ControllerCanvas.alpha += Time.deltaTime * 2;
 
-				if (Game_InputManager.instance.CheckUIActionInput(UIActions.Interact, 0) || Game_InputManager.instance.CheckUIActionInput(UIActions.Interact, 1) || Game_InputManager.instance.CheckUIActionInput(UIActions.Submit)) {
+				if (Game_InputManager.instance.CheckUIActionInput(UIActions.Interact, 0) || Game_InputManager.instance.CheckUIActionInput(UIActions.Interact, 1) || Game_InputManager.instance.CheckUIActionInput(UIActions.Submit, 0)) {
 					skip_logo = true;
 					break;
 				}
@@ -568,7 +568,7 @@ namespace UI {
 			while (timer_s > 0.0f) {
 				timer_s -= Time.unscaledDeltaTime;
 
-				if (skip_logo || Game_InputManager.instance.CheckUIActionInput(UIActions.Interact, 0) || Game_InputManager.instance.CheckUIActionInput(UIActions.Interact, 1) || Game_InputManager.instance.CheckUIActionInput(UIActions.Submit)) {
+				if (skip_logo || Game_InputManager.instance.CheckUIActionInput(UIActions.Interact, 0) || Game_InputManager.instance.CheckUIActionInput(UIActions.Interact, 1) || Game_InputManager.instance.CheckUIActionInput(UIActions.Submit, 0)) {
 					break;
 				}
 
@@ -868,8 +868,8 @@ namespace UI {
 			_CameraFade.Fade(true, 0.25f, cutscene, true);
 			CanvasSwap(_HubTeleporterUI, false);
 			currentState = UIState.None;
-			Game_InputManager.instance.ResetUIActionInput(UIActions.Submit);
-			Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel);
+			Game_InputManager.instance.ResetUIActionInput(UIActions.Submit, 0);
+			Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel, 0);
 			Input.ResetInputAxes();
 			EventSystem.current.SetSelectedGameObject(null);
 			PlayersManagementSystem.instance.EnableAllPlayersMovement();
@@ -932,7 +932,7 @@ namespace UI {
 		public void ShowPlayerButton(bool on, int playerNum) {
 			if (playerNum == 1) {
 				// Update the button type based on the current controller
-				if (ControlsManager.Get.curControllerInput == ControlsManager.CONTROLLERINPUT.XBOX) {
+				if (ControlsManager.Get.curControllerInput == ControlsManager.ControllerInput.Xbox) {
 					_PlayerControlButton[playerNum].transform.GetChild(0).GetComponent<Image>().sprite = _PlayerControlButtonControllerIcon;
 				}
 				else {
@@ -941,7 +941,7 @@ namespace UI {
 			}
 			else {
 				if (InputData.ControlsType == InputData.ControlType.Controller) {
-					if (ControlsManager.Get.curControllerInput == ControlsManager.CONTROLLERINPUT.XBOX) {
+					if (ControlsManager.Get.curControllerInput == ControlsManager.ControllerInput.Xbox) {
 						_PlayerControlButton[playerNum].transform.GetChild(0).GetComponent<Image>().sprite = _PlayerControlButtonControllerIcon;
 					}
 					else {
@@ -1061,7 +1061,7 @@ namespace UI {
 				Restart();
 			}
 
-			Game_InputManager.instance.ResetUIActionInput(UIActions.Submit);
+			Game_InputManager.instance.ResetUIActionInput(UIActions.Submit, 0);
 		}
 
 		public void Restart(bool disableSave = false) {
@@ -1085,6 +1085,7 @@ namespace UI {
 
 			PlayerDataManager._CurrentDifficulty = PlayerDataManager.DifficultyTypes.Easy;
 			PlayerDataManager.bossesThisRun = new List<BossLair.BossType>();
+			PlayerDataManager.bossNamesThisRun.Clear();
 			PlayerManager.HasTakenDamageDuringARun = false;
 			SceneManager.LoadScene(0);
 		}
@@ -1095,7 +1096,7 @@ namespace UI {
 			paused = true;
 			optionsWait = true;
 			areYouSureUp = true;
-			Game_InputManager.instance.ResetUIActionInput(UIActions.Submit);
+			Game_InputManager.instance.ResetUIActionInput(UIActions.Submit, 0);
 			Game_InputManager.skippingUIInput[0] = true;
 			Game_InputManager.skippingUIInput[1] = true;
 		}
@@ -1106,7 +1107,7 @@ namespace UI {
 			paused = true;
 			optionsWait = true;
 			areYouSureUp = false;
-			Game_InputManager.instance.ResetUIActionInput(UIActions.Submit);
+			Game_InputManager.instance.ResetUIActionInput(UIActions.Submit, 0);
 			Game_InputManager.skippingUIInput[0] = true;
 			Game_InputManager.skippingUIInput[1] = true;
 		}
@@ -1132,8 +1133,8 @@ namespace UI {
 		}
 
 		public void LeaveOptions() {
-			Game_InputManager.instance.ResetUIActionInput(UIActions.Submit);
-			Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel);
+			Game_InputManager.instance.ResetUIActionInput(UIActions.Submit, 0);
+			Game_InputManager.instance.ResetUIActionInput(UIActions.Cancel, 0);
 
 			if (_OptionsManager.resetPromptUp) {
 				_OptionsManager.DenyResetData();

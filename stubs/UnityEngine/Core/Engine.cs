@@ -19,6 +19,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
         internal static bool CreatingAssets;
         internal static Action EndOfFrame;
+        internal static Action BeforeUpdate;
 
         class InvokeEntry { public MonoBehaviour target; public string method; public float at, repeat; }
 
@@ -42,6 +43,7 @@ namespace UnityEngine
                 ResumeCoroutines(Phase.Fixed);
             }
             RunStarts();
+            BeforeUpdate?.Invoke();
             ForEachActive("Update");
             RunInvokes();
             ResumeCoroutines(Phase.Update);
