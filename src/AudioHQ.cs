@@ -116,8 +116,7 @@ public class AudioHQ : MonoBehaviour
 	public void SetRTPC(string rtpc, float value) { rtpcs[rtpc] = value; }
 	public float GetRTPC(string rtpc) { float value; return rtpcs.TryGetValue(rtpc, out value) ? value : 0f; }
 
-	// Takes Loot.LootBoxTypes.
-	public void SetState_Player_Loot_Type(System.Enum lootType) { SetState("Player_Loot_Type", lootType.ToString()); }
+	public void SetState_Player_Loot_Type(Loot.LootBoxTypes lootType) { SetState("Player_Loot_Type", lootType.ToString()); }
 	public void Set_Player_Combat_RTPC(int value) { SetRTPC("Player_Combat", value); }
 	// Meant to set "Player_Health" from the players' health, which needs PlayersManagementSystem (not in the build yet).
 	public void Set_Player_Health_RTPC() { }

@@ -41,6 +41,11 @@ public class BossBase : MonoBehaviour
 		return null;
 	}
 
+	protected virtual IEnumerator NextAttack(float waitTime)
+	{
+		return null;
+	}
+
 	protected virtual void TurnTowardsTarget(Vector3 target)
 	{
 		var dir = (target - transform.position).normalized;

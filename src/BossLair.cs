@@ -144,8 +144,56 @@ public class BossLair : MonoBehaviour
         return curBossRefs.endTeleporterSpots[num];
     }
 
+    //BossSpawnManager: the floor's boss is one of the two its track and difficulty offer; the boss portal shows it
+    public void ChooseBoss()
+    {
+        Random.seed = DungeonData.SeedManager.seed + DungeonData.SeedManager.seedindex++;
+        bool first = Random.Range(0, 2) == 0;
+        var difficulty = PlayerDataManager._CurrentDifficulty;
+
+        switch (PlayerDataManager._CurrentTrack)
+        {
+            case PlayerDataManager.TrackTypes.Forest:
+                if (difficulty == PlayerDataManager.DifficultyTypes.Easy) curBoss = first ? BossType.Worm : BossType.Dragon;
+                else if (difficulty == PlayerDataManager.DifficultyTypes.Medium) curBoss = first ? BossType.Spawner : BossType.Golem;
+                else if (difficulty == PlayerDataManager.DifficultyTypes.Hard) curBoss = first ? BossType.Builder : BossType.Tentacle;
+                else if (difficulty == PlayerDataManager.DifficultyTypes.Insane) curBoss = first ? BossType.Die : BossType.Spawner;
+                else curBoss = first ? BossType.Machine : BossType.Worm;
+                break;
+            case PlayerDataManager.TrackTypes.Coastal:
+                if (difficulty == PlayerDataManager.DifficultyTypes.Hard) curBoss = first ? BossType.Golem : BossType.Builder;
+                else if (difficulty == PlayerDataManager.DifficultyTypes.Insane) curBoss = first ? BossType.Dragon : BossType.Worm;
+                else curBoss = first ? BossType.Tentacle : BossType.Machine;
+                break;
+            case PlayerDataManager.TrackTypes.Mountain:
+                if (difficulty == PlayerDataManager.DifficultyTypes.Insane) curBoss = first ? BossType.Dragon : BossType.Spawner;
+                else if (difficulty == PlayerDataManager.DifficultyTypes.Satanic) curBoss = first ? BossType.Worm : BossType.Golem;
+                else curBoss = first ? BossType.Builder : BossType.Die;
+                break;
+            default:
+                curBoss = BossType.Final;
+                break;
+        }
+    }
+
+    public void SpawnBoss()
+    {
+        SpawnBoss(curBoss);
+    }
+
+    public Transform GetDebugBossLairTeleport()
+    {
+        return spawnInLocation;
+    }
+
+    public Transform GetDebugBossLairEndTeleport(int num)
+    {
+        return GetTeleporterLocation(num);
+    }
+
     public void SpawnBoss(BossType bossType)
     {
+        curBoss = bossType;
         PlayerDataManager.instance.Analytics.BossStart();
 
         PlayerManager.BossActivated = true;
@@ -161,7 +209,7 @@ public class BossLair : MonoBehaviour
         {
             case BossType.Builder:
             {
-                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Fields)
+                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Forest)
                 {
                     builderBoss.SetActive(true);
                     curBossRefs = builderBossRefs;
@@ -188,7 +236,7 @@ public class BossLair : MonoBehaviour
 
             case BossType.Die:
             {
-                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Fields)
+                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Forest)
                 {
                     dieBoss.SetActive(true);
                     curBossRefs = dieBossRefs;
@@ -208,7 +256,7 @@ public class BossLair : MonoBehaviour
 
             case BossType.Golem:
             {
-                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Fields)
+                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Forest)
                 {
                     forestGolemBoss.SetActive(true);
                     curBossRefs = forestGolemBossRefs;
@@ -234,7 +282,7 @@ public class BossLair : MonoBehaviour
             }
             case BossType.Tentacle:
             {
-                    if(PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Fields)
+                    if(PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Forest)
                     {
                         plantBoss.SetActive(true);
                         curBossRefs = plantBossRefs;
@@ -255,7 +303,7 @@ public class BossLair : MonoBehaviour
 
             case BossType.Machine:
             {
-                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Fields)
+                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Forest)
                 {
                     machineBoss.SetActive(true);
                     curBossRefs = machineBossRefs;
@@ -275,7 +323,7 @@ public class BossLair : MonoBehaviour
 
             case BossType.Spawner:
             {
-                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Fields)
+                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Forest)
                 {
                     if(PlayerDataManager._CurrentDifficulty == PlayerDataManager.DifficultyTypes.Medium)
                     {
@@ -304,7 +352,7 @@ public class BossLair : MonoBehaviour
             }
             case BossType.Dragon:
             {
-                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Fields)
+                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Forest)
                 {
                     forestDragonBoss.SetActive(true);
                     curBossRefs = forestDragonBossBossRefs;
@@ -331,7 +379,7 @@ public class BossLair : MonoBehaviour
 
             case BossType.Worm:
             {
-                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Fields)
+                if (PlayerDataManager._CurrentTrack == PlayerDataManager.TrackTypes.Forest)
                 {
                     if (PlayerDataManager._CurrentDifficulty == PlayerDataManager.DifficultyTypes.Easy)
                     {
@@ -618,7 +666,7 @@ public class BossLair : MonoBehaviour
 
         if (camTarget != null)
         {
-            StartCoroutine(CameraController.Get.BossIntro(camTarget));
+            StartCoroutine(CameraController.Get.BossIntro(camTarget, introTime));
         }
 
         yield return new WaitForSeconds(introTime);

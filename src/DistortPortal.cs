@@ -202,7 +202,7 @@ public class DistortPortal : MonoBehaviour
             forestGrasslandsPortal.SetActive(false);
         else { forestGrasslandsPortal.SetActive(true); mat.SetTexture("_environmentPic", forestGrasslandsPicture); return; }
 
-        if(PlayerData.PlayerDataManager._CurrentTrack == PlayerData.PlayerDataManager.TrackTypes.Normal)
+        if(PlayerData.PlayerDataManager._CurrentTrack == PlayerData.PlayerDataManager.TrackTypes.Forest)
         {
             switch (PlayerData.PlayerDataManager._CurrentDifficulty)
             {
@@ -319,7 +319,7 @@ public class DistortPortal : MonoBehaviour
     {
         for (int i = 0; i < touchingPlayers.Length && i < PlayersManagementSystem.instance.playerCount; i++)
         {
-            if (allowUse == false || (UI_Manager.instance.DialogueUp && !TutorialManager.Get) || !touchingPlayers[i] || PlayersManagementSystem.instance.GetPlayerController(i).GetIsAttacking() || UI.UI_Manager.instance.currentState != UI.UI_Manager.UIState.NONE) continue;
+            if (allowUse == false || (UI_Manager.instance.DialogueUp && !TutorialManager.Get) || !touchingPlayers[i] || PlayersManagementSystem.instance.GetPlayerController(i).GetIsAttacking() || UI.UI_Manager.instance.currentState != UI.UI_Manager.UIState.None) continue;
 
             if (!UI_Manager.instance._CutsceneBars.isShowing && !CameraController.Get.movingCamera && Game_InputManager.instance.CheckUIActionInput(InputData.UIActions.Interact, i))
             {
@@ -451,7 +451,7 @@ public class DistortPortal : MonoBehaviour
         }
         else if (loadNextLevel)
         {
-            if (PlayerData.PlayerDataManager._CurrentTrack == PlayerData.PlayerDataManager.TrackTypes.Normal && PlayerData.PlayerDataManager._CurrentDifficulty == PlayerData.PlayerDataManager.DifficultyTypes.Insane)
+            if (PlayerData.PlayerDataManager._CurrentTrack == PlayerData.PlayerDataManager.TrackTypes.Forest && PlayerData.PlayerDataManager._CurrentDifficulty == PlayerData.PlayerDataManager.DifficultyTypes.Insane)
             {
                 yield return GoToTombsSeal(PlayerData.PlayerDataManager._CurrentTrack, playerNum);
                 if (!PlayerData.PlayerDataManager.instance.Data.CoastalTrackUnlocked)

@@ -20,7 +20,7 @@ public class InstructionBoard : MonoBehaviour
                 {
                     if (!CameraController.Get.movingCamera && LannoDor.Game_InputManager.instance.CheckUIActionInput(LannoDor.InputData.UIActions.Cancel, 0))
                     {
-                        CameraController.Get.ExitShopMode(progressionInfo: false);
+                        CameraController.Get.ExitShopMode(resetRot: false);
                         LannoDor.Game_InputManager.instance.ResetUIActionInput(LannoDor.InputData.UIActions.Cancel, 0);
                         UnityEngine.Input.ResetInputAxes();
                         playerInteracting = false;

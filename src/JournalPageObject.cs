@@ -207,7 +207,7 @@ public class JournalPageObject : MonoBehaviour
 
     public void SetSeed()
     {
-        Random.seed = SeedManager.seed + SeedManager.seedindex++;
+        Random.seed = DungeonData.SeedManager.seed + DungeonData.SeedManager.seedindex++;
     }
     public void GrantStatRune(int playerNum, UnityEngine.Events.UnityAction<StatBonus, int> callback = null)
     {
@@ -358,7 +358,7 @@ public class JournalPageObject : MonoBehaviour
     public int RollBuff()
     {
         int spawnresult = 0;
-        Random.seed = SeedManager.seed + SeedManager.seedindex++;
+        Random.seed = DungeonData.SeedManager.seed + DungeonData.SeedManager.seedindex++;
         int roll = Random.Range(0, 100);
         if (roll > rollRatio)
         {

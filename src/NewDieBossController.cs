@@ -521,7 +521,7 @@ public class NewDieBossController : MonoBehaviour
     }
     IEnumerator Attack3()
     {
-        bossFloor.StartPattern();
+        bossFloor.StartPattern(0);
         StartCoroutine(ActivateShield(false));
         dieCollider.enabled = false;
 

@@ -46,6 +46,7 @@ public class NugBuddy : SpawnProjectile
 
     private void Awake()
     {
+        Get = this;
         startPos = transform.position;
         animator = GetComponentInChildren<Animator>();
         raycastMask = 1 << 9; //Wall Layer

@@ -21,6 +21,6 @@ public class SuicideEnemyAttack : EnemyAttack
 
         yield return new WaitForSeconds(beforeExplodeTimer);
 
-        GetComponent<EnemyData>().DoDamage(1000);
+        GetComponent<EnemyData>().DoDamage(1000, 0, "Suicide");
     }
 }

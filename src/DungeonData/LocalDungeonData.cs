@@ -677,7 +677,7 @@ namespace DungeonData
 
             Shrines.ShrineManager.SetShrines();
 
-            if (!PlayerManager.BossDamageTaken && PlayerDataManager._CurrentDifficulty != PlayerDataManager.DifficultyTypes.Forest_Easy)
+            if (!PlayerManager.BossDamageTaken && PlayerDataManager._CurrentDifficulty != PlayerDataManager.DifficultyTypes.Easy)
             {
                 Instantiate((GameObject) Resources.Load("Shrines/DungeonShrineBossStatue"),
                     new Vector3(StartingRoom.Center.x + 5, StartingRoom.Center.y, StartingRoom.Center.z + 5), Quaternion.Euler(new Vector3(0, -135, 0)));
@@ -688,7 +688,7 @@ namespace DungeonData
             PlayerDataManager.instance.Analytics.DungeonStart();
 
             //fade in
-            if (PlayerDataManager._CurrentDifficulty != PlayerDataManager.DifficultyTypes.Forest_Easy || (PlayerDataManager._CurrentDifficulty == PlayerDataManager.DifficultyTypes.Forest_Easy && (PlayerDataManager.FromHub || PlayerDataManager._CurrentTrack != PlayerDataManager.TrackTypes.Forest)))
+            if (PlayerDataManager._CurrentDifficulty != PlayerDataManager.DifficultyTypes.Easy || (PlayerDataManager._CurrentDifficulty == PlayerDataManager.DifficultyTypes.Easy && (PlayerDataManager.FromHub || PlayerDataManager._CurrentTrack != PlayerDataManager.TrackTypes.Forest)))
             {
                 CameraController.Get.disableTracking = true;
                 CameraController.Get.transform.position =

@@ -32,7 +32,7 @@ public class ObjectDiscover : MonoBehaviour
 			if (LannoDor.Game_InputManager.instance.CheckUIActionInput(LannoDor.InputData.UIActions.Interact, 0))
 			{
 				ActivatedItem();
-				UI.UI_Manager.instance.ShowPlayerButton(false);
+				UI.UI_Manager.instance.ShowPlayerButton(false, 0);
 				
 				Collider.enabled = false;
 				playerTouching = false;
@@ -44,7 +44,7 @@ public class ObjectDiscover : MonoBehaviour
 	{
 		if (other.tag == "Player")
 		{
-			UI.UI_Manager.instance.ShowPlayerButton(true);
+			UI.UI_Manager.instance.ShowPlayerButton(true, other.GetComponent<PlayerController>().playerNum);
 			playerTouching = true;
 		}
 	}
@@ -53,7 +53,7 @@ public class ObjectDiscover : MonoBehaviour
 	{
 		if (other.tag == "Player")
 		{
-			UI.UI_Manager.instance.ShowPlayerButton(false);
+			UI.UI_Manager.instance.ShowPlayerButton(false, other.GetComponent<PlayerController>().playerNum);
 			playerTouching = false;
 		}
 	}

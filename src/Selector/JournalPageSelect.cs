@@ -181,7 +181,7 @@ namespace Selector
 
 		Vector2 GetRawMovementInput ()
 		{
-			Vector2 rawInput = new Vector2(LannoDor.Game_InputManager.instance.GetPlayer(0).GetAxis((int)LannoDor.InputData.GameActions.MoveThrust), LannoDor.Game_InputManager.instance.GetPlayer(0).GetAxis((int)LannoDor.InputData.GameActions.MoveStrafe));
+			Vector2 rawInput = new Vector2(LannoDor.Game_InputManager.instance.GetPlayer(0).GetAxis(7), LannoDor.Game_InputManager.instance.GetPlayer(0).GetAxis(6));
 			Vector2 direction = rawInput;
 
 			if (rawInput.magnitude < 0.3f)

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using DungeonData;
-using PlayerStats;
 using PlayerData;
 using LannoDor;
 using Enemies;

@@ -15,6 +15,10 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; internal set; }
         public bool isLoaded => name != null;
         public bool IsValid() => name != null;
+        public static bool operator ==(Scene a, Scene b) => a.name == b.name && a.buildIndex == b.buildIndex;
+        public static bool operator !=(Scene a, Scene b) => !(a == b);
+        public override bool Equals(object o) => o is Scene s && s == this;
+        public override int GetHashCode() => buildIndex;
         public GameObject[] GetRootGameObjects() => Engine.SceneObjects().Where(g => g.transform.parent == null).ToArray();
     }
 

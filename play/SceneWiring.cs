@@ -1,0 +1,62 @@
+// The host's part of a scene: the references a scene file would hold. Each null serialized reference of a component gets an object
+// of its own under the component's object (a manager the scene already holds is shared instead), as the scene's objects would be.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class SceneWiring
+{
+    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+    static readonly Assembly game = typeof(AudioHQ).Assembly;
+    static readonly List<Component> made = new List<Component>();
+
+    /// <summary>Creates an inactive object with the components, fills their references, and returns it for the caller to activate.</summary>
+    public static GameObject Create(string name, params Type[] components)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        foreach (Type t in components) made.Add(go.AddComponent(t));
+        foreach (Component c in go.GetComponents<Component>()) Fill(c, 3);
+        return go;
+    }
+
+    public static void Fill(Component c, int depth)
+    {
+        for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(HideInInspector))) continue;
+                object value = f.GetValue(c);
+                if (f.FieldType.IsArray && value is Array a && a.Length == 0 && IsReference(f.FieldType.GetElementType()))
+                {
+                    Array filled = Array.CreateInstance(f.FieldType.GetElementType(), 2);
+                    for (int i = 0; i < filled.Length; i++) filled.SetValue(Make(f.FieldType.GetElementType(), f.Name + i, c, depth, false), i);
+                    f.SetValue(c, filled);
+                }
+                else if (IsReference(f.FieldType) && (value == null || value is UnityEngine.Object o && o == null))
+                    f.SetValue(c, Make(f.FieldType, f.Name, c, depth, true));
+            }
+    }
+
+    static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract;
+
+    static object Make(Type type, string name, Component owner, int depth, bool shareManagers)
+    {
+        if (shareManagers && type.Assembly == game && typeof(MonoBehaviour).IsAssignableFrom(type))
+        {
+            Component existing = made.FirstOrDefault(m => m != null && type.IsInstanceOfType(m));
+            if (existing != null) return existing;
+        }
+        if (depth <= 0 && type.Assembly == game) return null;
+        var go = new GameObject(name);
+        go.transform.SetParent(owner.transform, false);
+        if (type == typeof(GameObject)) return go;
+        if (type == typeof(Transform)) return go.transform;
+        Component component = go.AddComponent(type);
+        if (type.Assembly == game) made.Add(component);
+        Fill(component, depth - 1);
+        return component;
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace DungeonData
+{
+	// A room layout's spots: where its treasure chest goes.
+	public class Layout : MonoBehaviour
+	{
+		public GameObject chestSpawn;
+	}
+}

@@ -1,0 +1,9 @@
+namespace DungeonNPC
+{
+    //Where the NPC stands: hub NPCs walk the player to their spot.
+    public enum NPCType
+    {
+        Dungeon,
+        Hub
+    }
+}

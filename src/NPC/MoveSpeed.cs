@@ -1,0 +1,9 @@
+namespace NPC
+{
+    public enum MoveSpeed
+    {
+        Still,
+        Walk,
+        Run
+    }
+}
