@@ -9,8 +9,9 @@ using UnityEngine;
 public static class SceneWiring
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    static readonly Assembly game = typeof(AudioHQ).Assembly;
+    static readonly Assembly game = typeof(PlayersManagementSystem).Assembly;
     static readonly List<Component> made = new List<Component>();
+    static readonly Dictionary<Type, ScriptableObject> assets = new Dictionary<Type, ScriptableObject>();
 
     /// <summary>Creates an inactive object with the components, fills their references, and returns it for the caller to activate.</summary>
     public static GameObject Create(string name, params Type[] components)
@@ -31,14 +32,20 @@ public static class SceneWiring
                 object value = f.GetValue(c);
                 if (f.FieldType.IsArray && value is Array a && a.Length == 0 && IsReference(f.FieldType.GetElementType()))
                 {
-                    Array filled = Array.CreateInstance(f.FieldType.GetElementType(), 2);
+                    Array filled = Array.CreateInstance(f.FieldType.GetElementType(), PlayersManagementSystem.MAXPLAYERCOUNT);
                     for (int i = 0; i < filled.Length; i++) filled.SetValue(Make(f.FieldType.GetElementType(), f.Name + i, c, depth, false), i);
                     f.SetValue(c, filled);
                 }
                 else if (IsReference(f.FieldType) && (value == null || value is UnityEngine.Object o && o == null))
                     f.SetValue(c, Make(f.FieldType, f.Name, c, depth, true));
+                else if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType) && value == null)
+                    f.SetValue(c, Asset(f.FieldType));
             }
     }
+
+    /// <summary>The scene's data asset of a type: Resources/Data/(type name).asset where the game ships one, else a new one.</summary>
+    public static ScriptableObject Asset(Type type) =>
+        (ScriptableObject)Resources.Load("Data/" + type.Name, type) ?? (ScriptableObject)(assets.TryGetValue(type, out ScriptableObject so) ? so : assets[type] = ScriptableObject.CreateInstance(type));
 
     static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract;
 

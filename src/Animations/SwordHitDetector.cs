@@ -10,7 +10,7 @@ namespace Animations
         public float knockbackForce = 1.0f;
         public float stunTime = 0.3f;
 
-        private bool isAttacking;
+        public bool isAttacking { get; private set; }
         private PlayerController player;
         private List<GameObject> enemiesAttacked = new List<GameObject>();
 
