@@ -19,16 +19,34 @@ public static class Hub
     {
         if (SceneManager.BuildScenes.Count == 0) SceneManager.BuildScenes.AddRange(Scenes);
         SceneManager.SetActiveScene(0);
+        Managers();
+        // The portal to the run, a hub teleporter from its first Awake as the scene holds it
+        GameObject portalSpot = new GameObject("Portal");
+        portalSpot.SetActive(false);
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Environment/PortalDoor"), new Vector3(-8, 0, 8), Quaternion.identity, portalSpot.transform)
+            .GetComponent<DistortPortal>().isHubTeleporter = true;
+        portalSpot.SetActive(true);
+    }
 
+    /// <summary>The managers every scene of the game holds (players, UI, items, save data, camera), built and activated; sceneObjects
+    /// makes the scene's own objects that read the pad after the input manager (which runs first) and before the players spawn.</summary>
+    public static void Managers(Action sceneObjects = null)
+    {
         Activate(SceneWiring.Create("EventSystem", typeof(EventSystem)));
         GameObject audio = SceneWiring.Create("AudioHQ", typeof(AudioHQ));
         Activate(audio);
         Activate(SceneWiring.Create("Input", typeof(Game_InputManager), typeof(ControlsManager)));
+        sceneObjects?.Invoke();
         Activate(SceneWiring.Create("Pooling", typeof(ObjectPoolingManager), typeof(ControllerRumble), typeof(HitFramesController), typeof(ShrapnelManager), typeof(ShockBombManager)));
 
         GameObject players = SceneWiring.Create("PlayersManagementSystem", typeof(PlayersManagementSystem));
         players.GetComponent<PlayersManagementSystem>().playerPrefab = Resources.Load<GameObject>("Player/Player");
+        // The pause menu's options (UI_Manager._OptionsManager), made first so the UI shares them
+        GameObject options = SceneWiring.Create("Options", typeof(OptionsManager), typeof(VideoOptionsManager), typeof(GameplayOptionsManager),
+            typeof(AudioOptionsManager), typeof(ControlOptionsManager));
         GameObject ui = SceneWiring.Create("UI", typeof(UI_Manager), typeof(World_UI), typeof(OverlayMap.OverlayMapManager));
+        ui.GetComponent<UI_Manager>()._DialogueUI.alpha = 0;   // the dialogue box starts hidden, as the scene holds it
+        UIScene.Set(ui.GetComponent<UI_Manager>());
         GameObject items = SceneWiring.Create("Items", typeof(PlayerItemManager), typeof(WeaponCreationManager));
         GameObject data = SceneWiring.Create("PlayerDataManager", typeof(PlayerDataManager));
         PlayerDataManager dataManager = data.GetComponent<PlayerDataManager>();
@@ -37,11 +55,12 @@ public static class Hub
         GameObject camera = SceneWiring.Create("Main Camera", typeof(Camera), typeof(CameraController), typeof(VignetteAndChromaticAberration),
             typeof(Antialiasing), typeof(ScreenSpaceAmbientOcclusion), typeof(ColorCorrectionLookup));
         camera.tag = "MainCamera";
+        ui.GetComponent<UI_Manager>().mainCam = camera.GetComponent<Camera>();
 
         GameObject listener = SceneWiring.Create("Listener", typeof(Follow));
         GameObject overlayMap = SceneWiring.Create("OverlayMap");
 
-        Activate(players, ui, items, data, camera, listener, overlayMap);
+        Activate(players, ui, options, items, data, camera, listener, overlayMap);
     }
 
     static void Activate(params GameObject[] objects)

@@ -34,7 +34,7 @@ public class AnalyticsData : ScriptableObject
 	private int startingTokens;
 
 	private PlayerData.PlayerDataManager.DifficultyTypes curDifficulty;
-	private DungeonData tempDungeonData;
+	private DungeonData tempDungeonData = new DungeonData();
 
 	public void InitialSetup()
 	{

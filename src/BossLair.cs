@@ -628,6 +628,7 @@ public class BossLair : MonoBehaviour
         }
 
         //The Adjudicator
+        finalBoss.SetActive(false);
         for (int i = 0; i < finalBossRefs.gameObjects.Length; ++i)
         {
             finalBossRefs.gameObjects[i].SetActive(false);

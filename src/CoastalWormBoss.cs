@@ -116,7 +116,7 @@ public class CoastalWormBoss : MonoBehaviour
         mortarParticles.emit = false;
         breathHitDetector.canHurtPlayer = false;
         breathCollider.SetActive(false);
-        breathCollider.GetComponentInChildren<ParticlePlayground.PlaygroundParticlesC>().emit = false;
+        breathCollider.GetComponentInChildren<ParticlePlayground.PlaygroundParticlesC>(true).emit = false;
         breathParticle.emit = false;
         waterPulse.emit = false;
         enragedGlow.StopGlow();

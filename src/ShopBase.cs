@@ -243,13 +243,13 @@ public class ShopBase : MonoBehaviour {
     public void ResetAInput()
     {
         Input.ResetInputAxes();
-        Game_InputManager.instance.ResetUIActionInput(LannoDor.InputData.UIActions.Submit, playerInteracting.playerNum);
+        Game_InputManager.instance.ResetUIActionInput(LannoDor.InputData.UIActions.Submit, 0);
     }
 
     public void ResetBInput()
     {
         Input.ResetInputAxes();
-        Game_InputManager.instance.ResetUIActionInput(LannoDor.InputData.UIActions.Cancel, playerInteracting.playerNum);
+        Game_InputManager.instance.ResetUIActionInput(LannoDor.InputData.UIActions.Cancel, 0);
     }
 
     public virtual void Setup()

@@ -5,6 +5,8 @@ using PlayerItems;
 //A weapon lying in the dungeon (in a chest, or guarded by the Reaper): the player may swap it with the one they hold.
 public class WeaponSwapObj : MonoBehaviour
 {
+	//Made at run time, when first reached for (not a scene value)
+	[System.NonSerialized]
 	public WeaponCreationManager.Weapon Weapon;
 	//Children named after the weapon skins; the one of the weapon shown is active
 	public Transform WeaponHolder;
@@ -51,7 +53,7 @@ public class WeaponSwapObj : MonoBehaviour
 				}
 
 				//The weapon is made when first reached for, once the chest has said whether it is a boss's
-				if (Weapon == null || Weapon.Base == null)
+				if (Weapon == null)
 					SetWeapon (WeaponCreationManager.instance.CreateWeapon (isBoss));
 
 				UI_Manager.instance.ShowWeaponSwap (Weapon, this, i);

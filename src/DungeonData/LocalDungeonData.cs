@@ -268,6 +268,7 @@ namespace DungeonData
             var roomIds = gridModel.GetRoomIDs();
             TotalRooms = roomIds.Length;
 
+            SetSeed();
             var shopNum = Random.Range(1, TotalRooms - 1);
             var SingleRooms = new List<Room>();
             var DoubleRooms = new List<Room>();

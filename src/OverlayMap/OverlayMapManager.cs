@@ -17,11 +17,6 @@ namespace OverlayMap
         bool isShowing;
         bool forcedOff;
         bool miniMapAlwaysOn;
-        bool rotated;
-
-        public bool IsShowing { get { return isShowing; } }
-        public bool MiniMapAlwaysOn { get { return miniMapAlwaysOn; } }
-        public bool IsRotated { get { return rotated; } }
 
         void Awake()
         {
@@ -61,20 +56,14 @@ namespace OverlayMap
 
         public void RotateMap(bool rotate)
         {
-            rotated = rotate;
-            if (MapRotationPivot != null)
-            {
-                Vector3 euler = MapRotationPivot.localEulerAngles;
-                MapRotationPivot.localEulerAngles = new Vector3(euler.x, rotated ? 0 : 45, euler.z);
-            }
+            Vector3 euler = MapRotationPivot.localEulerAngles;
+            MapRotationPivot.localEulerAngles = new Vector3(euler.x, rotate ? 0 : 45, euler.z);
         }
 
         void Apply()
         {
-            if (OverlayMapObject != null)
-                OverlayMapObject.SetActive(isShowing);
-            if (MiniMapObject != null)
-                MiniMapObject.SetActive(!isShowing && !forcedOff && miniMapAlwaysOn);
+            OverlayMapObject.SetActive(isShowing);
+            MiniMapObject.SetActive(!isShowing && !forcedOff && miniMapAlwaysOn);
         }
     }
 }

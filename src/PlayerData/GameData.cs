@@ -75,7 +75,7 @@ public class GameData : ScriptableObject
     public List<EndGameLootBoxGroup> LootBoxEndGameGroups = new List<EndGameLootBoxGroup>();
     #endregion
 
-    public static string SaveFilePath { get { return Path.Combine(Application.persistentDataPath, SaveFileName); } }
+    private static string SaveFilePath { get { return Path.Combine(Application.persistentDataPath, SaveFileName); } }
 
     //Reads the save file; a missing or unreadable file gives the starting state.
     public void LoadData()

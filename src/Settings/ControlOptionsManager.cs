@@ -5,27 +5,24 @@ using Rewired;
 using LannoDor;
 
 //Controls options: mouse mode (the cursor may leave the game screen) and controller rumble power.
-//Writes the "MouseMode" and "RumblePower" PlayerPrefs that PlayerDataManager and GameplayOptionsManager read at start.
+//Writes the "MouseMode" and "RumblePower" PlayerPrefs that PlayerDataManager, PlayerController and GameplayOptionsManager read at start.
 public class ControlOptionsManager : MonoBehaviour
 {
     public GameObject MouseModeCheckMark;
     public Button RumblePowerButton;
     public Text RumblePowerText;
 
-    public Color activeSettingColor;
-
-    //Rumble power steps left/right
-    const float RumbleStep = 0.1f;
-
-    bool activated;
-    bool mouseMode;
+    bool activated, mouseMode;
     float rumblePower;
 
     void Start()
     {
         Game_InputManager._HorizontalAxisEvent.AddListener(HorizontalInput);
 
-        LoadFromPlayerPrefs();
+        mouseMode = (PlayerPrefs.GetInt("MouseMode", 0) == 1);
+        MouseModeCheckMark.SetActive(mouseMode);
+        rumblePower = PlayerPrefs.GetFloat("RumblePower", 1.0f);
+        RumblePowerText.text = Mathf.RoundToInt(rumblePower * 100) + "%";
     }
 
     public void ActivateOptions(bool activate)
@@ -33,20 +30,19 @@ public class ControlOptionsManager : MonoBehaviour
         activated = activate;
     }
 
-    //For Rewired!
+    //For Rewired! Left/right on the rumble power button steps it by 10%
     void HorizontalInput(InputActionEventData action)
     {
-        if (!activated || RumblePowerButton == null || EventSystem.current.currentSelectedGameObject == null)
-            return;
-
-        if (EventSystem.current.currentSelectedGameObject.name == RumblePowerButton.name)
+        if (activated && EventSystem.current.currentSelectedGameObject.name == RumblePowerButton.name)
         {
-            float power = Mathf.Clamp01(rumblePower + (action.GetAxis() > 0 ? RumbleStep : -RumbleStep));
-            power = Mathf.RoundToInt(power * 10f) / 10f;
+            float power = Mathf.Clamp01(Mathf.RoundToInt(rumblePower * 10 + (action.GetAxis() > 0 ? 1 : -1)) / 10f);
             if (power != rumblePower)
             {
                 AudioHQ.instance.Play_SX_UI_Menu_Slider();
-                SetRumblePower(power);
+                rumblePower = power;
+                ControllerRumble.rumbleModifier = rumblePower;
+                RumblePowerText.text = Mathf.RoundToInt(rumblePower * 100) + "%";
+                PlayerPrefs.SetFloat("RumblePower", rumblePower);
             }
         }
     }
@@ -54,50 +50,13 @@ public class ControlOptionsManager : MonoBehaviour
     public void MouseMode()
     {
         mouseMode = !mouseMode;
-        ApplyMouseMode();
+        MouseModeCheckMark.SetActive(mouseMode);
+        //The same cursor states PlayerDataManager sets on a scene start; the mouse belongs to player one
+        Cursor.lockState = mouseMode ? CursorLockMode.Confined : CursorLockMode.Locked;
+        PlayersManagementSystem.instance.GetPlayerController(0).mouseMode = mouseMode;
+        ControlsManager.Get.MouseMode(mouseMode);
         PlayerPrefs.SetInt("MouseMode", (mouseMode ? 1 : 0));
 
         AudioHQ.instance.Play_SX_UI_Menu_Checkbox();
-    }
-
-    public void SetRumblePower(float power)
-    {
-        rumblePower = power;
-        ControllerRumble.rumbleModifier = rumblePower;
-        if (RumblePowerText != null)
-        {
-            RumblePowerText.text = Mathf.RoundToInt(rumblePower * 100) + "%";
-            RumblePowerText.color = activeSettingColor;
-        }
-        PlayerPrefs.SetFloat("RumblePower", rumblePower);
-    }
-
-    void ApplyMouseMode()
-    {
-        if (MouseModeCheckMark != null)
-            MouseModeCheckMark.SetActive(mouseMode);
-
-        //Same cursor states PlayerDataManager sets on a scene start
-        Cursor.lockState = mouseMode ? CursorLockMode.Confined : CursorLockMode.Locked;
-
-        //The mouse belongs to player one
-        if (PlayersManagementSystem.instance != null && PlayersManagementSystem.instance.playerCount > 0)
-            PlayersManagementSystem.instance.GetPlayerController(0).mouseMode = mouseMode;
-        if (ControlsManager.Get != null)
-            ControlsManager.Get.MouseMode(mouseMode);
-    }
-
-    void LoadFromPlayerPrefs()
-    {
-        mouseMode = (PlayerPrefs.GetInt("MouseMode", 0) == 1);
-        ApplyMouseMode();
-
-        rumblePower = PlayerPrefs.GetFloat("RumblePower", 1.0f);
-        ControllerRumble.rumbleModifier = rumblePower;
-        if (RumblePowerText != null)
-        {
-            RumblePowerText.text = Mathf.RoundToInt(rumblePower * 100) + "%";
-            RumblePowerText.color = activeSettingColor;
-        }
     }
 }

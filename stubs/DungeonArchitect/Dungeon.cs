@@ -1,6 +1,6 @@
 // Stand-in for Dungeon Architect (asset store): the Dungeon component, config/model/builder bases, markers, event hooks, grid geometry.
 // Build() lays out the dungeon (GridDungeonBuilder), calls the listeners' OnPostDungeonLayoutBuild, runs the marker emitters, then
-// OnPostDungeonBuild. Themes (art) are not built: no scene objects are made from the theme graphs.
+// OnPostDungeonBuild. Themes are built in their plainest form: each theme's marker nodes place their template on the matching markers.
 using System.Collections.Generic;
 using UnityEngine;
 using DungeonArchitect.Builders.Grid;
@@ -106,6 +106,8 @@ namespace DungeonArchitect
         DungeonModel Model => GetComponent<DungeonModel>() ?? gameObject.AddComponent<GridDungeonModel>();
         DungeonBuilder Builder => GetComponent<DungeonBuilder>() ?? gameObject.AddComponent<GridDungeonBuilder>();
 
+        readonly List<GameObject> built = new List<GameObject>();
+
         public void Build()
         {
             DungeonConfig config = Config;
@@ -116,12 +118,21 @@ namespace DungeonArchitect
                 if (listener.enabled) listener.OnPostDungeonLayoutBuild(this, model);
             foreach (var emitter in GetComponents<DungeonMarkerEmitter>())
                 if (emitter.enabled) emitter.EmitMarkers(builder);
+            foreach (Graph theme in dungeonThemes)
+                if (theme != null)
+                    foreach (PropSocket socket in builder.PropSockets)
+                        foreach (MarkerNode node in theme.Markers)
+                            if (node.Caption == socket.SocketType && node.Template != null)
+                                built.Add(Instantiate(node.Template, socket.Transform.MultiplyPoint3x4(Vector3.zero),
+                                    Quaternion.LookRotation(socket.Transform.MultiplyVector(Vector3.forward))));
             foreach (var listener in GetComponents<DungeonEventListener>())
                 if (listener.enabled) listener.OnPostDungeonBuild(this, model);
         }
 
         public void DestroyDungeon()
         {
+            foreach (GameObject go in built) if (go != null) DestroyImmediate(go);
+            built.Clear();
             GetComponent<DungeonModel>()?.ResetModel();
             GetComponent<DungeonBuilder>()?.ClearSockets();
         }
@@ -143,6 +154,16 @@ namespace DungeonArchitect
 
 namespace DungeonArchitect.Graphs
 {
-    // A theme graph asset; themes are not built by the stand-in.
-    public class Graph : ScriptableObject { }
+    // A theme graph asset. Stand-in only: its marker nodes, each with the one game object (template) it places on its markers.
+    public class Graph : ScriptableObject
+    {
+        public List<MarkerNode> Markers = new List<MarkerNode>();
+    }
+
+    [System.Serializable]
+    public class MarkerNode
+    {
+        public string Caption;
+        public GameObject Template;
+    }
 }

@@ -2,6 +2,7 @@
 // Layout: NumCells rectangles scattered round the origin, each pushed outward until it overlaps none; the large ones are rooms. Rooms are
 // joined by a minimum spanning tree plus a few loops; each connection is an L-shaped path whose unused cells become Corridor cells,
 // with 1x1 CorridorPadding cells where the path crosses empty ground. Rooms are listed from one end of the room graph to its far end.
+// A "Door" marker is emitted where a corridor path enters a room, on the edge between the two cells, turned to face along the path.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -129,12 +130,14 @@ namespace DungeonArchitect.Builders.Grid
             for (int i = 0; i < rects.Count; i++)
                 for (int x = rects[i].X; x < rects[i].X + rects[i].Width; x++)
                     for (int z = rects[i].Z; z < rects[i].Z + rects[i].Length; z++) owner[x - minX, z - minZ] = i;
+            var paths = new List<List<(int x, int z)>>();
             foreach (var (a, b) in connections)
             {
                 IntVector from = rects[rooms[a]].Center, to = rects[rooms[b]].Center;
                 bool xFirst = rnd.Next(2) == 0;
                 int elbowX = xFirst ? to.x : from.x, elbowZ = xFirst ? from.z : to.z;
-                foreach (var (x, z) in Line(from.x, from.z, elbowX, elbowZ).Concat(Line(elbowX, elbowZ, to.x, to.z)))
+                paths.Add(Line(from.x, from.z, elbowX, elbowZ).Concat(Line(elbowX, elbowZ, to.x, to.z)).ToList());
+                foreach (var (x, z) in paths[paths.Count - 1])
                 {
                     int o = owner[x - minX, z - minZ];
                     if (o >= 0) { if (types[o] == CellType.Unknown) types[o] = CellType.Corridor; continue; }
@@ -143,6 +146,19 @@ namespace DungeonArchitect.Builders.Grid
                     types.Add(CellType.CorridorPadding);
                 }
             }
+
+            // Doors: where a path steps between a room cell and a corridor cell.
+            var doors = new HashSet<(int, int, int, int)>();
+            foreach (var path in paths)
+                for (int k = 1; k < path.Count; k++)
+                {
+                    var (px, pz) = path[k - 1];
+                    var (qx, qz) = path[k];
+                    if ((types[owner[px - minX, pz - minZ]] == CellType.Room) == (types[owner[qx - minX, qz - minZ]] == CellType.Room)
+                        || !doors.Add((Math.Min(px, qx), Math.Min(pz, qz), Math.Max(px, qx), Math.Max(pz, qz)))) continue;
+                    var pos = new Vector3(((px + qx) / 2f + 0.5f) * cfg.GridCellSize.x, 0f, ((pz + qz) / 2f + 0.5f) * cfg.GridCellSize.z);
+                    EmitMarker("Door", Matrix4x4.TRS(pos, Quaternion.Euler(0, px != qx ? 90 : 0, 0), Vector3.one), new IntVector(px, 0, pz), -1);
+                }
 
             // 5. The model: rooms first (from one end of the room graph to its far end), then corridors and padding.
             List<int> order = RoomOrder(links);

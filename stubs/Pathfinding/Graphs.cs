@@ -75,7 +75,7 @@ namespace Pathfinding
             Vector3 up = rot * Vector3.up * CollisionHeight;
             foreach (Collider c in UnityEngine.Physics.colliders.ToArray())
             {
-                if (c == null || !c.enabled || !c.gameObject.activeInHierarchy || c.isTrigger
+                if (c == null || !c.enabled || !c.gameObject.activeInHierarchy || c.gameObject.isAsset || c.isTrigger
                     || (ObstacleMask & (1 << c.gameObject.layer)) == 0 || c.attachedRigidbody != null) continue;
                 Shape s = c.WorldShape();
                 s.GetAABB(out Vector3 min, out Vector3 max);

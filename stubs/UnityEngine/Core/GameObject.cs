@@ -57,6 +57,10 @@ namespace UnityEngine
                 old.destroyed = true;
                 return rt;
             }
+            // The components the type requires are added first, if missing, as Unity does
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type req in new[] { r.m_Type0, r.m_Type1 })
+                    if (req != null && GetComponent(req) == null) AddComponent(req);
             var c = (Component)Serializer.CreateInstance(type);
             c.gameObject = this;
             Serializer.InitSerializedFields(c);

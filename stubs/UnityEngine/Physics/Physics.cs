@@ -82,7 +82,8 @@ namespace UnityEngine
             return found;
         }
 
-        static bool Live(Collider c) => c != null && c.enabled && c.gameObject.activeInHierarchy;
+        // A prefab asset is not in the scene: its colliders take no part.
+        static bool Live(Collider c) => c != null && c.enabled && c.gameObject.activeInHierarchy && !c.gameObject.isAsset;
 
         // Sweeps a sphere of the given radius (0 = ray) along the ray. Colliders the sweep starts inside are skipped,
         // except by the *All queries, which report them at distance 0 with point zero, as Unity does.
@@ -122,7 +123,7 @@ namespace UnityEngine
             bodies.RemoveAll(b => b == null);
             colliders.RemoveAll(c => c == null);
             foreach (Rigidbody b in bodies)
-                if (b.gameObject.activeInHierarchy) b.Step(dt);
+                if (b.gameObject.activeInHierarchy && !b.gameObject.isAsset) b.Step(dt);
 
             var live = new List<Entry>();
             foreach (Collider c in colliders)

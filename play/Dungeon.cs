@@ -1,0 +1,62 @@
+// The dungeon scene (build index 1, "_Dungeon") as Unity loads it: the floor's object (LocalDungeonData driving Dungeon Architect, with
+// its marker emitters and A* seeker), the enemy, environment and boss-lair managers, A*, the end-of-run stage (EndGame.cs), and the
+// managers every scene holds (Hub.Managers).
+using System.Linq;
+using DungeonArchitect;
+using DungeonArchitect.Builders.Grid;
+using DungeonData;
+using Enemies;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class DungeonScene
+{
+    public const int BuildIndex = 1;
+
+    /// <summary>Builds the dungeon scene whenever the game loads build index 1, as Unity would load its contents.</summary>
+    public static void Register()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        SceneManager.sceneLoaded += OnSceneLoaded;
+    }
+
+    static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.buildIndex == BuildIndex) Load();
+    }
+
+    // The scene's enemy groups (EnemyDataManager._Groups), by type; the manager finds each enemy in the game's master list
+    static readonly Enemy.EnemyType[][] Groups =
+    {
+        new[] { Enemy.EnemyType.Slime, Enemy.EnemyType.Slime, Enemy.EnemyType.Slime },
+        new[] { Enemy.EnemyType.Slime, Enemy.EnemyType.Nugz, Enemy.EnemyType.Nugz },
+        new[] { Enemy.EnemyType.Charger, Enemy.EnemyType.Slime, Enemy.EnemyType.Slime },
+        new[] { Enemy.EnemyType.Nugz, Enemy.EnemyType.Totem, Enemy.EnemyType.Slime },
+    };
+
+    public static void Load()
+    {
+        GameObject astar = SceneWiring.Create("A*", typeof(AstarPath));
+        astar.SetActive(true);
+        GameObject managers = SceneWiring.Create("DungeonManagers", typeof(EnemyDataManager), typeof(EnemySpawnManager), typeof(EnvironmentManager));
+        EnemyDataManager enemyData = managers.GetComponent<EnemyDataManager>();
+        foreach (Enemy.EnemyType[] group in Groups)
+            enemyData._Groups.Add(new SpawnGroup { _EnemyList = group.Select(t => new EnemyObj(new Enemy(t, Enemy.EnemyRarity.Normal, Enemy.EnemyModifier.None, Enemy.EnemyPassive.None, 0, 0))).ToList() });
+        GameObject lair = SceneWiring.Create("BossLair", typeof(BossLair), typeof(TombsSealEvents));
+        managers.SetActive(true);
+        lair.transform.position = new Vector3(0, 0, -400);   // the boss lair, away from the floor
+        lair.SetActive(true);
+        Hub.Managers();
+        EndGameStage.Load();
+
+        GameObject floor = SceneWiring.Create("LocalDungeonData", typeof(Dungeon), typeof(GridDungeonConfig), typeof(GridDungeonModel), typeof(GridDungeonBuilder),
+            typeof(PooledDungeonSceneProvider), typeof(MarkerEmitterEmptySpace), typeof(LocalDungeonData), typeof(MarkerEmitterRoomTypes));
+        MarkerEmitterRoomTypes markers = floor.GetComponent<MarkerEmitterRoomTypes>();
+        markers.MarkerName_RoomLayout = "RoomLayout";
+        markers.MarkerName_Treasure = "TreasureRoom";
+        markers.MarkerName_Abberant = "AbberantRoom";
+        markers.MarkerName_Shrine = "ShrineRoom";
+        markers.MarkerName_Boss = "BossRoom";
+        floor.SetActive(true);
+    }
+}

@@ -1,0 +1,229 @@
+using System.Collections.Generic;
+using System.Linq;
+using DungeonData;
+using PlayerData;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Tests that go from the hub into a floor of the dungeon scene (build index 1), as the start loads it.</summary>
+public class DungeonTests : HubTest
+{
+    const int Seed = 1234;
+    static DungeonTrackData Track => ((GameData)SceneWiring.Asset(typeof(GameData))).ForestDungeon;
+
+    public DungeonTests()
+    {
+        PlayerDataManager._CurrentTrack = PlayerDataManager.TrackTypes.Forest;
+        PlayerDataManager._CurrentDifficulty = PlayerDataManager.DifficultyTypes.Easy;
+        PlayerManager.BossDamageTaken = false;
+        PlayerDataManager.FromHub = true;
+        DungeonScene.Register();
+    }
+
+    LocalDungeonData Floor => LocalDungeonData.instance;
+
+    // Loads the dungeon scene as the hub's portal does, with the floor's seed set once the scene is awake, and waits for the floor
+    LocalDungeonData Enter(int seed, System.Action beforeBuild = null, bool waitForFadeIn = false)
+    {
+        SceneManager.LoadScene(DungeonScene.BuildIndex);
+        Engine.Step(1);
+        SeedManager.seed = seed;
+        SeedManager.seedindex = 0;
+        beforeBuild?.Invoke();
+        for (int i = 0; i < 2000 && !Floor.DungeonBuildComplete; i++) Engine.Step(1);
+        Assert.True(Floor.DungeonBuildComplete);
+        if (waitForFadeIn) Engine.Step(400);
+        return Floor;
+    }
+
+    static List<(Vector3, Vector3)> Layout(LocalDungeonData floor) => floor._Rooms.Select(r => (r.Center, r.Size)).ToList();
+
+    void Place(Vector3 at) => Player.transform.position = new Vector3(at.x, Player.transform.position.y, at.z);
+
+    [Fact]
+    public void TheHubPortalLeadsToAFloorFromItsSeed()
+    {
+        Player.transform.position = Object.FindObjectOfType<DistortPortal>().transform.position;
+        Engine.Step(2);
+        Press("Interact");
+        for (int i = 0; i < 200 && SceneManager.GetActiveScene().buildIndex != DungeonScene.BuildIndex; i++) Engine.Step(1);
+        Assert.Equal("_Dungeon", SceneManager.GetActiveScene().name);
+        SeedManager.seed = Seed;
+        SeedManager.seedindex = 0;
+        for (int i = 0; i < 400 && !Floor.DungeonBuildComplete; i++) Engine.Step(1);
+        Assert.True(Floor.DungeonBuildComplete);
+        Engine.Step(400);
+        List<(Vector3, Vector3)> first = Layout(Floor);
+        Assert.Same(Floor.StartingRoom, Floor.CurrentRoom);
+        Assert.True(Floor.StartingRoom._Cell.Bounds.Contains_Float(Player.transform.position.x / 4f, Player.transform.position.z / 4f));
+        Assert.NotEmpty(Floor._Doors);
+
+        Assert.Equal(first, Layout(Enter(Seed)));
+        Assert.NotEqual(first, Layout(Enter(Seed + 1)));
+    }
+
+    [Fact]
+    public void AFloorWithAnUnreachableRoomOrTooFewRoomsIsRebuilt()
+    {
+        List<(Vector3, Vector3)> seeded = Layout(Enter(Seed));
+        Vector3 boss = Floor.EndingRoom.Center;
+
+        // a block round the boss room's centre: no path reaches it
+        Enter(Seed, () =>
+        {
+            GameObject rockfall = SceneWiring.Create("Rockfall", typeof(BoxCollider));
+            rockfall.GetComponent<BoxCollider>().size = new Vector3(20, 4, 20);
+            rockfall.transform.position = boss;
+            rockfall.SetActive(true);
+        });
+        Assert.NotEqual(seeded, Layout(Floor));
+
+        Vector2 limits = Track.RoomLimits[0];
+        Track.RoomLimits[0] = new Vector2(seeded.Count + 1, 99);
+        try
+        {
+            Assert.True(Enter(Seed)._Rooms.Count > seeded.Count);
+        }
+        finally { Track.RoomLimits[0] = limits; }
+    }
+
+    [Fact]
+    public void RoomsAreTypedByPlaceSizeAndConnections()
+    {
+        LocalDungeonData floor = Enter(Seed);
+        Assert.Equal(RoomTypes.Starting, floor._Rooms[0]._Type);
+        Assert.Equal(RoomTypes.Boss, floor._Rooms.Last()._Type);
+        Assert.Single(floor._Rooms, r => r._Type == RoomTypes.Shop);
+        Assert.DoesNotContain(floor._Rooms, r => r._Type == RoomTypes.None);
+        Assert.All(floor._Rooms, r => Assert.Equal(r._Type != RoomTypes.Enemy && r._Type != RoomTypes.Abberant, r.isCleared));
+        // the treasure room goes to a small dead end, else to a small room between two others, else to any
+        for (int seed = 1; seed <= 8; seed++)
+        {
+            List<Room> rooms = Enter(seed)._Rooms.Where(r => r._Type != RoomTypes.Starting && r._Type != RoomTypes.Boss && r._Type != RoomTypes.Shop).ToList();
+            bool Small(Room r, int links) => r._Cell.FixedRoomConnections.Count == links && r.Size.x < 25;
+            if (rooms.Any(r => Small(r, 1)))
+                Assert.Contains(rooms, r => r._Type == RoomTypes.Treasure && Small(r, 1));
+            else if (rooms.Any(r => Small(r, 2)))
+                Assert.Contains(rooms, r => r._Type == RoomTypes.Treasure && Small(r, 2));
+            Assert.Contains(rooms, r => r._Type == RoomTypes.Treasure);
+        }
+
+        // with treasure for every room left, the bigger and busier rooms get it too
+        floor = Enter(Seed);
+        int count = floor._Rooms.Count;
+        List<int> treasure = Track.TreasureNums, shrines = Track.ShrineNums;
+        Track.TreasureNums = new List<int> { count - 3 };
+        Track.ShrineNums = new List<int> { 0 };
+        try
+        {
+            Assert.All(Enter(Seed)._Rooms.Skip(1).Take(count - 2), r => Assert.Contains(r._Type, new[] { RoomTypes.Treasure, RoomTypes.Shop }));
+        }
+        finally { Track.TreasureNums = treasure; Track.ShrineNums = shrines; }
+    }
+
+    [Fact]
+    public void EnteringAnEnemyRoomLocksItsDoorsAndSpawnsItsEnemiesUntilCleared()
+    {
+        LocalDungeonData floor = Enter(Seed, waitForFadeIn: true);
+        Room room = floor._Rooms.First(r => r._Type == RoomTypes.Enemy);
+        Assert.All(floor._Doors, d => Assert.False(d.GetComponent<BoxCollider>().enabled));
+
+        Place(room.Center + new Vector3(room.Size.x / 2 - 2, 0, 0));
+        floor.PlayerMoveRoom(0);
+        Engine.Step(2);
+        Assert.Same(room, floor.CurrentRoom);
+        Assert.All(floor._Doors, d => Assert.True(d.GetComponent<BoxCollider>().enabled));
+        Assert.Equal(room._Enemies.Count, EnemySpawnManager.AvailableEnemies.Count);
+        Assert.NotEmpty(EnemySpawnManager.AvailableEnemies);
+
+        // the players fight them off (split slimes' halves too)
+        Assert.False(room.isCleared);
+        for (int round = 0; round < 10 && !room.isCleared; round++)
+        {
+            foreach (EnemyData enemy in Object.FindObjectsOfType<EnemyData>().Where(e => e.isAlive))
+                enemy.DoDamage(1000, 0, "Ranged");
+            Engine.Step(20);
+        }
+        Assert.True(room.isCleared);
+        Assert.All(floor._Doors, d => Assert.False(d.GetComponent<BoxCollider>().enabled));
+    }
+
+    [Fact]
+    public void BuyingTheMapRevealsEveryRoomAndTheSpecialOnes()
+    {
+        LocalDungeonData floor = Enter(Seed, waitForFadeIn: true);
+        Assert.Contains(floor._Rooms, r => !r._MapWall.activeSelf);
+        var stall = SceneWiring.Create("MapStall", typeof(MapShop));
+        stall.transform.position = floor._Rooms.First(r => r._Type == RoomTypes.Shop).Center;
+        stall.SetActive(true);
+        int before = Object.FindObjectsOfType<SpriteRenderer>().Length;
+
+        stall.GetComponent<MapShop>().SelectObject();
+
+        Assert.All(floor._Rooms, r => Assert.True(r._MapWall.activeSelf));
+        Assert.All(floor._HallwayGroups, h => Assert.True(h._MapWall.activeSelf));
+        int special = floor._Rooms.Count(r => r._Type != RoomTypes.Enemy && r._Type != RoomTypes.Starting);
+        Assert.True(Object.FindObjectsOfType<SpriteRenderer>().Length - before >= special);
+    }
+
+    [Fact]
+    public void TheBossPortalTakesThePlayersToTheLair()
+    {
+        LocalDungeonData floor = Enter(Seed, waitForFadeIn: true);
+        DistortPortal portal = Object.FindObjectsOfType<DistortPortal>().Single(p => !p.loadNextLevel);
+        Assert.Equal(floor.EndingRoom.Center.x, portal.transform.position.x, 3);
+
+        Place(portal.transform.position);
+        Engine.Step(2);
+        Press("Interact");
+        Engine.Step(80);
+
+        Vector3 lair = BossSpawnManager.instance.GetDebugBossLairTeleport().position;
+        Assert.Equal(lair.x, Player.transform.position.x, 1);
+        Assert.Equal(lair.z, Player.transform.position.z, 1);
+        Assert.Contains(BossLair.instance.curBoss, new[] { BossLair.BossType.Worm, BossLair.BossType.Dragon });
+    }
+
+    [Fact]
+    public void TrapsHurtThePlayersInTheirRoom()
+    {
+        LocalDungeonData floor = Enter(Seed, waitForFadeIn: true);
+        Room room = floor._Rooms.First(r => r._Type == RoomTypes.Enemy);
+        PlayerManager manager = PlayersManagementSystem.instance.GetPlayerManager(0);
+        int life = manager.Health + manager.Shield;
+
+        Place(room.Center);
+        Engine.Step(60);
+
+        Assert.True(manager.Health + manager.Shield < life);
+    }
+
+    [Fact]
+    public void TeleportersAndTheRecallPortalMoveThePlayer()
+    {
+        LocalDungeonData floor = Enter(Seed, waitForFadeIn: true);
+        Vector3 start = Player.transform.position;
+        Press("Recall");
+        Engine.Step(30);
+        Place(floor._Rooms[1].Center);
+        Engine.Step(2);
+        Press("Recall");
+        Engine.Step(30);
+        Assert.Equal(start.x, Player.transform.position.x, 2);
+        Assert.Equal(start.z, Player.transform.position.z, 2);
+
+        GameObject teleporter = SceneWiring.Create("Teleporter", typeof(BoxCollider), typeof(DungeonTeleporter));
+        teleporter.GetComponent<BoxCollider>().isTrigger = true;
+        teleporter.GetComponent<BoxCollider>().size = new Vector3(3, 3, 3);
+        teleporter.GetComponent<BoxCollider>().center = new Vector3(0, 1.5f, 0);
+        teleporter.transform.position = floor.EndingRoom.Center + new Vector3(4, 0, 4);
+        teleporter.SetActive(true);
+        Place(teleporter.transform.position);
+        Engine.Step(2);
+        Press("Interact");
+        Vector3 lair = BossSpawnManager.instance.GetDebugBossLairTeleport().position;
+        Assert.Equal(lair.x, Player.transform.position.x, 1);
+        Assert.Equal(lair.z, Player.transform.position.z, 1);
+    }
+}

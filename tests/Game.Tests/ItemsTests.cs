@@ -1,0 +1,515 @@
+using System.Linq;
+using ArmorColors;
+using Loot;
+using PlayerData;
+using PlayerItems;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Items, loot, shops and shrines as the hub and the floor hold them.</summary>
+public class ItemsTests : HubTest
+{
+    PlayerManager Manager => PlayersManagementSystem.instance.GetPlayerManager(0);
+    GameData Data => PlayerItemManager.GameData;
+
+    /// <summary>An object of the scene beside the player: its components, the references the scene would hold, a trigger the player stands in.</summary>
+    T Place<T>(System.Action<T> setup = null) where T : Component
+    {
+        GameObject go = SceneWiring.Create(typeof(T).Name, typeof(BoxCollider), typeof(T));
+        go.transform.position = Player.transform.position;
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        go.GetComponent<BoxCollider>().size = new Vector3(3, 3, 3);
+        T c = go.GetComponent<T>();
+        setup?.Invoke(c);
+        go.SetActive(true);
+        Engine.Step(2);
+        return c;
+    }
+
+    void Push(int action)
+    {
+        pad.SetActionState(action, true, 1f);
+        Engine.Step(1);
+        pad.SetActionState(action, false, 0f);
+        Engine.Step(2);
+    }
+
+    // Interact, then Submit through the lines and the yes/no choice, as a pad would.
+    void TalkAndAccept()
+    {
+        Push(18);
+        for (int i = 0; i < 20 && (UI.UI_Manager.instance.currentState != UI.UI_Manager.UIState.None || UI.UI_Manager.instance.DialogueUp); i++) Push(14);
+    }
+
+    static DialogueManager.ConversationLineData[] Lines(int n = 1) =>
+        Enumerable.Range(0, n).Select(i => new DialogueManager.ConversationLineData { Name = "NPC", Dialogue = "Line " + i }).ToArray();
+
+    [Fact]
+    public void HubEquipsTheStartingWeaponTheBasicSetAndNoTrinket()
+    {
+        WeaponCreationManager.Weapon weapon = Data.CurWeapon[0];
+
+        Assert.Equal("Straight Sword", weapon.Skin);
+        Assert.Equal(weapon.Core.Damage + weapon.Bonus.Damage, Manager._WeaponStats.Damage);
+        Assert.Equal("Basic", PlayerItemManager.EquippedArmorSet[0].LegsPiece.Keycode);
+        Assert.True(Manager.hasBasicEffect);
+        Assert.Equal("TRINKET_NONE", PlayerItemManager.EquippedTrinket[0].Bonus);
+    }
+
+    [Fact]
+    public void AGeneratedWeaponTakesItsSkinsWeightProficiencyAndDps()
+    {
+        WeaponCreationManager.instance.DungeonSetupData(); // as a floor does when it is built
+        WeaponCreationManager.Weapon w = WeaponCreationManager.instance.CreateWeapon();
+
+        // Only unlocked skins that are not a starting weapon drop: Falchion (light C, light, practical) or Hand Axe (medium D, heavy, brutal)
+        if (w.Skin == "Falchion")
+        {
+            Assert.Equal((12f, 1.4f, 5f), (w.Core.Damage, w.Base.AttackSpeed, w.Bonus.Crit));
+            Assert.Equal(1.4f * 3.76f * (12 * 0.95f + 24 * 0.05f), WeaponCreationManager.GetWeaponDPS(w, 0), 3);
+        }
+        else
+        {
+            Assert.Equal("Hand Axe", w.Skin);
+            Assert.Equal((14f, 2f, 0.8f, 10f), (w.Core.Damage, w.Bonus.Damage, w.Base.AttackSpeed, w.Bonus.Crit));
+            Assert.Equal(0.8f * 2.5f * (16 * 0.9f + 32 * 0.1f), WeaponCreationManager.GetWeaponDPS(w, 0), 3);
+        }
+    }
+
+    [Fact]
+    public void TheSetBonusNeedsFiveBodyPiecesOfOneSet()
+    {
+        float plain = WeaponCreationManager.GetWeaponDPS(Data.CurWeapon[0], 0);
+        foreach (PlayerArmorType t in new[] { PlayerArmorType.Head, PlayerArmorType.Chest, PlayerArmorType.Arms, PlayerArmorType.Legs, PlayerArmorType.Shoulders })
+            PlayerItemManager.EquipArmorPiece("Buccaneer", t, 0);
+
+        Assert.True(Manager.hasBuccaneerEffect);
+        Assert.False(Manager.hasBasicEffect);
+        Assert.Equal(plain * 1.15f, WeaponCreationManager.GetWeaponDPS(Data.CurWeapon[0], 0), 3);
+
+        PlayerItemManager.EquipArmorPiece("Basic", PlayerArmorType.Head, 0);
+        Assert.False(Manager.hasBuccaneerEffect);
+        Assert.False(Manager.hasBasicEffect);
+    }
+
+    [Fact]
+    public void EquippingADyeATrinketAndAWeaponAppliesAndRemovesTheirEffects()
+    {
+        PlayerItemManager.EquipArmorPiece("Basic", PlayerArmorType.Chest, ColorsToSet.Red, ColorsToSet.Blue, ColorsToSet.Gold, 0);
+        Assert.Equal(new[] { ColorsToSet.Red, ColorsToSet.Blue, ColorsToSet.Gold }, PlayerItemManager.EquippedArmorSet[0].ChestPiece.Colors[0]._Colors);
+        Assert.Equal(new Color(0xB2 / 255f, 0x22 / 255f, 0x22 / 255f), PlayerItemManager.GetDyeFromEnum(ColorsToSet.Red).Color);
+
+        PlayerItemManager.EquipTrinket("Bubble Shield", 0);
+        Assert.True(Manager.hasShieldPassive);
+        PlayerItemManager.EquipTrinket("No Trinket", 0);
+        Assert.False(Manager.hasShieldPassive);
+
+        WeaponCreationManager.Weapon burning = WeaponCreationManager.instance.GetStartingWeapon("Worn Cleaver", WeaponCreationManager.WeaponType.Medium);
+        burning.Passives.Add(Data.MASTER_PASSIVE_BONUSES_LIST.Find(p => p.Passive == "BURN"));
+        PlayerItemManager.EquipWeapon(burning, 0);
+        Assert.True(Manager.hasBurnPassive);
+        Assert.Equal(14f, Manager._WeaponStats.Damage);
+
+        PlayerItemManager.EquipWeapon(WeaponCreationManager.instance.GetStartingWeapon("Straight Sword", WeaponCreationManager.WeaponType.Light), 0);
+        Assert.False(Manager.hasBurnPassive);
+        Assert.Equal(10f, Manager._WeaponStats.Damage);
+    }
+
+    [Fact]
+    public void LootBoxesUnlockTheirKindOfItem()
+    {
+        Assert.Equal(LootBoxLoot.LootType.Dye, LootManager.GetLootBoxLoot(LootBoxTypes.Common)[0].Type);
+        Assert.Equal(LootBoxLoot.LootType.Rune, LootManager.GetLootBoxLoot(LootBoxTypes.Uncommon)[0].Type);
+        Assert.Equal(LootBoxLoot.LootType.Armor, LootManager.GetLootBoxLoot(LootBoxTypes.Rare)[0].Type);
+        LootBoxLoot weapon = LootManager.GetLootBoxLoot(LootBoxTypes.Epic).Single();
+
+        // The epic box picks among the classes still locked: Spatha (C) and War Hammer (D)
+        PlayerItem unlocked = Data.MASTER_WEAPONS_LIST.Find(i => i.Keycode == weapon.Keycode);
+        Assert.Contains(weapon.Keycode, new[] { "Spatha", "War Hammer" });
+        Assert.Equal(weapon.Class, unlocked.Class);
+        Assert.True(unlocked.IsUnlocked);
+        Assert.True(Data.MASTER_ARMORDYE_LIST.Exists(d => d.IsUnlocked));
+        Assert.True(Data.MASTER_PASSIVE_BONUSES_LIST.Exists(d => d.IsUnlocked));
+    }
+
+    [Fact]
+    public void TheHealthShopSellsForCoresAndRefusesWithoutThem()
+    {
+        HealthShop shop = Place<HealthShop>(s => { s.Cost = 5; s.conversation = Lines(); s.outOfStockConvo = Lines(); });
+        Manager.LoseHealth_Shrine(2);
+        int health = Manager.Health;
+
+        TalkAndAccept();
+        Assert.Equal(health, Manager.Health);
+
+        Manager.CurrencyPickup(7);
+        TalkAndAccept();
+        Assert.Equal(2, Manager.Currency);
+        Assert.True(Manager.Health > health);
+    }
+
+    [Fact]
+    public void AJarBreaksIntoAPickupThatHeals()
+    {
+        Manager.LoseHealth_Shrine(2);
+        int health = Manager.Health, shield = Manager.Shield;
+        GameObject broken = new GameObject("Shards");
+        broken.SetActive(false);
+        PlayerDataManager.instance.Analytics.DungeonStart(); // as the floor does when it is built
+        JarHealth jar = Place<JarHealth>(j => { j.breakTargert = broken; j.spawnLoot = true; });
+
+        jar.Smash(true);
+        Engine.Step(30);
+        // the player walks to what fell out
+        foreach (PickupObj pickup in Object.FindObjectsOfType<PickupObj>())
+        {
+            pickup.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            pickup.transform.position = Player.transform.position + Vector3.up;
+        }
+        Engine.Step(5);
+
+        Assert.True(Manager.Health > health || Manager.Shield > shield);
+        Assert.True(broken.activeSelf);
+    }
+
+    [Fact]
+    public void TheKickstarterRoomStaysShutWithoutTheFlagAndUnlocksTheBackerPieces()
+    {
+        KickstarterRoomTeleporter door = Place<KickstarterRoomTeleporter>(d => d.isSteamVersion = true);
+        Assert.False(door.isDlcOwned);
+        Assert.False(door.teleporterModel.activeSelf);
+
+        Data.KickstarterRoomTeleporterIsActivated = true;
+        Assert.True(Place<KickstarterRoomTeleporter>().teleporterModel.activeSelf);
+
+        Place<KickstarterArmorUnlocker>(u => u.Data = Data);
+        Assert.All(Data.MASTER_ARMORPIECES_LIST.GetRange(66, 4), p => Assert.True(p.IsUnlocked));
+        Assert.Equal(new[] { "Defender", "Defender", "Backer", "Empty_Cape" }, Data.MASTER_ARMORPIECES_LIST.GetRange(66, 4).Select(p => p.Keycode));
+    }
+
+    Shrines.ShrineBase Shrine(Shrines.ShrineType type)
+    {
+        Player.transform.position = Vector3.zero;
+        // the statue ShrineObj puts on the floor
+        GameObject statue = Object.Instantiate(Resources.Load<GameObject>("Shrines/DungeonShrine" + type + "Statue"), Player.transform.position, Quaternion.identity);
+        Engine.Step(2);
+        return statue.GetComponent<Shrines.ShrineBase>();
+    }
+
+    [Fact]
+    public void PrayingAtEachRuneShrineGrantsARune()
+    {
+        foreach (Shrines.ShrineType type in new[] { Shrines.ShrineType.Regular, Shrines.ShrineType.Chance, Shrines.ShrineType.Trade, Shrines.ShrineType.Gambler })
+        {
+            Shrines.ShrineBase shrine = Shrine(type);
+            int effects = Shrines.ShrineManager.ShrineEffects[0].Count;
+
+            TalkAndAccept();
+
+            Assert.Equal(0, shrine.Uses);
+            Assert.Equal(UI.UI_Manager.UIState.None, UI.UI_Manager.instance.currentState);
+            // the gambler's dice may give health, shields or a chest instead of a rune
+            if (type != Shrines.ShrineType.Gambler)
+                Assert.True(Shrines.ShrineManager.ShrineEffects[0].Count > effects, type.ToString());
+            Object.DestroyImmediate(shrine.gameObject);
+        }
+    }
+
+    [Fact]
+    public void TheSacrificeShrinesCostMoreEachTimeAndRefuseWhatWouldKill()
+    {
+        Shrines.ShrineBase shrine = Shrine(Shrines.ShrineType.SacrificeH);
+        var paid = new System.Collections.Generic.List<int>();
+        for (int i = 0; i < 3; i++)
+        {
+            int health = Manager.Health, runes = Shrines.ShrineManager.ShrineEffects[0].Count;
+            TalkAndAccept();
+            bool healthRune = Shrines.ShrineManager.ShrineEffects[0].Count > runes && Shrines.ShrineManager.ShrineEffects[0].Last().r.Type == PlayerManager.BaseStatType.HealthMax;
+            paid.Add(health - Manager.Health + (healthRune ? 1 : 0));
+        }
+
+        Assert.Equal(1, paid[0]);
+        Assert.Equal(2, paid[1]);
+        Assert.Equal(0, paid[2]); // the third costs 3: the player left with no more than that is refused
+        Assert.Equal(1, shrine.Uses);
+
+        // the armour shrine takes shields the same way: 1, 2, then 3
+        Object.DestroyImmediate(shrine.gameObject);
+        while (Manager.Shield < 6) Manager.ShieldPickup();
+        shrine = Shrine(Shrines.ShrineType.SacrificeA);
+        paid.Clear();
+        for (int i = 0; i < 3; i++)
+        {
+            int shields = Manager.Shield;
+            TalkAndAccept();
+            paid.Add(shields - Manager.Shield);
+        }
+        Assert.Equal(new[] { 1, 2, 3 }, paid);
+        Assert.Equal(0, shrine.Uses);
+    }
+
+    [Fact]
+    public void TheBossCoreShopSellsLootBoxesForUltraCores()
+    {
+        var shop = Place<DungeonNPC.BossCoreShop>(s =>
+        {
+            s.lootType = DungeonNPC.BossCoreShop.LootType.Dye;
+            s.conversation = Lines(); s.responseConvo = Lines(); s.returnConvo = Lines(); s.initialConvo = Lines();
+        });
+        TalkAndAccept();
+        Assert.Equal(0, Data.CommonLootBoxes);
+
+        Data.BossCurrency = 5;
+        TalkAndAccept();
+        Assert.Equal(3, Data.BossCurrency);
+        Assert.Equal(1, PlayerDataManager.instance.Data.CommonLootBoxes);
+    }
+
+    [Fact]
+    public void AChestDropsPickupsAndALootBoxOfAKindWithItemsLeft()
+    {
+        PlayerDataManager.instance.Analytics.DungeonStart();
+        // Every dye, rune and armour piece left is already owed by a box held: only the two locked weapons remain
+        Data.CommonLootBoxes = 5; Data.UncommonLootBoxes = 5; Data.RareLootBoxes = 70;
+        LootManager.SpawnItemBox(Player.transform.position);
+        ItemBox chest = Object.FindObjectOfType<ItemBox>();
+        chest.GetComponent<Rigidbody>().isKinematic = true; // landed on the room's floor
+        chest.transform.position = Player.transform.position;
+        Engine.Step(2);
+
+        Push(18);
+        Engine.Step(30);
+
+        Assert.True(chest.opened);
+        Assert.Equal(1, Data.EpicLootBoxes);
+        Assert.Equal(1, Data.LootBoxEndGameGroups[3].Amount);
+        Assert.Contains(Object.FindObjectsOfType<LootPickupObj>(), l => l.name.Contains("Epic"));
+        Assert.NotEmpty(Object.FindObjectsOfType<PickupObj>());
+
+        // with the weapons owed too, a chest gives no box
+        Data.EpicLootBoxes = 2;
+        LootManager.SpawnPickupTreasure(chest.transform, false, PlayerDataManager._CurrentDifficulty);
+        Assert.Equal((5, 5, 70, 2), (Data.CommonLootBoxes, Data.UncommonLootBoxes, Data.RareLootBoxes, Data.EpicLootBoxes));
+    }
+
+    [Fact]
+    public void TheWeaponInAChestAndATrinketStandSwapIntoThePlayersHands()
+    {
+        PlayerDataManager.instance.Analytics.DungeonStart();
+        WeaponCreationManager.instance.DungeonSetupData();
+        LootManager.SpawnItemBox(Player.transform.position);
+        ItemBox chest = Object.FindObjectOfType<ItemBox>();
+        chest.GetComponent<Rigidbody>().isKinematic = true;
+        chest.transform.position = Player.transform.position;
+        Engine.Step(2);
+        Push(18);
+        Engine.Step(30);
+
+        Push(18);   // reach for the weapon
+        Push(14);   // take it
+        WeaponCreationManager.Weapon taken = Data.CurWeapon[0];
+        Assert.Contains(taken.Skin, new[] { "Falchion", "Hand Axe" });
+        Assert.Equal(taken.Core.Damage + taken.Bonus.Damage, Manager._WeaponStats.Damage);
+        Assert.Equal("Straight Sword", chest.Weapon.GetComponent<WeaponSwapObj>().Weapon.Skin);
+
+        Object.DestroyImmediate(chest.gameObject);
+        TrinketSwapObj stand = Object.Instantiate(Resources.Load<GameObject>("Items/TrinketSwap"), Player.transform.position, Quaternion.identity).GetComponent<TrinketSwapObj>();
+        TrinketBonus offered = stand.Trinket;
+        Engine.Step(60);
+        Push(18);
+        Push(14);
+        Assert.Same(offered, PlayerItemManager.EquippedTrinket[0]);
+        Assert.Equal("TRINKET_NONE", stand.Trinket.Bonus);
+    }
+
+    [Fact]
+    public void TheShieldAndTonicShopsTakeTheirPriceAndGiveTheirGoods()
+    {
+        Manager.CurrencyPickup(20);
+        ShieldShop shields = Place<ShieldShop>(s => { s.Cost = 4; s.conversation = Lines(); s.outOfStockConvo = Lines(); });
+        int shield = Manager.Shield;
+        TalkAndAccept();
+        Assert.Equal(16, Manager.Currency);
+        Assert.True(Manager.Shield > shield);
+        Object.DestroyImmediate(shields.gameObject);
+
+        int runes = Shrines.ShrineManager.ShrineEffects[0].Count, tonics = PlayerDataManager.TonicsThisRun;
+        Place<TonicShop>(s => { s.Cost = 6; s.conversation = Lines(); s.outOfStockConvo = Lines(); });
+        TalkAndAccept();
+        Assert.Equal(10, Manager.Currency);
+        Assert.Equal(runes + 1, Shrines.ShrineManager.ShrineEffects[0].Count);
+        Assert.Equal(tonics + 1, PlayerDataManager.TonicsThisRun);
+    }
+
+    [Fact]
+    public void TheWanderingNpcTakesOneOfItsThreeOffersAndPaysOut()
+    {
+        var go = new GameObject("WanderingNPC");
+        go.SetActive(false);
+        go.transform.position = Player.transform.position;
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        go.GetComponent<BoxCollider>().size = new Vector3(3, 3, 3);
+        var adventurer = new GameObject("Adventurer", typeof(Animator));
+        adventurer.transform.SetParent(go.transform, false);
+        new GameObject("Armor", typeof(MeshRenderer), typeof(ArmorColorSetPiece)).transform.SetParent(adventurer.transform, false);
+        var npcs = new DungeonNPC.DungeonNPCBase[] { go.AddComponent<DungeonNPC.SacrificeArmorNPC>(), go.AddComponent<DungeonNPC.SacrificeHealthNPC>(), go.AddComponent<DungeonNPC.SpendCoresNPC>() };
+        foreach (var npc in npcs)
+        {
+            npc.enabled = false;
+            npc.conversation = Lines(); npc.responseConvo = Lines(5); npc.returnConvo = Lines(); npc.initialConvo = Lines();
+            npc.animator = adventurer.GetComponent<Animator>();
+            SceneWiring.Fill(npc, 2);
+        }
+        var manager = go.AddComponent<DungeonNPCmanager>();
+        manager.ArmorNPC = (DungeonNPC.SacrificeArmorNPC)npcs[0];
+        manager.HealthNPC = (DungeonNPC.SacrificeHealthNPC)npcs[1];
+        manager.CoresNPC = (DungeonNPC.SpendCoresNPC)npcs[2];
+        manager.Adventurers = new[] { adventurer };
+        go.SetActive(true);
+        Engine.Step(2);
+
+        Manager.CurrencyPickup(20);
+        Manager.ShieldPickup();
+        int currency = Manager.Currency, health = Manager.Health, shield = Manager.Shield;
+        Assert.Single(npcs, n => n.enabled);
+        TalkAndAccept();
+
+        if (npcs[0].enabled) Assert.Equal(shield - 1, Manager.Shield);
+        else if (npcs[1].enabled) Assert.True(Manager.Health < health || Shrines.ShrineManager.ShrineEffects[0].Count > 0 || Manager.Currency > currency);
+        else Assert.True(Manager.Currency <= currency - 6);
+        Assert.Equal(0, npcs.Single(n => n.enabled).Uses);
+    }
+
+    [Fact]
+    public void AJournalPageIsCollectedForABuffOrACurse()
+    {
+        JournalPageObject page = Place<JournalPageObject>(j =>
+        {
+            j.conversation = Lines(); j.responseConvo = Lines(3); j.returnConvo = Lines(); j.Prompts = Lines(4).Select(l => { l.Dialogue = "Prompt " + l.Dialogue; return l; }).ToArray();
+            j.Altars = Enumerable.Range(0, 4).Select(i =>
+            {
+                var altar = new GameObject("Altar" + i, typeof(ParticleSystem));
+                new GameObject("Page", typeof(SkinnedMeshRenderer)).transform.SetParent(altar.transform);
+                altar.transform.SetParent(j.transform);
+                return altar;
+            }).ToArray();
+        });
+        Assert.True(page.Altars[0].activeSelf); // no pages yet: the first altar
+        Assert.Equal("Prompt Line 0", page.conversation[0].Dialogue);
+
+        int runes = Shrines.ShrineManager.ShrineEffects[0].Count;
+        TalkAndAccept();
+
+        Assert.Equal(1, Data.JournalPages);
+        Assert.Equal(0, page.Uses);
+        Assert.False(page.Page.activeSelf);
+        Assert.Equal(runes + 1, Shrines.ShrineManager.ShrineEffects[0].Count); // with no pages read yet, the roll all but always blesses
+    }
+
+    [Fact]
+    public void TheBossBestiaryShowsOnlyTheBossesMetWithTheirZone()
+    {
+        Data.BossesEncountered.Add("WormBoss");
+        var forest = new GameObject(DungeonSectionType.Forest);
+        var coast = new GameObject(DungeonSectionType.Coast);
+        var worm = new GameObject("WormBoss"); worm.transform.SetParent(coast.transform);
+        var spawner = new GameObject("SpawnerBoss"); spawner.transform.SetParent(forest.transform);
+        var book = Place<Selector.BossBeastiary>(b =>
+        {
+            b.BossPrefabs = new[] { spawner, worm };
+            b.DescriptionTexts = new[] { "It spawns.", "It burrows." };
+        });
+        Assert.False(spawner.activeSelf);
+
+        Push(18);
+
+        Assert.Equal(new[] { worm }, book.objects);
+        Assert.Equal("WormBoss", book.BossName.text);
+        Assert.Equal("Forgotten Coast", book.BossZone.text);
+        Assert.Equal("It burrows.", book.Description.text);
+    }
+}
+
+/// <summary>What needs a floor of the dungeon scene: the map shop and the challenge shrine, which lock and reveal its rooms.</summary>
+public class FloorItemsTests : HubTest
+{
+    static void Talk(Rewired.Player pad)
+    {
+        pad.SetActionState(18, true, 1f); Engine.Step(1); pad.SetActionState(18, false, 0f); Engine.Step(2);
+        for (int i = 0; i < 20 && (UI.UI_Manager.instance.currentState != UI.UI_Manager.UIState.None || UI.UI_Manager.instance.DialogueUp); i++)
+        {
+            pad.SetActionState(14, true, 1f); Engine.Step(1); pad.SetActionState(14, false, 0f); Engine.Step(2);
+        }
+    }
+
+    // Into a floor as the hub's portal leads, at a fixed seed
+    DungeonData.LocalDungeonData EnterFloor()
+    {
+        PlayerDataManager._CurrentTrack = PlayerDataManager.TrackTypes.Forest;
+        PlayerDataManager._CurrentDifficulty = PlayerDataManager.DifficultyTypes.Easy;
+        PlayerDataManager.FromHub = true;
+        DungeonScene.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(DungeonScene.BuildIndex);
+        Engine.Step(1);
+        DungeonData.SeedManager.seed = 1234;
+        DungeonData.SeedManager.seedindex = 0;
+        for (int i = 0; i < 2000 && !DungeonData.LocalDungeonData.instance.DungeonBuildComplete; i++) Engine.Step(1);
+        Engine.Step(400);
+        return DungeonData.LocalDungeonData.instance;
+    }
+
+    [Fact]
+    public void TheMapShopRevealsEveryRoomForItsPrice()
+    {
+        DungeonData.LocalDungeonData floor = EnterFloor();
+        PlayerManager manager = PlayersManagementSystem.instance.GetPlayerManager(0);
+        manager.CurrencyPickup(15 - manager.Currency);
+        GameObject stall = SceneWiring.Create("MapShop", typeof(BoxCollider), typeof(MapShop));
+        stall.GetComponent<BoxCollider>().isTrigger = true;
+        stall.GetComponent<BoxCollider>().size = new Vector3(3, 3, 3);
+        stall.transform.position = Player.transform.position;
+        stall.GetComponent<MapShop>().Cost = 10;
+        stall.GetComponent<MapShop>().conversation = new[] { new DialogueManager.ConversationLineData() };
+        stall.SetActive(true);
+        Engine.Step(2);
+        Assert.Contains(floor._Rooms, r => !r._MapWall.activeSelf);
+
+        Talk(pad);
+
+        Assert.Equal(5, manager.Currency);
+        Assert.All(floor._Rooms, r => Assert.True(r._MapWall.activeSelf));
+    }
+
+    [Fact]
+    public void TheChallengeShrineRunsThreeWavesThenGivesAChestIfUnhurt()
+    {
+        EnterFloor();
+        PlayerManager.ChallengeDamagetaken = false;
+        GameObject statue = Object.Instantiate(Resources.Load<GameObject>("Shrines/DungeonShrineChallengeStatue"), Player.transform.position, Quaternion.identity);
+        var shrine = statue.GetComponent<Shrines.ChallengeShrine>();
+        Engine.Step(2);
+        int runes = Shrines.ShrineManager.ShrineEffects[0].Count;
+
+        Talk(pad);
+
+        Assert.Equal(runes + 2, Shrines.ShrineManager.ShrineEffects[0].Count);
+        Assert.True(shrine.isActive);
+        Assert.True(PlayerManager.ChallengeShrineActivated);
+        int waves = 0;
+        for (int frame = 0; frame < 600 && shrine.isActive; frame++)
+        {
+            var alive = EnemySpawnManager.AvailableEnemies.Where(e => e != null && e.activeInHierarchy).ToList();
+            if (alive.Count > 0)
+            {
+                waves++;
+                alive.ForEach(e => e.SetActive(false)); // the wave is cut down
+            }
+            Engine.Step(1);
+        }
+
+        Assert.Equal(3, waves);
+        Assert.False(PlayerManager.ChallengeShrineActivated);
+        Assert.True(DungeonData.LocalDungeonData.instance.CurrentRoom.isCleared);
+        Assert.NotNull(Object.FindObjectOfType<Loot.ItemBox>());
+    }
+}
