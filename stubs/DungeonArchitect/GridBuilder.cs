@@ -67,7 +67,7 @@ namespace DungeonArchitect.Builders.Grid
 
     public class GridDungeonBuilder : DungeonBuilder
     {
-        const int MinCellSize = 2, MaxCellSize = 8, RoomAreaCutoff = 30, MinRooms = 3, LoopNeighbours = 3;
+        const int MinCellSize = 2, MaxCellSize = 8, RoomAreaCutoff = 30, MinRooms = 3, CellsPerRoom = 10, LoopNeighbours = 3;
         const double LoopProbability = 0.15;
 
         public override void BuildDungeon(DungeonConfig config, DungeonModel model)
@@ -97,9 +97,9 @@ namespace DungeonArchitect.Builders.Grid
                 rects.Add(rect);
             }
 
-            // 2. Rooms: the cells of large area (at least MinRooms, taking the largest).
+            // 2. Rooms: the cells of large area (at least one room in CellsPerRoom cells, and MinRooms, taking the largest).
             var types = rects.Select(c => c.Width * c.Length >= RoomAreaCutoff ? CellType.Room : CellType.Unknown).ToList();
-            foreach (int i in Enumerable.Range(0, rects.Count).OrderByDescending(i => rects[i].Width * rects[i].Length).Take(MinRooms))
+            foreach (int i in Enumerable.Range(0, rects.Count).OrderByDescending(i => rects[i].Width * rects[i].Length).Take(Math.Max(MinRooms, n / CellsPerRoom)))
                 types[i] = CellType.Room;
             List<int> rooms = Enumerable.Range(0, rects.Count).Where(i => types[i] == CellType.Room).ToList();
 

@@ -61,7 +61,8 @@ public class BossesTests : HubTest, System.IDisposable
     {
         Engine.Step(60);
         Assert.NotNull(lair.trinketSwap);
-        Assert.Contains(Object.FindObjectsOfType<CurrencyDrop>(), c => c.gameObject.activeInHierarchy);
+        int coins = 1 + (int)System.Math.Ceiling(((int)PlayerDataManager._CurrentDifficulty + 1) / 2f); // more on harder floors
+        Assert.Equal(coins, Object.FindObjectsOfType<CurrencyDrop>().Count(c => c.name.StartsWith("Pickup_Currency_Boss")));
         Assert.NotNull(lair.tp1);
         Assert.Equal(lair.GetTeleporterLocation(lair.tp2 ? 1 : 0).position, lair.tp1.transform.position); // two portals where the run goes on
     }
@@ -225,8 +226,7 @@ public class BossesTests : HubTest, System.IDisposable
     {
         var tundra = spawner as TundraSpawnerBoss;
         Engine.Step(150);
-        var spawned = Object.FindObjectsOfType<EnemyData>().Where(e => !e.isBoss).ToList();
-        Assert.NotEmpty(spawned);
+        Assert.Contains(Object.FindObjectsOfType<EnemyData>(), e => !e.isBoss && e.isAlive);
         Assert.True(spawner.protectShield.activeSelf);
         Assert.False(spawner.bossCollider.enabled);
         for (int round = 0; round < 60 && spawner.protectShield.activeSelf == (!tundra || tundra.additionalProtectShield.activeSelf); round++)
@@ -457,5 +457,30 @@ public class BossesTests : HubTest, System.IDisposable
         data.DoDamage(10, 0, "Sword");
         Assert.Equal(idle / 1.5f, worm.idleTime, 4);
         Assert.True(data.isAlive);
+    }
+
+    [Fact]
+    public void GrasslandsAndTundraTurtlesSlamAPlayerCloseBy()
+    {
+        foreach (var (track, difficulty, field, prefab) in new[] {
+            (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, "forestDragonBoss", "GrasslandsTurtleBoss"),
+            (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Insane, "iceDragonBoss", "TundraTurtleBoss") })
+        {
+            Lair(track, difficulty, (field, prefab)).SpawnBoss(BossLair.BossType.Dragon);
+            var turtle = ((GameObject)typeof(BossLair).GetField(field).GetValue(lair)).GetComponent<TurtleBossController>();
+            Player.transform.position = turtle.transform.position + new Vector3(2, 0, 0);
+            Event(turtle.animator, "IntroOver");
+            Engine.Step(2);
+            Assert.True(turtle.animator.GetBool("Slam"));
+            int health = Manager.Health, spikes = Object.FindObjectsOfType<Projectile>().Count(p => p.name.StartsWith("IceSpire"));
+            Event(turtle.animator, "AOESlam");
+            Assert.Equal(turtle is TundraTurtleBossController ? spikes + 2 : spikes, Object.FindObjectsOfType<Projectile>().Count(p => p.name.StartsWith("IceSpire")));
+            Engine.Step(2);
+            Assert.Equal(health - 1, Manager.Health);
+            Player.transform.position += new Vector3(20, 0, 0); // out of the fire
+            Engine.Step(150); // the slam is over: it follows again, harmless
+            Assert.False(turtle.aoeSlamHitDetector.canHurtPlayer);
+            Object.DestroyImmediate(lair.gameObject);
+        }
     }
 }
