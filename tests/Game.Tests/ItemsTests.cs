@@ -65,13 +65,15 @@ public class ItemsTests : HubTest
         // Only unlocked skins that are not a starting weapon drop: Falchion (light C, light, practical) or Hand Axe (medium D, heavy, brutal)
         if (w.Skin == "Falchion")
         {
-            Assert.Equal((12f, 1.4f, 5f), (w.Core.Damage, w.Base.AttackSpeed, w.Bonus.Crit));
+            Assert.Equal((12f, 5f), (w.Core.Damage, w.Bonus.Crit));
+            Assert.Equal(1.4f, w.Base.AttackSpeed, 3);
             Assert.Equal(1.4f * 3.76f * (12 * 0.95f + 24 * 0.05f), WeaponCreationManager.GetWeaponDPS(w, 0), 3);
         }
         else
         {
             Assert.Equal("Hand Axe", w.Skin);
-            Assert.Equal((14f, 2f, 0.8f, 10f), (w.Core.Damage, w.Bonus.Damage, w.Base.AttackSpeed, w.Bonus.Crit));
+            Assert.Equal((14f, 2f, 10f), (w.Core.Damage, w.Bonus.Damage, w.Bonus.Crit));
+            Assert.Equal(0.8f, w.Base.AttackSpeed, 3);
             Assert.Equal(0.8f * 2.5f * (16 * 0.9f + 32 * 0.1f), WeaponCreationManager.GetWeaponDPS(w, 0), 3);
         }
     }
