@@ -25,23 +25,12 @@ public static class DungeonScene
         if (scene.buildIndex == BuildIndex) Load();
     }
 
-    // The scene's enemy groups (EnemyDataManager._Groups), by type; the manager finds each enemy in the game's master list
-    static readonly Enemy.EnemyType[][] Groups =
-    {
-        new[] { Enemy.EnemyType.Slime, Enemy.EnemyType.Slime, Enemy.EnemyType.Slime },
-        new[] { Enemy.EnemyType.Slime, Enemy.EnemyType.Nugz, Enemy.EnemyType.Nugz },
-        new[] { Enemy.EnemyType.Charger, Enemy.EnemyType.Slime, Enemy.EnemyType.Slime },
-        new[] { Enemy.EnemyType.Nugz, Enemy.EnemyType.Totem, Enemy.EnemyType.Slime },
-    };
-
     public static void Load()
     {
         GameObject astar = SceneWiring.Create("A*", typeof(AstarPath));
         astar.SetActive(true);
         GameObject managers = SceneWiring.Create("DungeonManagers", typeof(EnemyDataManager), typeof(EnemySpawnManager), typeof(EnvironmentManager));
-        EnemyDataManager enemyData = managers.GetComponent<EnemyDataManager>();
-        foreach (Enemy.EnemyType[] group in Groups)
-            enemyData._Groups.Add(new SpawnGroup { _EnemyList = group.Select(t => new EnemyObj(new Enemy(t, Enemy.EnemyRarity.Normal, Enemy.EnemyModifier.None, Enemy.EnemyPassive.None, 0, 0))).ToList() });
+        EnemyGroups.Fill(managers.GetComponent<EnemyDataManager>());
         GameObject lair = SceneWiring.Create("BossLair", typeof(BossLair), typeof(TombsSealEvents));
         managers.SetActive(true);
         lair.transform.position = new Vector3(0, 0, -400);   // the boss lair, away from the floor
