@@ -60,7 +60,7 @@ public static class Hub
         GameObject listener = SceneWiring.Create("Listener", typeof(Follow));
         GameObject overlayMap = SceneWiring.Create("OverlayMap");
 
-        Activate(players, ui, options, items, data, camera, listener, overlayMap);
+        Engine.ActivateScene(players, ui, options, items, data, camera, listener, overlayMap);
     }
 
     static void Activate(params GameObject[] objects)

@@ -133,6 +133,15 @@ namespace UnityEngine
             if (b.enabledValue && !b.destroyed && b.go.activeInHierarchy) Call(b, "OnEnable");
         }
 
+        /// <summary>Activates a scene's objects as Unity loads a scene: all of them become active, then each wakes in turn
+        /// (stand-in only: the start loads its scenes so).</summary>
+        public static void ActivateScene(params GameObject[] objects)
+        {
+            var waking = objects.Where(go => !go.activeInHierarchy).ToList();
+            foreach (GameObject go in waking) go.activeSelfValue = true;
+            foreach (GameObject go in waking) if (go.activeInHierarchy) ActivationChanged(go, true);
+        }
+
         internal static void ActivationChanged(GameObject go, bool nowActive)
         {
             if (go.isAsset) return;
