@@ -3,7 +3,8 @@ using UnityEngine;
 
 namespace Animations
 {
-    //The sword's trigger: while a swing is on (StartAttack..EndAttack) every enemy it touches takes one hit of that swing.
+    //The sword's trigger: while a swing is on (StartAttack..EndAttack) every enemy or boss it touches takes one hit of that swing,
+    //and it breaks jars and startles animals, as the other weapons do.
     public class SwordHitDetector : MonoBehaviour
     {
         public float baseDamage = 1.0f;
@@ -46,16 +47,38 @@ namespace Animations
             if (!player)
                 player = GetComponentInParent<PlayerController>();
 
+            AnimalPoof animalPoof = other.GetComponent<AnimalPoof>();
+            if (animalPoof)
+            {
+                animalPoof.Poof();
+            }
+            JarHealth jar = other.GetComponent<JarHealth>();
+            if (jar)
+            {
+                jar.Smash(true);
+            }
+
+            //A boss piece takes the hit for its boss, once a swing
             EnemyData enemy = other.GetComponent<EnemyData>();
-            if (!enemy || enemiesAttacked.Contains(other.gameObject))
+            BossPiece boss = other.GetComponent<BossPiece>();
+            GameObject struck = enemy ? other.gameObject : boss ? boss.bossData.gameObject : null;
+            if (!struck || enemiesAttacked.Contains(struck))
                 return;
 
-            enemiesAttacked.Add(other.gameObject);
+            enemiesAttacked.Add(struck);
             int playerNum = player.playerNum;
 
             //Crit is a percent chance; a crit hits for double
             bool isCrit = Random.Range(0f, 100f) < PlayersManagementSystem.instance.GetPlayerManager(playerNum).Crit;
             float damage = isCrit ? baseDamage * 2f : baseDamage;
+
+            if (boss)
+            {
+                boss.DoDamage(damage, playerNum, "Sword", isCrit);
+                if (!boss.isInvincible && CameraController.Get)
+                    CameraController.Get.swordShake = true;
+                return;
+            }
 
             Vector3 dir = other.transform.position - player.transform.position;
             dir.y = 0;
@@ -67,7 +90,7 @@ namespace Animations
                 ControllerRumble.Get.AddRumble(0.1f, new Vector2(0.5f, 0.5f));
 
             player.SetLastHitEnemy(other.gameObject);
-            enemy.DoDamage(damage, playerNum, "Sword", dir, knockbackForce, stunTime, other.transform.position, isCrit);
+            enemy.DoDamage(damage, playerNum, "Sword", other.transform.position, isCrit);
 
             EnemyMover mover = other.GetComponent<EnemyMover>();
             if (mover)

@@ -130,7 +130,23 @@ public class PlayerController : CharController
         }
 
         MoveInput();
+        RoomCheck();
         ActionInput();
+    }
+
+    //Crossing into another room of the floor starts that room: its doors lock and its enemies spawn
+    void RoomCheck()
+    {
+        DungeonData.LocalDungeonData floor = DungeonData.LocalDungeonData.instance;
+        if (!floor || !floor.DungeonBuildComplete || floor.CurrentRoom == null)
+        {
+            return;
+        }
+        Vector3 d = transform.position - floor.CurrentRoom.Center;
+        if (Mathf.Abs(d.x) > floor.CurrentRoom.Size.x / 2f || Mathf.Abs(d.z) > floor.CurrentRoom.Size.z / 2f)
+        {
+            floor.PlayerMoveRoom(playerNum);
+        }
     }
 
     #region Input

@@ -47,6 +47,7 @@ namespace UnityEngine
             ForEachActive("Update");
             RunInvokes();
             ResumeCoroutines(Phase.Update);
+            ClipPlayback.Tick(Time.deltaTime);
             ForEachActive("LateUpdate");
             ResumeCoroutines(Phase.EndOfFrame);
             ProcessDestroys();
@@ -103,6 +104,22 @@ namespace UnityEngine
 
         internal static bool HasMethod(object target, string name) => Find(target.GetType(), name) != null;
 
+        /// <summary>Calls a method named in an asset's data (an animation event, a UnityEvent's persistent call) on the object's scripts
+        /// that have it (all of them, or the first), else on the GameObject itself, with the argument of the parameter's type.</summary>
+        internal static void CallNamed(GameObject go, string method, float f, int i, string s, bool b, object data, bool allScripts)
+        {
+            var receivers = go.components.Where(c => c is MonoBehaviour mb && !mb.destroyed && HasMethod(c, method)).Cast<object>().ToList();
+            if (receivers.Count == 0 && HasMethod(go, method)) receivers.Add(go);
+            if (receivers.Count == 0) Debug.LogError("'" + method + "' has no receiver on " + go.name + "!");
+            foreach (object r in allScripts ? receivers : receivers.Take(1))
+            {
+                Type p = Find(r.GetType(), method).GetParameters().FirstOrDefault()?.ParameterType;
+                object arg = p == null ? null : p == typeof(float) ? f : p == typeof(int) ? i : p == typeof(string) ? s : p == typeof(bool) ? b
+                    : p.IsInstanceOfType(data) ? data : null;
+                Call(r, method, arg);
+            }
+        }
+
         /// <summary>Calls a message on every MonoBehaviour of the object that declares it, enabled or not, as Unity does for physics messages and SendMessage.</summary>
         internal static bool SendToScripts(GameObject go, string message, object arg)
         {
@@ -147,6 +164,7 @@ namespace UnityEngine
             if (go.isAsset) return;
             foreach (Component c in go.components.ToArray())
             {
+                if (nowActive && c is IClipHost && !c.destroyed) ClipPlayback.Enter((Behaviour)c);
                 if (!(c is MonoBehaviour b) || b.destroyed) continue;
                 if (nowActive) { Track(b); Wake(b); }
                 else
