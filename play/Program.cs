@@ -81,10 +81,10 @@ public static class Program
     }
 
     // Holds the stick towards a point until the player is there
-    static void WalkTo(Player pad, Vector3 target)
+    public static void WalkTo(Player pad, Vector3 target)
     {
         Transform player = PlayersManagementSystem.instance.GetPlayerController(0).transform;
-        for (int i = 0; i < 300 && Vector3.Distance(new Vector3(player.position.x, 0, player.position.z), new Vector3(target.x, 0, target.z)) > 0.5f; i++)
+        for (int i = 0; i < 600 && Vector3.Distance(new Vector3(player.position.x, 0, player.position.z), new Vector3(target.x, 0, target.z)) > 0.5f; i++)
         {
             Vector3 d = target - player.position;
             pad.SetActionState(7, false, Mathf.Abs(d.x) > 0.2f ? Mathf.Sign(d.x) : 0f);
