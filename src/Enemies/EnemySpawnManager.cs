@@ -89,7 +89,10 @@ public class EnemySpawnManager : MonoBehaviour
 	{
 		EnemyObj enemy = PlayerDataManager.instance.Data.MASTER_ENEMIES_LIST.Find(val => val.Data.Type == type && val.Data.Rarity == rarity && val.Data.Passive == passive);
 		if (enemy != null)
+		{
+			enemy.Data.Keycode = enemy.elementName;
 			Spawn(enemy, pos, Quaternion.identity);
+		}
 	}
 
 	/// <summary>

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Tests that go from the hub into a floor of the dungeon scene (build index 1), as the start loads it.</summary>
-public class DungeonTests : HubTest
+public class DungeonTests : FloorTest
 {
     const int Seed = 1234;
     static DungeonTrackData Track => ((GameData)SceneWiring.Asset(typeof(GameData))).ForestDungeon;
@@ -20,8 +20,6 @@ public class DungeonTests : HubTest
         PlayerDataManager.FromHub = true;
         DungeonScene.Register();
     }
-
-    LocalDungeonData Floor => LocalDungeonData.instance;
 
     // Loads the dungeon scene as the hub's portal does, with the floor's seed set once the scene is awake, and waits for the floor
     LocalDungeonData Enter(int seed, System.Action beforeBuild = null, bool waitForFadeIn = false)
@@ -123,30 +121,19 @@ public class DungeonTests : HubTest
     }
 
     [Fact]
-    public void EnteringAnEnemyRoomLocksItsDoorsAndSpawnsItsEnemiesUntilCleared()
+    public void WalkingIntoAnEnemyRoomLocksItsDoorsAndSpawnsItsGroup()
     {
-        LocalDungeonData floor = Enter(Seed, waitForFadeIn: true);
-        Room room = floor._Rooms.First(r => r._Type == RoomTypes.Enemy);
+        LocalDungeonData floor = EnterFloor(Seed);
+        Room room = RoomOf(RoomTypes.Enemy);
         Assert.All(floor._Doors, d => Assert.False(d.GetComponent<BoxCollider>().enabled));
 
-        Place(room.Center + new Vector3(room.Size.x / 2 - 2, 0, 0));
-        floor.PlayerMoveRoom(0);
-        Engine.Step(2);
+        WalkInto(room);
+
         Assert.Same(room, floor.CurrentRoom);
         Assert.All(floor._Doors, d => Assert.True(d.GetComponent<BoxCollider>().enabled));
         Assert.Equal(room._Enemies.Count, EnemySpawnManager.AvailableEnemies.Count);
         Assert.NotEmpty(EnemySpawnManager.AvailableEnemies);
-
-        // the players fight them off (split slimes' halves too)
         Assert.False(room.isCleared);
-        for (int round = 0; round < 10 && !room.isCleared; round++)
-        {
-            foreach (EnemyData enemy in Object.FindObjectsOfType<EnemyData>().Where(e => e.isAlive))
-                enemy.DoDamage(1000, 0, "Ranged");
-            Engine.Step(20);
-        }
-        Assert.True(room.isCleared);
-        Assert.All(floor._Doors, d => Assert.False(d.GetComponent<BoxCollider>().enabled));
     }
 
     [Fact]

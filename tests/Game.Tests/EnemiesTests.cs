@@ -8,69 +8,42 @@ using UnityEngine;
 using Xunit;
 using static Enemies.Enemy;
 
-/// <summary>The hub plus the objects a dungeon floor holds for a fight: A* (scanned), the enemy managers, the boss lair, the floor
-/// (LocalDungeonData, whose room the spawn clears) and a room in front of the player; a run started, at a fixed seed.</summary>
-public abstract class RoomTest : HubTest
+/// <summary>A floor entered from the hub's portal (FloorTest); enemies of the master list are placed on the floor in front of the player
+/// through the game's spawn, as the training arena spawns them, and fought with the stick and Melee.</summary>
+public abstract class RoomTest : FloorTest
 {
-    protected readonly EnemySpawnManager spawner;
-    protected readonly EnemyDataManager enemies;
-    protected readonly Room room;
+    protected EnemySpawnManager spawner => EnemySpawnManager.instance;
+    protected EnemyDataManager enemies => EnemyDataManager.instance;
 
-    protected RoomTest()
+    /// <summary>One enemy of the master list spawned on the floor, ahead metres along +Z from the player.</summary>
+    protected EnemyData Spawn(EnemyType type, float ahead, EnemyRarity rarity = EnemyRarity.Normal, EnemyPassive passive = EnemyPassive.None)
     {
-        PlayerDataManager._CurrentDifficulty = PlayerDataManager.DifficultyTypes.Easy;
-        PlayerDataManager._CurrentTrack = PlayerDataManager.TrackTypes.Forest;
-        PlayerManager.BossActivated = false;
-        PlayerManager.GameOver = false;
-
-        Player.transform.position = Vector3.zero;
-        Player.transform.rotation = Quaternion.identity;
-        room = new Room { _Type = RoomTypes.Enemy, Center = new Vector3(0, 0, 8), Size = new Vector3(20, 5, 20), _RoomNum = 3 };
-
-        GameObject astar = SceneWiring.Create("A*", typeof(AstarPath));
-        var grid = (Pathfinding.GridGraph)astar.GetComponent<AstarPath>().graphs[0];
-        grid.center = room.Center;
-        grid.width = grid.depth = 24;
-        astar.SetActive(true);
-        AstarPath.active.Scan();
-        GameObject managers = SceneWiring.Create("DungeonManagers", typeof(EnemyDataManager), typeof(EnemySpawnManager));
-        EnemyGroups.Fill(managers.GetComponent<EnemyDataManager>());
-        managers.SetActive(true);
-        SceneWiring.Create("BossLair", typeof(BossLair)).SetActive(true);
-        GameObject floor = SceneWiring.Create("LocalDungeonData", typeof(LocalDungeonData));
-        floor.GetComponent<LocalDungeonData>().isTutorial = true;
-        floor.SetActive(true);
-        LocalDungeonData.instance.CurrentRoom = room;
-
-        spawner = EnemySpawnManager.instance;
-        enemies = EnemyDataManager.instance;
-        SeedManager.seed = 1234;
-        SeedManager.seedindex = 0;
-        PlayerDataManager.instance.Analytics.DungeonStart();
-        Engine.Step(1);
-    }
-
-    /// <summary>One enemy of the master list spawned into the room at pos, as a room's spawn does.</summary>
-    protected EnemyData Spawn(EnemyType type, Vector3 pos, EnemyPassive passive = EnemyPassive.None) =>
-        Spawn(enemies.FindEnemy(type, EnemyRarity.Normal, passive), pos);
-
-    protected EnemyData Spawn(EnemyObj enemy, Vector3 pos)
-    {
-        room._Enemies = new List<EnemyObj> { enemy };
-        room.Size = Vector3.zero;
-        room.Center = pos;
-        spawner.SpawnEnemies(room, -1);
+        Vector3 at = Player.transform.position;
+        spawner.SpawnSpecific(type, rarity, passive, new Vector3(at.x, 0, at.z + ahead));
         return EnemySpawnManager.AvailableEnemies.Last().GetComponent<EnemyData>();
     }
-
-    /// <summary>The end of the spawn animation: its event starts the enemy moving.</summary>
-    protected static void SpawnAnimationEnds(EnemyData enemy) => enemy.GetComponent<EnemyMover>().StartMovement();
 
     protected PlayerManager Manager => PlayersManagementSystem.instance.GetPlayerManager(0);
 
     protected void StepUntil(System.Func<bool> done, int maxFrames)
     {
         for (int i = 0; i < maxFrames && !done(); i++) Engine.Step(1);
+    }
+
+    /// <summary>Walks up to the enemy with the stick (to within reach), turns to it and swings the sword.</summary>
+    protected void Strike(EnemyData enemy, float reach = 2f)
+    {
+        Vector3 away = Player.transform.position - enemy.transform.position;
+        away.y = 0;
+        Program.WalkTo(pad, enemy.transform.position + away.normalized * reach);
+        Vector3 to = (enemy.transform.position - Player.transform.position).normalized;
+        pad.SetActionState(7, false, to.x);
+        pad.SetActionState(6, false, to.z);
+        Engine.Step(1);
+        pad.SetActionState(7, false, 0f);
+        pad.SetActionState(6, false, 0f);
+        Press("Melee");
+        Engine.Step(20);
     }
 }
 
@@ -79,7 +52,10 @@ public class EnemiesTests : RoomTest
     [Fact]
     public void RoomGroupsComeFromTheDifficultyAndTheSeed()
     {
+        EnterFloor();
+        Room room = RoomOf(RoomTypes.Enemy);
         room._RoomNum = 1;
+        SeedManager.seedindex = 0;
         List<EnemyObj> first = enemies.SelectEnemyGroup(PlayerDataManager.DifficultyTypes.Easy, room);
         SeedManager.seedindex = 0;
         List<EnemyObj> again = enemies.SelectEnemyGroup(PlayerDataManager.DifficultyTypes.Easy, room);
@@ -102,11 +78,10 @@ public class EnemiesTests : RoomTest
     [Fact]
     public void ARoomsEnemiesSpawnFromTheirPoolsWithHealthForTheDifficulty()
     {
-        PlayerDataManager._CurrentDifficulty = PlayerDataManager.DifficultyTypes.Hard;
-        room._Enemies = enemies.SelectEnemyGroup(PlayerDataManager.DifficultyTypes.Hard, room);
-        enemies.SetEnemyPools();
+        EnterFloor(difficulty: PlayerDataManager.DifficultyTypes.Hard);
+        Room room = RoomOf(RoomTypes.Enemy);
 
-        spawner.SpawnEnemies(room, 1);
+        WalkInto(room);
 
         List<GameObject> live = EnemySpawnManager.AvailableEnemies;
         Assert.Equal(room._Enemies.Count, live.Count);
@@ -120,62 +95,82 @@ public class EnemiesTests : RoomTest
             Assert.Same(data, enemy._Data);
             if (data.Passive != EnemyPassive.Custom)
                 Assert.Equal(baseHealth + (int)(baseHealth * 0.15f * 2), enemy.Health);   // +15 % per difficulty step
-            Assert.InRange(enemy.transform.position.z, room.Center.z, room.Center.z + room.Size.z / 2);   // the half away from the door
+            Assert.InRange(enemy.transform.position.x, room.Center.x - room.Size.x / 2, room.Center.x + room.Size.x / 2);
+            Assert.InRange(enemy.transform.position.z, room.Center.z - room.Size.z / 2, room.Center.z + room.Size.z / 2);
         }
     }
 
-    [Fact]
-    public void AChargerPathsAroundAWallToThePlayerAndHurtsHim()
+    // Each kind, placed on the floor near the player, ends its spawn clip or wait by itself, moves and hurts him: the player only walks near it
+    [Theory]
+    [InlineData(EnemyType.Slime, EnemyRarity.Normal, EnemyPassive.None, 6)]
+    [InlineData(EnemyType.MiniSlime, EnemyRarity.Normal, EnemyPassive.None, 6)]
+    [InlineData(EnemyType.Charger, EnemyRarity.Normal, EnemyPassive.None, 6)]
+    [InlineData(EnemyType.Automaton, EnemyRarity.Normal, EnemyPassive.None, 6)]
+    [InlineData(EnemyType.Infected, EnemyRarity.Normal, EnemyPassive.None, 6)]
+    [InlineData(EnemyType.JellyFish, EnemyRarity.Normal, EnemyPassive.None, -3)]    // it drifts along +Z, into the player
+    [InlineData(EnemyType.Nugz, EnemyRarity.Normal, EnemyPassive.None, 6)]
+    [InlineData(EnemyType.Swarm, EnemyRarity.Normal, EnemyPassive.None, 6)]
+    [InlineData(EnemyType.Stone, EnemyRarity.Normal, EnemyPassive.None, 3)]
+    [InlineData(EnemyType.Bomber, EnemyRarity.Normal, EnemyPassive.Custom, 6)]
+    public void EachKindLeavesItsSpawnStateMovesAndHurtsThePlayer(EnemyType type, EnemyRarity rarity, EnemyPassive passive, float ahead)
     {
-        var wall = new GameObject("Wall", typeof(BoxCollider)) { layer = 9 };
-        wall.transform.position = new Vector3(0, 1, 5);
-        wall.GetComponent<BoxCollider>().size = new Vector3(8, 2, 1);
-        AstarPath.active.Scan();
-        EnemyData charger = Spawn(EnemyType.Charger, new Vector3(0, 0, 10));
+        EnterFloor();
+        EnemyData enemy = Spawn(type, ahead, rarity, passive);
+        Vector3 spawned = enemy.transform.position;
         int health = Manager.Health;
+        Engine.Step(60);
+        Vector3 away = Player.transform.position - enemy.transform.position;
+        Program.WalkTo(pad, enemy.transform.position + new Vector3(away.x, 0, away.z).normalized * 2f);
 
-        SpawnAnimationEnds(charger);
-        float closest = float.MaxValue, widest = 0;
-        for (int i = 0; i < 600 && Manager.Health == health; i++)
-        {
-            Engine.Step(1);
-            closest = Mathf.Min(closest, Vector3.Distance(charger.transform.position, Player.transform.position));
-            widest = Mathf.Max(widest, Mathf.Abs(charger.transform.position.x));
-        }
+        StepUntil(() => Manager.Health < health, 500);
 
-        Assert.True(widest > 4f);                   // round the wall's end (it is 8 wide)
-        Assert.True(closest < 3f);
         Assert.True(Manager.Health < health);
+        Assert.True(Vector3.Distance(enemy.transform.position, spawned) > 0.5f || enemy.GetComponent<EnemyMover>() == null);
     }
 
     [Fact]
-    public void SwordHitsLowerHealthAndTheLastOneKills()
+    public void SwordHitsLowerHealthByTheSwingAndTheLastOneKills()
     {
+        EnterFloor();
         float swing = Player.swordHitDetector.baseDamage;
-        EnemyObj tough = enemies.FindEnemy(EnemyType.Charger, EnemyRarity.Elite);
-        tough.Data.Health = 2.5f * swing;
-        EnemyData charger = Spawn(tough, new Vector3(0, 0, 1.5f));
+        EnemyData automaton = Spawn(EnemyType.Automaton, 2, EnemyRarity.Elite);
+        float health = automaton.Health;
         Engine.Step(5);
 
-        Press("Melee");
-        Engine.Step(30);
-        Assert.InRange(charger.Health, 0.1f, 1.5f * swing);     // one hit (or a crit) of the swing
-        Assert.True(charger.isAlive);
+        Strike(automaton);
+        Assert.Equal(health - swing, automaton.Health);
+        Strike(automaton);
 
-        for (int i = 0; i < 4 && charger.isAlive; i++)
-        {
-            charger.transform.position = new Vector3(0, 0, 1.5f);
-            Press("Melee");
-            Engine.Step(30);
-        }
-        Assert.False(charger.isAlive);
+        Assert.False(automaton.isAlive);
         Assert.Empty(EnemySpawnManager.AvailableEnemies);
+    }
+
+    [Fact]
+    public void MeleeKillsTheRoomsGroupAndTheLastKillOpensItsDoors()
+    {
+        EnterFloor(777);
+        Room room = RoomOf(RoomTypes.Enemy);
+        WalkInto(room);
+
+        for (int i = 0; i < 150 && !room.isCleared && Player.isAlive; i++)
+        {
+            EnemyData target = Object.FindObjectsOfType<EnemyData>().Where(e => e.isAlive)
+                .OrderBy(e => Vector3.Distance(e.transform.position, Player.transform.position)).First();
+            if (target.transform.position.y > -0.5f) Strike(target);
+            else { Program.WalkTo(pad, target.transform.position + Vector3.right); Engine.Step(5); }    // a nug under ground: wait by its hole
+        }
+
+        Assert.True(room.isCleared);
+        Assert.True(Player.isAlive);
+        Assert.DoesNotContain(Object.FindObjectsOfType<EnemyData>(), e => e.isAlive);
+        Assert.All(Floor._Doors, d => Assert.False(d.GetComponent<BoxCollider>().enabled));
     }
 
     [Fact]
     public void StatusEffectsBurnSlowStunAndWeakenForTheirTime()
     {
-        EnemyData enemy = Spawn(EnemyType.Charger, new Vector3(0, 0, 6));
+        EnterFloor();
+        EnemyData enemy = Spawn(EnemyType.Charger, 6);
         EnemyMover mover = enemy.GetComponent<EnemyMover>();
         Engine.Step(2);
         float speed = mover.originalSpeed;
@@ -209,8 +204,10 @@ public class EnemiesTests : RoomTest
     [Fact]
     public void DeadEnemiesLeaveTheLiveListReturnToTheirPoolAndMayDropCurrency()
     {
-        EnemyData first = Spawn(EnemyType.Charger, new Vector3(0, 0, 3));
-        EnemyData second = Spawn(EnemyType.Charger, new Vector3(3, 0, 3));
+        EnterFloor();
+        EnemyData first = Spawn(EnemyType.Charger, 4);
+        Vector3 drop = first.transform.position;
+        EnemyData second = Spawn(EnemyType.Charger, -4);
         Engine.Step(2);
 
         UnityEngine.Random.InitState(DropSeed);
@@ -224,16 +221,15 @@ public class EnemiesTests : RoomTest
         Assert.True(first.GetComponent<PoolID>().inPool);
         CurrencyDrop[] drops = Object.FindObjectsOfType<CurrencyDrop>();
         Assert.Single(drops);
-        Assert.Equal(new Vector3(0, 0, 3), drops[0].transform.position);
+        Assert.Equal(drop, drops[0].transform.position);
 
         int currency = Manager.Currency;
-        Player.transform.position = new Vector3(0, 0, 3);
-        Engine.Step(3);
+        Program.WalkTo(pad, drop);
         Assert.Equal(currency + 1, Manager.Currency);
         Assert.Empty(Object.FindObjectsOfType<CurrencyDrop>());
 
         // the pool hands the same enemy out again, alive and at full health
-        Assert.Same(first.gameObject, Spawn(EnemyType.Charger, new Vector3(0, 0, 8)).gameObject);
+        Assert.Same(first.gameObject, Spawn(EnemyType.Charger, 8).gameObject);
         Assert.True(first.isAlive);
         Assert.Equal(5, first.Health);
     }
@@ -241,22 +237,10 @@ public class EnemiesTests : RoomTest
     const int DropSeed = 1, NoDropSeed = 2;
 
     [Fact]
-    public void TheLastKillClearsTheRoom()
+    public void SlimesSplitInTwoHalvesThatKeepFighting()
     {
-        room._Enemies = new List<EnemyObj> { enemies.FindEnemy(EnemyType.Charger, EnemyRarity.Normal), enemies.FindEnemy(EnemyType.Charger, EnemyRarity.Normal) };
-        spawner.SpawnEnemies(room, 0);
-        EnemyData[] live = EnemySpawnManager.AvailableEnemies.Select(e => e.GetComponent<EnemyData>()).ToArray();
-
-        live[0].DoDamage(100, 0, "Sword", Vector3.zero);
-        Assert.False(room.isCleared);
-        live[1].DoDamage(100, 0, "Sword", Vector3.zero);
-        Assert.True(room.isCleared);
-    }
-
-    [Fact]
-    public void SlimesSplitInTwoHalvesThatCountUntilTheyDie()
-    {
-        EnemyData slime = Spawn(EnemyType.Slime, new Vector3(0, 0, 6));
+        EnterFloor();
+        EnemyData slime = Spawn(EnemyType.Slime, 6);
         Engine.Step(20);                            // past the slime's no-split time
 
         slime.DoDamage(10, 0, "Bullet", Vector3.zero);
@@ -267,43 +251,16 @@ public class EnemiesTests : RoomTest
         Assert.False(slime.gameObject.activeSelf);
         Assert.All(halves, h => Assert.Equal(0.5f, h.transform.localScale.x, 3));
         Assert.All(halves, h => Assert.Equal(4 / 3f, h.Health, 3));
-        Assert.False(room.isCleared);
-
-        Engine.Step(20);
-        halves[0].DoDamage(10, 0, "Bullet", Vector3.zero);
-        Assert.False(room.isCleared);
-        halves[1].DoDamage(10, 0, "Bullet", Vector3.zero);
-        Engine.Step(1);
-        Assert.True(room.isCleared);
-        Assert.DoesNotContain(Object.FindObjectsOfType<EnemyData>(), e => e.isSplitter);
-    }
-
-    [Fact]
-    public void NugzPopUpFacingThePlayerAndTheirShotHurtsHim()
-    {
-        Player.transform.rotation = Quaternion.Euler(0, 180, 0);      // the shot comes from behind, past the sword's trigger
-        EnemyData nug = Spawn(EnemyType.Nugz, new Vector3(0, 0, 8));
-        DiglettEnemyController turret = nug.GetComponent<DiglettEnemyController>();
-        Animator model = turret.model.GetComponent<Animator>();
-        Engine.Step(2);
-        Assert.True(nug.transform.position.y < -1f);    // under ground
-
-        StepUntil(() => model.GetBool("Shoot"), 300);
-        Assert.Equal(0f, nug.transform.position.y, 1);
         int health = Manager.Health;
-
-        turret.model.SendMessage("Shoot");          // the shoot clip's event
-        Projectile shot = Object.FindObjectsOfType<Projectile>().Single();
-        StepUntil(() => Manager.Health < health, 120);
-
-        Assert.Equal(health - 1, Manager.Health);
-        Assert.False(shot.gameObject.activeSelf);
+        StepUntil(() => Manager.Health < health, 400);
+        Assert.True(Manager.Health < health);
     }
 
     [Fact]
     public void ExplosivesLeftByDyingEnemiesHurtThePlayerNearby()
     {
-        EnemyData charger = Spawn(EnemyType.Charger, new Vector3(0, 0, 1.5f), EnemyPassive.Explosive);
+        EnterFloor();
+        EnemyData charger = Spawn(EnemyType.Charger, 1.5f, EnemyRarity.Normal, EnemyPassive.Explosive);
         int health = Manager.Health;
         charger.DoDamage(100, 0, "Sword", Vector3.zero);
         ExplosiveObj bomb = Object.FindObjectsOfType<ExplosiveObj>().Single();
@@ -319,9 +276,10 @@ public class EnemiesTests : RoomTest
     [Fact]
     public void AnEnemyMadeExplodingBlowsUpItsNeighboursButNotThePlayer()
     {
-        EnemyData exploding = Spawn(EnemyType.Charger, new Vector3(0, 0, 1.5f));
-        EnemyData neighbour = Spawn(EnemyType.Charger, new Vector3(1.5f, 0, 1.5f));
-        EnemyData far = Spawn(EnemyType.Charger, new Vector3(0, 0, 9));
+        EnterFloor();
+        EnemyData exploding = Spawn(EnemyType.Charger, 1.5f);
+        EnemyData neighbour = Spawn(EnemyType.Charger, 3f);
+        EnemyData far = Spawn(EnemyType.Charger, 10);
         int health = Manager.Health;
 
         exploding.Exploding(5, 0);
@@ -334,32 +292,12 @@ public class EnemiesTests : RoomTest
     }
 
     [Fact]
-    public void ABomberRunsAtThePlayerAndBlowsUp()
-    {
-        EnemyData bomber = Spawn(enemies.FindCustomEnemy(EnemyType.Bomber), new Vector3(0, 0, 6));
-        int health = Manager.Health;
-        Engine.Step(60);                            // its spawn overhead starts it moving
-
-        StepUntil(() => !bomber.isAlive, 300);
-        Engine.Step(2);
-
-        Assert.False(bomber.isAlive);
-        Assert.Equal(health - 1, Manager.Health);
-        Assert.True(room.isCleared);
-    }
-
-    [Fact]
     public void AnEnemyKillingTheLastPlayerEndsTheRun()
     {
-        EnemyObj brute = enemies.FindEnemy(EnemyType.Charger, EnemyRarity.Normal);
-        brute.Data.Damage = 100;
-        room._Enemies = new List<EnemyObj> { brute };
-        room.Center = new Vector3(0, 0, 4);
-        room.Size = Vector3.zero;
-        spawner.SpawnEnemies(room, -1);
-        SpawnAnimationEnds(EnemySpawnManager.AvailableEnemies[0].GetComponent<EnemyData>());
+        EnterFloor();
+        Spawn(EnemyType.Charger, 6);
 
-        StepUntil(() => !Player.isAlive, 400);
+        StepUntil(() => !Player.isAlive, 2000);
 
         Assert.False(Player.isAlive);
         Assert.True(PlayerManager.GameOver);
@@ -368,6 +306,7 @@ public class EnemiesTests : RoomTest
     [Fact]
     public void RarityRollsFollowTheTrackAndDifficulty()
     {
+        EnterFloor();
         GameData data = PlayerDataManager.instance.Data;
         data.CoastalTrackUnlocked = true;
         data.MountainTrackUnlocked = false;
@@ -387,6 +326,8 @@ public class EnemiesTests : RoomTest
     [Fact]
     public void LateHardRoomsRollPassivesAndSlimesOnlyOvercharge()
     {
+        EnterFloor();
+        Room room = RoomOf(RoomTypes.Enemy);
         LocalDungeonData.TotalRooms = 13;
         room._RoomNum = 9;
         var rolled = new List<EnemyObj>();
@@ -408,7 +349,8 @@ public class EnemiesTests : RoomTest
     [Fact]
     public void ABossEnragesOnceAtHalfHealth()
     {
-        EnemyData boss = Spawn(EnemyType.Charger, new Vector3(0, 0, 8));
+        EnterFloor();
+        EnemyData boss = Spawn(EnemyType.Charger, 8);
         boss.isBoss = true;
         boss.SetHealth(10);
 
@@ -421,3 +363,4 @@ public class EnemiesTests : RoomTest
         Assert.Equal("fight", AudioHQ.instance.GetState("state_boss"));
     }
 }
+

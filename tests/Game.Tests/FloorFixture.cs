@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>A floor of the dungeon scene as the hub's portal leads to it (build index 1, built by play/), at a fixed seed, track and
-/// difficulty, past its fade-in; the player walks with the stick along the corridors from room to room.</summary>
+/// difficulty, past its fade-in (the player walks into the hub's portal and interacts); the player walks with the stick along the corridors from room to room.</summary>
 public abstract class FloorTest : HubTest
 {
     protected LocalDungeonData Floor => LocalDungeonData.instance;
@@ -17,11 +17,12 @@ public abstract class FloorTest : HubTest
     {
         PlayerDataManager._CurrentTrack = track;
         PlayerDataManager._CurrentDifficulty = difficulty;
-        PlayerDataManager.FromHub = true;
         PlayerManager.BossActivated = false;
         DungeonScene.Register();
-        SceneManager.LoadScene(DungeonScene.BuildIndex);
-        Engine.Step(1);
+        Player.transform.position = Object.FindObjectOfType<DistortPortal>().transform.position;
+        Engine.Step(2);
+        Press("Interact");
+        for (int i = 0; i < 200 && SceneManager.GetActiveScene().buildIndex != DungeonScene.BuildIndex; i++) Engine.Step(1);
         SeedManager.seed = seed;
         SeedManager.seedindex = 0;
         for (int i = 0; i < 2000 && !Floor.DungeonBuildComplete; i++) Engine.Step(1);
