@@ -129,12 +129,14 @@ public class EnemiesTests : RoomTest
     }
 
     [Fact]
-    public void SwordHitsLowerHealthByTheSwingAndTheLastOneKills()
+    public void SwordHitsLowerHealthByTheSwingAndTheKillCountsForTheResults()
     {
         EnterFloor();
         float swing = Player.swordHitDetector.baseDamage;
         EnemyData automaton = Spawn(EnemyType.Automaton, 2, EnemyRarity.Elite);
         float health = automaton.Health;
+        var kills = PlayerDataManager.instance.Data.EnemyEndGameGroups.Single(g => g.Keycode == "Elite Automaton");
+        int before = kills.Amount;
         Engine.Step(5);
 
         Strike(automaton);
@@ -143,6 +145,7 @@ public class EnemiesTests : RoomTest
 
         Assert.False(automaton.isAlive);
         Assert.Empty(EnemySpawnManager.AvailableEnemies);
+        Assert.Equal(before + 1, kills.Amount);
     }
 
     [Fact]
