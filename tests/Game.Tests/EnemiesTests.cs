@@ -129,6 +129,45 @@ public class EnemiesTests : RoomTest
     }
 
     [Fact]
+    public void AChargerPathsAroundAWallToThePlayer()
+    {
+        EnterFloor(777);
+        Room room = RoomOf(RoomTypes.Enemy);                // a single nug
+        var wall = new GameObject("Wall", typeof(BoxCollider)) { layer = 9 };
+        wall.transform.position = room.Center + new Vector3(0, 1, 3);
+        wall.GetComponent<BoxCollider>().size = new Vector3(8, 2, 1);
+        WalkInto(room);                                     // the room's graph is scanned as it starts
+        EnemyData charger = Spawn(EnemyType.Charger, 8);
+
+        float closest = float.MaxValue, widest = 0;
+        for (int i = 0; i < 600 && closest > 3f; i++)
+        {
+            Engine.Step(1);
+            closest = Mathf.Min(closest, Vector3.Distance(charger.transform.position, Player.transform.position));
+            widest = Mathf.Max(widest, Mathf.Abs(charger.transform.position.x - room.Center.x));
+        }
+
+        Assert.True(widest > 4f);                           // round the wall's end (it is 8 wide)
+        Assert.True(closest <= 3f);
+    }
+
+    [Fact]
+    public void ATotemShieldsTheOtherEnemiesUntilItIsKilled()
+    {
+        EnterFloor();
+        EnemyData charger = Spawn(EnemyType.Charger, 2);
+        EnemyData totem = Spawn(EnemyType.Totem, -2);
+        Engine.Step(5);
+
+        Strike(charger);
+        Assert.Equal(charger.HealthMax, charger.Health);
+        Strike(totem);
+        Assert.False(totem.isAlive);
+        Strike(charger);
+        Assert.False(charger.isAlive);
+    }
+
+    [Fact]
     public void SwordHitsLowerHealthByTheSwingAndTheKillCountsForTheResults()
     {
         EnterFloor();
