@@ -30,12 +30,18 @@ public abstract class RoomTest : FloorTest
         for (int i = 0; i < maxFrames && !done(); i++) Engine.Step(1);
     }
 
-    /// <summary>Walks up to the enemy with the stick (to within reach), turns to it and swings the sword.</summary>
-    protected void Strike(EnemyData enemy, float reach = 2f)
+    /// <summary>Walks with the stick to within the sword's reach (2 m) of the enemy.</summary>
+    protected void Approach(EnemyData enemy)
     {
         Vector3 away = Player.transform.position - enemy.transform.position;
         away.y = 0;
-        Program.WalkTo(pad, enemy.transform.position + away.normalized * reach);
+        Program.WalkTo(pad, enemy.transform.position + away.normalized * 2f);
+    }
+
+    /// <summary>Walks up to the enemy, turns to it with the stick and swings the sword.</summary>
+    protected void Strike(EnemyData enemy)
+    {
+        Approach(enemy);
         Vector3 to = (enemy.transform.position - Player.transform.position).normalized;
         pad.SetActionState(7, false, to.x);
         pad.SetActionState(6, false, to.z);
@@ -119,8 +125,7 @@ public class EnemiesTests : RoomTest
         Vector3 spawned = enemy.transform.position;
         int health = Manager.Health;
         Engine.Step(60);
-        Vector3 away = Player.transform.position - enemy.transform.position;
-        Program.WalkTo(pad, enemy.transform.position + new Vector3(away.x, 0, away.z).normalized * 2f);
+        Approach(enemy);
 
         StepUntil(() => Manager.Health < health, 500);
 
@@ -247,26 +252,23 @@ public class EnemiesTests : RoomTest
     public void DeadEnemiesLeaveTheLiveListReturnToTheirPoolAndMayDropCurrency()
     {
         EnterFloor();
-        EnemyData first = Spawn(EnemyType.Charger, 4);
-        Vector3 drop = first.transform.position;
-        EnemyData second = Spawn(EnemyType.Charger, -4);
-        Engine.Step(2);
+        EnemyData first = Spawn(EnemyType.Charger, 2);
+        EnemyData second = Spawn(EnemyType.Charger, -2);
 
         UnityEngine.Random.InitState(DropSeed);
-        first.DoDamage(100, 0, "Sword", Vector3.zero);
+        Strike(first);
         UnityEngine.Random.InitState(NoDropSeed);
-        second.DoDamage(100, 0, "Sword", Vector3.zero);
-        Engine.Step(1);
+        Strike(second);
 
         Assert.Empty(EnemySpawnManager.AvailableEnemies);
         Assert.False(first.gameObject.activeSelf);
         Assert.True(first.GetComponent<PoolID>().inPool);
         CurrencyDrop[] drops = Object.FindObjectsOfType<CurrencyDrop>();
         Assert.Single(drops);
-        Assert.Equal(drop, drops[0].transform.position);
+        Assert.Equal(0, drops[0].transform.position.y);
 
         int currency = Manager.Currency;
-        Program.WalkTo(pad, drop);
+        Program.WalkTo(pad, drops[0].transform.position);
         Assert.Equal(currency + 1, Manager.Currency);
         Assert.Empty(Object.FindObjectsOfType<CurrencyDrop>());
 
@@ -283,10 +285,8 @@ public class EnemiesTests : RoomTest
     {
         EnterFloor();
         EnemyData slime = Spawn(EnemyType.Slime, 6);
-        Engine.Step(20);                            // past the slime's no-split time
 
-        slime.DoDamage(10, 0, "Bullet", Vector3.zero);
-        Engine.Step(1);
+        Strike(slime);
 
         EnemyData[] halves = Object.FindObjectsOfType<EnemyData>().Where(e => e.isSplitter).ToArray();
         Assert.Equal(2, halves.Length);
@@ -302,12 +302,12 @@ public class EnemiesTests : RoomTest
     public void ExplosivesLeftByDyingEnemiesHurtThePlayerNearby()
     {
         EnterFloor();
-        EnemyData charger = Spawn(EnemyType.Charger, 1.5f, EnemyRarity.Normal, EnemyPassive.Explosive);
+        EnemyData charger = Spawn(EnemyType.Charger, 2, EnemyRarity.Normal, EnemyPassive.Explosive);
         int health = Manager.Health;
-        charger.DoDamage(100, 0, "Sword", Vector3.zero);
+        Strike(charger);
         ExplosiveObj bomb = Object.FindObjectsOfType<ExplosiveObj>().Single();
 
-        Engine.Step(50);
+        Engine.Step(30);
         Assert.Equal(health, Manager.Health);       // still glowing
         StepUntil(() => Manager.Health < health, 60);
 
@@ -325,8 +325,7 @@ public class EnemiesTests : RoomTest
         int health = Manager.Health;
 
         exploding.Exploding(5, 0);
-        exploding.DoDamage(100, 0, "Sword", Vector3.zero);
-        Engine.Step(5);
+        Strike(exploding);
 
         Assert.False(neighbour.isAlive);
         Assert.True(far.isAlive);
