@@ -24,12 +24,12 @@ namespace Selector
                 ArenaTrainingManager.instance.spawnGroup = true;
                 ArenaTrainingManager.instance.groupDifficulty = (PlayerDataManager.DifficultyTypes)System.Enum.Parse(typeof(PlayerDataManager.DifficultyTypes), objects[curSelection].name);
             }
+            PlayerLeave();
             LeaveSelect();
         }
 
         public override void LeaveSelect()
         {
-            PlayerLeave();
             Locker.SetActive(true);
             Door.Lock(false);
         }

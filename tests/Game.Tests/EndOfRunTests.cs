@@ -173,6 +173,21 @@ public class TrainingArenaTests : SceneTest
     }
 
     [Fact]
+    public void CancelAtTheStationLeavesItAndThePlayerWalksOn()
+    {
+        Push(18);
+        Engine.Step(30);
+        Push(15);
+        Engine.Step(10);
+
+        Assert.Equal(UI.UI_Manager.UIState.None, UI.UI_Manager.instance.currentState);
+        Assert.False(DoorLocked);
+        float z = Player.position.z;
+        WalkIn();
+        Assert.True(Player.position.z - z > 5f);
+    }
+
+    [Fact]
     public void AGroupChoiceSpawnsAGroupOfItsDifficultyAndABossChoiceOpensItsPortal()
     {
         Choose(11);     // after the five enemies and five bosses (by difficulty): the easy group, then the medium one
