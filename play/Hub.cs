@@ -15,10 +15,20 @@ public static class Hub
 {
     public static readonly string[] Scenes = { "_Hub", "_Dungeon", "_DungeonTut", "_FinalBoss" };
 
+    public const int BuildIndex = 0;
+
+    /// <summary>Opens the hub as the game's first scene and builds it, and again whenever the game loads build index 0 (the results'
+    /// Submit, a reset, UI_Manager.Restart), as Unity would.</summary>
     public static void Load()
     {
         if (SceneManager.BuildScenes.Count == 0) SceneManager.BuildScenes.AddRange(Scenes);
-        SceneManager.SetActiveScene(0);
+        SceneManager.SetActiveScene(BuildIndex);
+        SceneWiring.OnLoad(BuildIndex, Contents);
+        Contents();
+    }
+
+    static void Contents()
+    {
         Managers();
         // The portal to the run, a hub teleporter from its first Awake as the scene holds it
         GameObject portalSpot = new GameObject("Portal");

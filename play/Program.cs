@@ -1,6 +1,7 @@
 // The start: does the host's part for the hub scene (build index 0) as Unity would, and no more: it builds the hub (Hub.cs), runs the
 // frame loop, presses a few actions through the Rewired stand-in as a pad would, and prints the game's log and the players' state. When
-// the hub's portal loads the dungeon scene (build index 1), the start builds that scene (Dungeon.cs) and prints the floor it generates.
+// the hub's portal loads the dungeon scene (build index 1), the start builds that scene (Dungeon.cs) and prints the floor it generates;
+// each later load of build index 0 (the results' Submit, a reset) builds the hub again.
 using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -50,11 +51,7 @@ public static class Program
 
         // The run: the hub's portal loads the dungeon scene (build index 1); the start builds it as it loads, and the floor generates
         DungeonScene.Register();
-        WalkTo(pad, Object.FindObjectOfType<DistortPortal>().transform.position);
-        pad.SetActionState(18, true, 1f);
-        Engine.Step(1);
-        pad.SetActionState(18, false, 0f);
-        Engine.Step(500);
+        EnterPortal(pad);
         DungeonData.LocalDungeonData floor = DungeonData.LocalDungeonData.instance;
         Debug.Log("Scene " + SceneManager.GetActiveScene().name + ": floor of " + floor._Rooms.Count + " rooms, " + floor._Doors.Count + " doors");
         foreach (DungeonData.Room room in floor._Rooms)
@@ -75,9 +72,23 @@ public static class Program
             Engine.Step(2);
         }
         Debug.Log("Scene " + SceneManager.GetActiveScene().name + " loaded");
+        Engine.Step(100);
+        Report("Back in the hub");
+        EnterPortal(pad);
+        Debug.Log("Scene " + SceneManager.GetActiveScene().name + ": a new floor of " + DungeonData.LocalDungeonData.instance._Rooms.Count + " rooms");
 
         Debug.Log("Ran " + Time.frameCount + " frames, " + Time.time.ToString("0.00") + " s of game time");
         return 0;
+    }
+
+    // Walks into the hub's portal and takes it; the next floor generates
+    static void EnterPortal(Player pad)
+    {
+        WalkTo(pad, Object.FindObjectOfType<DistortPortal>().transform.position);
+        pad.SetActionState(18, true, 1f);
+        Engine.Step(1);
+        pad.SetActionState(18, false, 0f);
+        Engine.Step(500);
     }
 
     // Holds the stick towards a point until the player is there

@@ -12,6 +12,14 @@ public static class SceneWiring
     static readonly Assembly game = typeof(PlayersManagementSystem).Assembly;
     static readonly List<Component> made = new List<Component>();
     static readonly Dictionary<Type, ScriptableObject> assets = new Dictionary<Type, ScriptableObject>();
+    static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
+
+    /// <summary>Builds a scene's contents whenever the game loads its build index, as Unity loads the scene's file.</summary>
+    public static void OnLoad(int buildIndex, Action build)
+    {
+        if (scenes.Count == 0) UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scenes.TryGetValue(scene.buildIndex, out Action b)) b(); };
+        scenes[buildIndex] = build;
+    }
 
     /// <summary>Creates an inactive object with the components, fills their references, and returns it for the caller to activate.</summary>
     public static GameObject Create(string name, params Type[] components)

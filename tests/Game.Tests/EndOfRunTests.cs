@@ -39,6 +39,23 @@ public class EndOfRunTests : HubTest
         PlayerDataManager.instance.AddBoss();
     }
 
+    // Back in the hub: the player walks to the portal and takes it, and the next floor generates
+    void TheHubWorks()
+    {
+        Engine.Step(100);
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Vector3 start = Player.transform.position, portal = Object.FindObjectOfType<DistortPortal>().transform.position;
+        pad.SetActionState(7, false, -1f);
+        pad.SetActionState(6, false, 1f);
+        for (int i = 0; i < 300 && Player.transform.position.z < portal.z; i++) Engine.Step(1);
+        pad.SetActionState(7, false, 0f);
+        pad.SetActionState(6, false, 0f);
+        Assert.True(Vector3.Distance(start, Player.transform.position) > 8f);
+        Push(18);
+        for (int i = 0; i < 1500 && !(LocalDungeonData.instance && LocalDungeonData.instance.DungeonBuildComplete); i++) Engine.Step(1);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+    }
+
     void Push(int action)
     {
         pad.SetActionState(action, true, 1f);
@@ -91,6 +108,14 @@ public class EndOfRunTests : HubTest
         Push(14);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(1f, Time.timeScale);
+        TheHubWorks();
+    }
+
+    [Fact]
+    public void AResetOfTheSaveOpensAWorkingHub()
+    {
+        Object.FindObjectOfType<OptionsManager>().ConfirmResetData();    // the reset prompt's Yes
+        TheHubWorks();
     }
 }
 
@@ -185,6 +210,37 @@ public class TrainingArenaTests : SceneTest
         float z = Player.position.z;
         WalkIn();
         Assert.True(Player.position.z - z > 5f);
+    }
+
+    [Theory]
+    [InlineData(PlayerAbilityManager.AbilityType.Laser)]
+    [InlineData(PlayerAbilityManager.AbilityType.LaserSphere)]
+    [InlineData(PlayerAbilityManager.AbilityType.Shotgun)]
+    [InlineData(PlayerAbilityManager.AbilityType.Continous)]
+    [InlineData(PlayerAbilityManager.AbilityType.SphereBurst)]
+    public void AnAbilityFromThePadDamagesTheEnemyInFrontAndWithoutAChargeIsRefused(PlayerAbilityManager.AbilityType ability)
+    {
+        Choose(1);
+        WalkIn();
+        PlayerManager player = PlayersManagementSystem.instance.GetPlayerManager(0);
+        PlayersManagementSystem.instance.GetPlayerController(0).abilityManager.ChangeAbility(ability);
+
+        Assert.Equal(1f, FireAtTheCharger(Vector3.back));      // the charge spent away from it
+        Assert.False(player.canUseBeam);
+        Assert.Equal(1f, FireAtTheCharger(Vector3.forward));
+        for (int i = 0; i < 1000 && !player.canUseBeam; i++) Engine.Step(1);
+        Assert.True(FireAtTheCharger(Vector3.forward) < 1f);
+    }
+
+    // Stands before the charger facing a way and fires the ability: what is left of the charger's health once the shot is over
+    float FireAtTheCharger(Vector3 facing)
+    {
+        EnemyData charger = EnemySpawnManager.AvailableEnemies[0].GetComponent<EnemyData>();
+        Player.position = charger.transform.position - new Vector3(0, 0, 4);
+        Player.forward = facing;
+        Push(1);
+        for (int i = 0; i < 200 && charger.isAlive && charger.Health == charger.HealthMax; i++) Engine.Step(1);
+        return charger.isAlive ? charger.Health / charger.HealthMax : 0f;
     }
 
     [Fact]

@@ -358,11 +358,12 @@ public class EnemiesTests : RoomTest
         room.Size = Vector3.zero;
         spawner.SpawnEnemies(room, -1);
         SpawnAnimationEnds(EnemySpawnManager.AvailableEnemies[0].GetComponent<EnemyData>());
+        PlayerController player = Player;
 
-        StepUntil(() => !Player.isAlive, 400);
+        StepUntil(() => !player.isAlive, 400);
 
-        Assert.False(Player.isAlive);
-        Assert.True(PlayerManager.GameOver);
+        Assert.False(player.isAlive);
+        Assert.True(player == null && Player.isAlive);     // the run over, with no results stage here: straight back to a new hub
     }
 
     [Fact]

@@ -20,9 +20,7 @@ public class SaveDataTests : HubTest
     void Restart()
     {
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
-        Engine.Step(1);
-        Hub.Load();
-        Engine.Step(2);
+        Engine.Step(3);
     }
 
     void Select(Component button, float axis)
@@ -97,8 +95,6 @@ public class SaveDataTests : HubTest
         Assert.False(File.Exists(SaveFile));
         Assert.False(PlayerPrefs.HasKey("VSync"));
         Assert.Equal(0, Data.BossCurrency);
-        Assert.True(InitialCheck.instance == null);
-        Hub.Load();
         Assert.True(PlayerDataManager.IsInitialLoad);
         Assert.NotNull(InitialCheck.instance);
     }

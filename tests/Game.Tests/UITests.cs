@@ -1,7 +1,6 @@
 using PlayerData;
 using UI;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Line = DialogueManager.ConversationLineData;
@@ -100,27 +99,18 @@ public class UITests : HubTest
     [Fact]
     public void LoadingScreenCoversASceneLoad()
     {
-        UnityAction<Scene, LoadSceneMode> hubContents = (scene, mode) => { if (scene.buildIndex == 0) Hub.Load(); };
-        SceneManager.sceneLoaded += hubContents;
-        try
-        {
-            UI_Manager old = UI;
-            old.Restart(true);
-            Assert.Equal(1, old._LoadingCanvas.alpha);
-            Assert.Equal(UI_Manager.UIState.Loading, old.currentState);
+        UI_Manager old = UI;
+        old.Restart(true);
+        Assert.Equal(1, old._LoadingCanvas.alpha);
+        Assert.Equal(UI_Manager.UIState.Loading, old.currentState);
 
-            Engine.Step(1);
-            Assert.True(old == null);
-            Assert.Equal(1, UI._LoadingCanvas.alpha);   // the new scene's screen takes over
+        Engine.Step(1);
+        Assert.True(old == null);
+        Assert.Equal(1, UI._LoadingCanvas.alpha);   // the new scene's screen takes over
 
-            Engine.Step(60);
-            Assert.Equal(0, UI._LoadingCanvas.alpha);
-            Assert.Equal(UI_Manager.UIState.None, UI.currentState);
-        }
-        finally
-        {
-            SceneManager.sceneLoaded -= hubContents;
-        }
+        Engine.Step(60);
+        Assert.Equal(0, UI._LoadingCanvas.alpha);
+        Assert.Equal(UI_Manager.UIState.None, UI.currentState);
     }
 
     void PressPause()
