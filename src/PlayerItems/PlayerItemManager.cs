@@ -40,17 +40,23 @@ namespace PlayerItems
         {
             for (int i = 0; i < PlayersManagementSystem.instance.playerCount; i++)
             {
-                string skin = GameData.PreviousStartingWeapon[i];
-                PlayerItem item = string.IsNullOrEmpty(skin) ? null : GameData.MASTER_WEAPONS_LIST.Find(val => val.Keycode == skin);
-                if (item == null)
-                    item = GameData.MASTER_WEAPONS_LIST.Find(val => val.Keycode == DefaultStartingWeapon);
-                //A new player: the last run's weapon has no effects on it to remove
-                if (item != null)
-                    EquipWeapon(WeaponCreationManager.instance.GetStartingWeapon(item.Keycode, (WeaponCreationManager.WeaponType)item.WeaponType), i, false);
-
-                ReRunArmor(i, true);
-                DungeonTrinketSetup(true, i);
+                HubSetup(i);
             }
+        }
+
+        //One player's hub set-up (co-op's second player gets it when it joins)
+        public void HubSetup(int playerNum)
+        {
+            string skin = GameData.PreviousStartingWeapon[playerNum];
+            PlayerItem item = string.IsNullOrEmpty(skin) ? null : GameData.MASTER_WEAPONS_LIST.Find(val => val.Keycode == skin);
+            if (item == null)
+                item = GameData.MASTER_WEAPONS_LIST.Find(val => val.Keycode == DefaultStartingWeapon);
+            //A new player: the last run's weapon has no effects on it to remove
+            if (item != null)
+                EquipWeapon(WeaponCreationManager.instance.GetStartingWeapon(item.Keycode, (WeaponCreationManager.WeaponType)item.WeaponType), playerNum, false);
+
+            ReRunArmor(playerNum, true);
+            DungeonTrinketSetup(true, playerNum);
         }
 
         //The tutorial is played without a trinket.

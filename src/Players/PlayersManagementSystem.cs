@@ -84,6 +84,9 @@ public class PlayersManagementSystem : MonoBehaviour
         {
             nextPlayerNumber = 1;
             SpawnPlayer(1);
+            //the set-up player 1 had at spawn: base stats, then its weapon, armour and trinket
+            playerManagers[1].BaseStatSetup();
+            PlayerItems.PlayerItemManager.instance.HubSetup(1);
         }
         playerControllers[1].transform.position = playerControllers[0].transform.position + playerControllers[0].transform.right;
         if (UI_Manager.instance)

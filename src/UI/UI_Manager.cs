@@ -249,6 +249,7 @@ namespace UI {
 		public void CoopEnabled() {
 			PlayerUI[1]._Canvas.alpha = 1;
 			PlayerUI[0].CoopMode();
+			Start();	// the players' buttons, player 2's too when it joins later
 		}
 
 		private void Start() {

@@ -92,4 +92,33 @@ public class PlayersTests : HubTest
         Assert.Equal(z1, z2, 3);
         Assert.True(Player.transform.position.z - z2 > 1f);
     }
+
+    [Fact]
+    public void CoopsSecondPlayerArrivesWithFullHealthAndItsHudAndMovesAndAttacks()
+    {
+        PlayersManagementSystem.instance.StartCoop();     // the co-op NPC's yes
+        Engine.Step(10);
+        PlayerController second = PlayersManagementSystem.instance.GetPlayerController(1);
+        UI.PlayerUI hud = UI.UI_Manager.instance.PlayerUI[1];
+        Assert.Equal("4/4", hud.HealthText.text);
+        Assert.Equal(1, hud._Canvas.alpha);
+        Assert.Equal(1, PlayersManagementSystem.instance.GetPlayerManager(1).GetChargesAvailable());
+
+        Player pad2 = ReInput.players.GetPlayer(1);
+        Vector3 start = second.transform.position;
+        pad2.SetActionState(6, false, 1f);      // up and left, into the portal's reach: its button shows over player 2
+        pad2.SetActionState(7, false, -1f);
+        for (int i = 0; i < 300 && second.transform.position.z < 8; i++) Engine.Step(1);
+        pad2.SetActionState(6, false, 0f);
+        pad2.SetActionState(7, false, 0f);
+        bool attacked = false;
+        pad2.SetActionState("Melee", true, 1f);
+        Engine.Step(1);
+        pad2.SetActionState("Melee", false, 0f);
+        for (int i = 0; i < 30; i++, Engine.Step(1)) attacked |= second.swordHitDetector.isAttacking;
+
+        Assert.True(second.transform.position.z - start.z > 5f);
+        Assert.True(attacked);
+        Assert.Equal(1, second.ButtonUI.alpha);
+    }
 }
