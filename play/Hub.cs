@@ -1,5 +1,5 @@
 // The hub scene (build index 0) as Unity loads it: the objects holding the game's managers, with the references the scene would
-// hold, activated in the order their Awake reads each other.
+// hold, activated in the order their Awake reads each other; the places the fast travel reaches (HubPlaces.cs) and the portal.
 using System;
 using DralaVia.Pooling;
 using LannoDor;
@@ -30,6 +30,7 @@ public static class Hub
     static void Contents()
     {
         Managers();
+        HubPlaces.Load(UI_Manager.instance);
         // The portal to the run, a hub teleporter from its first Awake as the scene holds it
         GameObject portalSpot = new GameObject("Portal");
         portalSpot.SetActive(false);

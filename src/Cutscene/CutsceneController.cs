@@ -6,9 +6,10 @@ using UnityEngine.Events;
 
 namespace Cutscene
 {
-    // A scripted sequence run one event after another. Each event turns its objects on and off and raises its actions, then
-    // waits its duration before the next one, or, with a negative duration, waits to be moved on from outside (an NPC reaching
-    // a path node, a camera fade ending). After the last event the cutscene hands the camera and the UI back to the game.
+    // A scripted sequence run one event after another. Each event turns its objects on and off, takes the players to its place if
+    // it has one (behind a fade: the screen fades back in on them), and raises its actions, then waits its duration before the
+    // next one, or, with a negative duration, waits to be moved on from outside (an NPC reaching a path node, a camera fade
+    // ending). After the last event the cutscene hands the camera and the UI back to the game.
     public class CutsceneController : MonoBehaviour
     {
         [System.Serializable]
@@ -16,6 +17,7 @@ namespace Cutscene
         {
             public ActivateObjects activateData;
             public UnityEvent actions;
+            public Transform playersTo;
             public float duration = -1;
         }
 
@@ -73,6 +75,10 @@ namespace Cutscene
             {
                 e.activateData.Apply();
             }
+            if (e.playersTo != null)
+            {
+                MovePlayers(e.playersTo);
+            }
             if (e.actions != null)
             {
                 e.actions.Invoke();
@@ -81,6 +87,19 @@ namespace Cutscene
             {
                 DelayedNextEvent(e.duration);
             }
+        }
+
+        // Side by side at the place, facing its way; the camera joins them and the screen fades back in
+        void MovePlayers(Transform place)
+        {
+            for (int i = 0; i < PlayersManagementSystem.instance.playerCount; i++)
+            {
+                PlayerController player = PlayersManagementSystem.instance.GetPlayerController(i);
+                player.transform.position = place.position + place.right * i;
+                player.transform.forward = place.forward;
+            }
+            CameraController.Get.Recall();
+            UI_Manager.instance._CameraFade.Fade(false, 0.25f);
         }
 
         IEnumerator WaitThenNext(float delay)

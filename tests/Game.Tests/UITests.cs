@@ -113,6 +113,23 @@ public class UITests : HubTest
         Assert.Equal(UI_Manager.UIState.None, UI.currentState);
     }
 
+    [Fact]
+    public void FastTravelTakesThePlayerToEachHubPlace()
+    {
+        foreach (string place in System.Enum.GetNames(typeof(UI_Manager.HubTPLocation)))
+        {
+            Press("Recall");
+            Assert.Equal(UI_Manager.UIState.HubTeleport, UI.currentState);
+            UI.HubTeleportTo(place);    // the place's button
+            Engine.Step(60);
+
+            Vector3 spot = GameObject.Find(place == "Hub" ? "Square" : place).transform.position;
+            Assert.Equal(0f, Vector3.Distance(spot, Player.transform.position), 1);
+            Assert.Equal(0, UI._CameraFade.FadeCanvas.alpha);
+            Assert.False(UI.inCutscene);
+        }
+    }
+
     void PressPause()
     {
         pad.SetActionState(8, true, 1f);
