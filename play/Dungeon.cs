@@ -37,7 +37,12 @@ public static class DungeonScene
         lair.SetActive(true);
         Hub.Managers();
         EndGameStage.Load();
+        Floor().SetActive(true);
+    }
 
+    /// <summary>The floor's object, inactive: LocalDungeonData driving Dungeon Architect, with its marker emitters.</summary>
+    public static GameObject Floor()
+    {
         GameObject floor = SceneWiring.Create("LocalDungeonData", typeof(Dungeon), typeof(GridDungeonConfig), typeof(GridDungeonModel), typeof(GridDungeonBuilder),
             typeof(PooledDungeonSceneProvider), typeof(MarkerEmitterEmptySpace), typeof(LocalDungeonData), typeof(MarkerEmitterRoomTypes));
         MarkerEmitterRoomTypes markers = floor.GetComponent<MarkerEmitterRoomTypes>();
@@ -46,6 +51,6 @@ public static class DungeonScene
         markers.MarkerName_Abberant = "AbberantRoom";
         markers.MarkerName_Shrine = "ShrineRoom";
         markers.MarkerName_Boss = "BossRoom";
-        floor.SetActive(true);
+        return floor;
     }
 }

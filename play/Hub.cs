@@ -16,11 +16,14 @@ public static class Hub
     public static readonly string[] Scenes = { "_Hub", "_Dungeon", "_DungeonTut", "_FinalBoss" };
 
     public const int BuildIndex = 0;
+    static bool title;
 
     /// <summary>Opens the hub as the game's first scene and builds it, and again whenever the game loads build index 0 (the results'
-    /// Submit, a reset, UI_Manager.Restart), as Unity would.</summary>
-    public static void Load()
+    /// Submit, a reset, UI_Manager.Restart), as Unity would. With showTitle the game's first load shows the title (PlayerDataManager
+    /// .displayMainMenu) and waits for its Start; without it the players are in the hub at once.</summary>
+    public static void Load(bool showTitle = false)
     {
+        title = showTitle;
         if (SceneManager.BuildScenes.Count == 0) SceneManager.BuildScenes.AddRange(Scenes);
         SceneManager.SetActiveScene(BuildIndex);
         SceneWiring.OnLoad(BuildIndex, Contents);
@@ -63,6 +66,7 @@ public static class Hub
         PlayerDataManager dataManager = data.GetComponent<PlayerDataManager>();
         dataManager._InitialCheckPrefab = Resources.Load<GameObject>("Data/InitialCheck");
         dataManager.displayLoadingScreen = false;
+        dataManager.displayMainMenu = title && SceneManager.GetActiveScene().buildIndex == BuildIndex;
         GameObject camera = SceneWiring.Create("Main Camera", typeof(Camera), typeof(CameraController), typeof(VignetteAndChromaticAberration),
             typeof(Antialiasing), typeof(ScreenSpaceAmbientOcclusion), typeof(ColorCorrectionLookup));
         camera.tag = "MainCamera";

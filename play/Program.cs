@@ -1,7 +1,8 @@
 // The start: does the host's part for the hub scene (build index 0) as Unity would, and no more: it builds the hub (Hub.cs), runs the
 // frame loop, presses a few actions through the Rewired stand-in as a pad would, and prints the game's log and the players' state. When
 // the hub's portal loads the dungeon scene (build index 1), the start builds that scene (Dungeon.cs) and prints the floor it generates;
-// each later load of build index 0 (the results' Submit, a reset) builds the hub again.
+// each later load of build index 0 (the results' Submit, a reset) builds the hub again, and a load of the tutorial (build index 2,
+// a new game from the title) builds the tutorial's scene (Tutorial.cs).
 using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,6 +12,7 @@ public static class Program
     public static int Main()
     {
         Hub.Load();
+        TutorialScene.Register();   // a new game from the title goes through it
         Debug.Log("Scene " + SceneManager.GetActiveScene().name + " started");
         Engine.Step(100);
         Report("Loaded");

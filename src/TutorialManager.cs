@@ -1,8 +1,9 @@
 using PlayerData;
 using UnityEngine;
 
-// The tutorial dungeon's manager (only that scene holds one, so Get is null elsewhere): notes the steps the player has
-// done (hitting the dummy, using the laser) and marks the tutorial completed when the player takes its portal.
+// The tutorial dungeon's manager (only that scene holds one, so Get is null elsewhere): opens the tutorial once its scene has
+// loaded, notes the steps the player has done (hitting the dummy, using the laser) and marks the tutorial completed when the
+// player takes its portal.
 public class TutorialManager : MonoBehaviour
 {
     private static TutorialManager _system;
@@ -22,6 +23,11 @@ public class TutorialManager : MonoBehaviour
     bool hitDummy;
     bool usedLazer;
     bool tutDone;
+
+    void Start()
+    {
+        UI.UI_Manager.instance.EnableLoading(false);
+    }
 
     public void HitDummy()
     {
