@@ -10,11 +10,9 @@ public static class HubPlaces
 {
     const int Arrival = 4;      // HubTeleportTo starts a going-in cutscene past its walk in and fade out
 
-    public static readonly Vector3 Square = new Vector3(-8, 0, 4);
-
     public static void Load(UI_Manager ui)
     {
-        ui.portalTpData = Place("Square", Square, false);
+        ui.portalTpData = Place("Square", new Vector3(-8, 0, 4), false);
         ui.armorShopTpData = Place("ArmorShop", new Vector3(60, 0, 0), true);
         ui.dyeShopTPData = Place("DyeShop", new Vector3(60, 0, 40), true);
         ui.loreShopTPData = Place("LoreShop", new Vector3(60, 0, 80), true);
