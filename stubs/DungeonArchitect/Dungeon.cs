@@ -1,6 +1,7 @@
 // Stand-in for Dungeon Architect (asset store): the Dungeon component, config/model/builder bases, markers, event hooks, grid geometry.
 // Build() lays out the dungeon (GridDungeonBuilder), calls the listeners' OnPostDungeonLayoutBuild, runs the marker emitters, then
-// OnPostDungeonBuild. Themes are built in their plainest form: each theme's marker nodes place their template on the matching markers.
+// OnPostDungeonBuild. Themes are built in their plainest form: each theme's marker nodes place their template on the matching markers,
+// placed, turned and scaled by the marker's transform.
 using System.Collections.Generic;
 using UnityEngine;
 using DungeonArchitect.Builders.Grid;
@@ -123,8 +124,12 @@ namespace DungeonArchitect
                     foreach (PropSocket socket in builder.PropSockets)
                         foreach (MarkerNode node in theme.Markers)
                             if (node.Caption == socket.SocketType && node.Template != null)
-                                built.Add(Instantiate(node.Template, socket.Transform.MultiplyPoint3x4(Vector3.zero),
-                                    Quaternion.LookRotation(socket.Transform.MultiplyVector(Vector3.forward))));
+                            {
+                                Matrix4x4 m = socket.Transform;
+                                GameObject placed = Instantiate(node.Template, m.MultiplyPoint3x4(Vector3.zero), Quaternion.LookRotation(m.MultiplyVector(Vector3.forward)));
+                                placed.transform.localScale = new Vector3(m.MultiplyVector(Vector3.right).magnitude, m.MultiplyVector(Vector3.up).magnitude, m.MultiplyVector(Vector3.forward).magnitude);
+                                built.Add(placed);
+                            }
             foreach (var listener in GetComponents<DungeonEventListener>())
                 if (listener.enabled) listener.OnPostDungeonBuild(this, model);
         }

@@ -2,7 +2,8 @@
 // Layout: NumCells rectangles scattered round the origin, each pushed outward until it overlaps none; the large ones are rooms. Rooms are
 // joined by a minimum spanning tree plus a few loops; each connection is an L-shaped path whose unused cells become Corridor cells,
 // with 1x1 CorridorPadding cells where the path crosses empty ground. Rooms are listed from one end of the room graph to its far end.
-// A "Door" marker is emitted where a corridor path enters a room, on the edge between the two cells, turned to face along the path.
+// A "Door" marker is emitted where a corridor path enters a room, on the edge between the two cells, turned to face along the path;
+// a "Ground" marker on each cell of the model.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -171,6 +172,10 @@ namespace DungeonArchitect.Builders.Grid
             }
             for (int i = 0; i < rooms.Count; i++)
                 foreach (int j in links[i]) grid.Cells[ids[rooms[i]]].FixedRoomConnections.Add(ids[rooms[j]]);
+            // The floor: a "Ground" marker on each room and corridor cell, scaled to cover it (the asset emits one per grid tile).
+            foreach (Cell c in grid.Cells)
+                EmitMarker("Ground", Matrix4x4.TRS(Vector3.Scale(c.CenterF, cfg.GridCellSize), Quaternion.identity,
+                    new Vector3(c.Bounds.Size.x * cfg.GridCellSize.x, 1f, c.Bounds.Size.z * cfg.GridCellSize.z)), c.Center, c.Id);
             for (int x = 0; x < sizeX; x++)
                 for (int z = 0; z < sizeZ; z++)
                 {

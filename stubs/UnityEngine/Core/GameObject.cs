@@ -82,12 +82,13 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
-            Collect(transform, includeInactive, list);
+            Collect(transform, includeInactive, list, true);
             return list.ToArray();
         }
-        static void Collect<T>(Transform t, bool includeInactive, List<T> list)
+        // As in Unity, the object asked is searched even when inactive; its children only when active or includeInactive.
+        static void Collect<T>(Transform t, bool includeInactive, List<T> list, bool root = false)
         {
-            if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+            if (!root && !includeInactive && !t.gameObject.activeInHierarchy) return;
             list.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform child in t.children.ToArray()) Collect(child, includeInactive, list);
         }

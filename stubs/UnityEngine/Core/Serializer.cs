@@ -61,7 +61,7 @@ namespace UnityEngine
             {
                 if (f.DeclaringType == typeof(Object) || f.DeclaringType == typeof(Component) || f.DeclaringType == typeof(Behaviour) && f.Name != "enabledValue") continue;
                 if (f.DeclaringType == typeof(Transform)) continue;
-                if (!(all || engineType) && !IsSerialized(f)) continue;
+                if (!(all || engineType) && !IsSerialized(f) && f.Name != "enabledValue") continue;   // a script's enabled state is kept too
                 if (f.IsInitOnly && !engineType) continue;
                 f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
             }

@@ -50,6 +50,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         const bool QueriesHitTriggers = true;
 
+        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         internal static readonly List<Collider> colliders = new List<Collider>();
         internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
 
@@ -111,6 +112,26 @@ namespace UnityEngine
         }
 
         // ---- simulation ----
+
+        // How far a body that fell by 'fell' this step must rise to rest on the top of a static solid collider (no rigidbody, not a
+        // trigger) that it was above before the step and now sinks into: the floor it lands on.
+        internal static bool Floor(Rigidbody rb, float fell, out float lift)
+        {
+            lift = 0f;
+            foreach (Collider own in rb.GetComponentsInChildren<Collider>())
+            {
+                if (!Live(own) || own.isTrigger || own.attachedRigidbody != rb) continue;
+                own.WorldShape().GetAABB(out Vector3 bmin, out Vector3 bmax);
+                foreach (Collider c in colliders)
+                {
+                    if (!Live(c) || c.isTrigger || c.attachedRigidbody != null) continue;
+                    c.WorldShape().GetAABB(out Vector3 min, out Vector3 max);
+                    if (bmin.x > max.x || bmax.x < min.x || bmin.z > max.z || bmax.z < min.z || bmin.y >= max.y || (bmin.y + bmax.y) / 2f - fell < max.y) continue;
+                    lift = Mathf.Max(lift, max.y - bmin.y);
+                }
+            }
+            return lift > 0f;
+        }
 
         class Pair { public long key; public Collider a, b; public bool trigger; public Vector3 normal, pointOnB, pointOnA; }
         struct Entry { public Collider c; public Shape s; public Vector3 min, max; public Rigidbody rb; }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's Rigidbody (UnityEngine): velocity integration with drag and constraints, forces, sleeping. No gravity (no floor model).
+// Stand-in for Unity's Rigidbody (UnityEngine): velocity integration with gravity, drag and constraints, forces, sleeping; a falling
+// body comes to rest on the top of a static collider under it (Physics.Floor), the only contact response.
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
@@ -86,12 +87,14 @@ namespace UnityEngine
             Vector3 accel = m_Accel, dv = m_DeltaV, aaccel = m_AngAccel, dw = m_DeltaW;
             m_Accel = m_DeltaV = m_AngAccel = m_DeltaW = Vector3.zero;
             if (isKinematic) return;
+            if (useGravity) accel += Physics.gravity;
             Vector3 v = (m_Velocity + accel * dt + dv) * Mathf.Max(0f, 1f - drag * dt);
             Vector3 w = (m_AngularVelocity + aaccel * dt + dw) * Mathf.Max(0f, 1f - angularDrag * dt);
             if (w.magnitude > maxAngularVelocity) w = w.normalized * maxAngularVelocity;
             v = Freeze(v, (int)constraints >> 0);
             w = Freeze(w, (int)constraints >> 3);
             transform.position += v * dt;
+            if (v.y < 0f && Physics.Floor(this, v.y * dt, out float lift)) { transform.position += Vector3.up * lift; v = w = Vector3.zero; }
             float speed = w.magnitude;
             if (speed > 0f) transform.rotation = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, w / speed) * transform.rotation;
             // Falls asleep (and stops) when its mass-normalised kinetic energy drops under Unity's default threshold.
