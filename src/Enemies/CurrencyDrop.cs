@@ -2,11 +2,12 @@ using UnityEngine;
 using DralaVia.Pooling;
 
 /// <summary>
-/// A currency pickup (dropped by enemies and jars): a player touching it gets its amount.
+/// A currency pickup (dropped by enemies and jars): a player touching it gets its amount; a boss core adds to the save's boss currency.
 /// </summary>
 public class CurrencyDrop : MonoBehaviour
 {
 	public int amount = 1;
+	public bool bossCore;
 
 	void OnTriggerEnter(Collider other)
 	{
@@ -17,7 +18,13 @@ public class CurrencyDrop : MonoBehaviour
 		if (player == null)
 			return;
 
-		PlayersManagementSystem.instance.GetPlayerManager(player.playerNum).CurrencyPickup(amount);
+		if (bossCore)
+		{
+			PlayerData.PlayerDataManager.instance.Data.BossCurrency += amount;
+			UI.UI_Manager.instance.UpdateBossCurrency(PlayerData.PlayerDataManager.instance.Data.BossCurrency);
+		}
+		else
+			PlayersManagementSystem.instance.GetPlayerManager(player.playerNum).CurrencyPickup(amount);
 		ObjectPoolingManager.instance.Destroy(gameObject);
 	}
 }

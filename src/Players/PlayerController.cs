@@ -680,6 +680,8 @@ public class PlayerController : CharController
     public void EnableMovement(bool on)
     {
         canMove = on;
+        if (on)
+            isInShop = false;
         if (!on)
         {
             PlayerAnimator.SetBool("isRunning", false);
