@@ -20,6 +20,7 @@ public abstract class FloorTest : HubTest
         PlayerDataManager.FromHub = true;
         PlayerManager.BossActivated = false;
         DungeonScene.Register();
+        PlayersManagementSystem.instance.SaveStats();   // the players' health, shields and cores go with them, as the portal keeps them
         SceneManager.LoadScene(DungeonScene.BuildIndex);
         Engine.Step(1);
         SeedManager.seed = seed;
