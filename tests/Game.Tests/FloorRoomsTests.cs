@@ -67,4 +67,43 @@ public class FloorRoomsTests : FloorTest
 
         Assert.Equal(uses - 1, shrine.Uses);
     }
+
+    [Fact]
+    public void TheTreasureRoomsChestOpensToPickupsThatRestOnTheFloorAndAreCollected()
+    {
+        EnterFloor();
+        WalkInto(RoomOf(RoomTypes.Treasure));
+        Manager.LoseHealth_Shrine(2);
+        int life = Manager.Health + Manager.Shield;
+        ItemBox chest = InRoom<ItemBox>(RoomTypes.Treasure);
+
+        Program.WalkTo(pad, chest.transform.position + new Vector3(0, 0, -1.5f));
+        Push(18);
+        Program.WalkTo(pad, chest.transform.position + new Vector3(0, 0, -6f));
+        Engine.Step(100);
+
+        Assert.True(chest.opened);
+        PickupObj[] pickups = Object.FindObjectsOfType<PickupObj>();
+        Assert.NotEmpty(pickups);
+        Assert.All(pickups, p => Assert.Equal((Vector3.zero, 0.3f), (p.GetComponent<Rigidbody>().velocity, p.transform.position.y)));
+        foreach (PickupObj pickup in pickups) Program.WalkTo(pad, pickup.transform.position);
+        Assert.True(Manager.Health + Manager.Shield > life);
+    }
+
+    [Fact]
+    public void TheTreasureRoomsJarsBreakToTheSword()
+    {
+        EnterFloor();
+        WalkInto(RoomOf(RoomTypes.Treasure));
+        JarHealth jar = InRoom<JarHealth>(RoomTypes.Treasure);
+        GameObject shards = jar.breakTargert;
+
+        Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -1f));
+        Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -0.9f));
+        Push(0);
+        Engine.Step(30);
+
+        Assert.False(jar.gameObject.activeSelf);
+        Assert.True(shards.activeSelf);
+    }
 }
