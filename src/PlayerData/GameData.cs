@@ -135,6 +135,9 @@ public class GameData : ScriptableObject
             LootBoxEndGameGroups[i].Amount = 0;
     }
 
+    //The armour pieces the data ships unlocked (the starting set), as first read
+    private List<PlayerArmorPiece> startingArmor;
+
     private void ResetToStartingState()
     {
         TutorialCompleted = false;
@@ -161,7 +164,10 @@ public class GameData : ScriptableObject
 
         //Each item knows its own starting unlock state
         MASTER_WEAPONS_LIST.ForEach(val => val.ResetData());
+        if (startingArmor == null)
+            startingArmor = MASTER_ARMORPIECES_LIST.FindAll(val => val.IsUnlocked);
         MASTER_ARMORPIECES_LIST.ForEach(val => val.ResetData());
+        startingArmor.ForEach(val => val.IsUnlocked = true);
         MASTER_ARMORDYE_LIST.ForEach(val => val.ResetData());
         MASTER_PASSIVE_BONUSES_LIST.ForEach(val => val.ResetData());
         MASTER_TRINKET_LIST.ForEach(val => val.ResetData());

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Items, loot, shops and shrines as the hub and the floor hold them.</summary>
-public class ItemsTests : HubTest
+public class ItemsTests : FloorTest
 {
     PlayerManager Manager => PlayersManagementSystem.instance.GetPlayerManager(0);
     GameData Data => PlayerItemManager.GameData;
@@ -134,6 +134,44 @@ public class ItemsTests : HubTest
         Assert.True(Data.MASTER_PASSIVE_BONUSES_LIST.Exists(d => d.IsUnlocked));
     }
 
+    // Walks up to a station of the hub and goes in, through its tutorial the first time, as a pad would.
+    T AtStation<T>() where T : Component
+    {
+        T station = Object.FindObjectOfType<T>();
+        Program.WalkTo(pad, station.transform.position);
+        Push(18);
+        Engine.Step(60);
+        Push(14);
+        Engine.Step(60);
+        return station;
+    }
+
+    [Fact]
+    public void TheLootBoxStationOpensABoxAndUnlocksItsItems()
+    {
+        Data.CommonLootBoxes = 1;
+        int dyes = Data.MASTER_ARMORDYE_LIST.Count(d => d.IsUnlocked);
+        AtStation<Selector.LootboxSelect>();
+
+        Push(12);   // along to the common box
+        Push(14);
+        Engine.Step(100);
+
+        Assert.Equal(0, Data.CommonLootBoxes);
+        Assert.True(Data.MASTER_ARMORDYE_LIST.Count(d => d.IsUnlocked) > dyes);
+    }
+
+    [Fact]
+    public void TheBasicArmourIsEquippedAtTheArmourStation()
+    {
+        PlayerItemManager.EquipArmorPiece("Buccaneer", PlayerArmorType.Head, 0);
+        NewArmorSelect station = AtStation<NewArmorSelect>();
+
+        station.ChangeArmorPiece(station.CategoryGrids[0].Find("Basic").gameObject);   // its button clicked
+
+        Assert.Equal("Basic", PlayerItemManager.EquippedArmorSet[0].HeadPiece.Keycode);
+    }
+
     [Fact]
     public void TheHealthShopSellsForCoresAndRefusesWithoutThem()
     {
@@ -251,8 +289,9 @@ public class ItemsTests : HubTest
     }
 
     [Fact]
-    public void TheBossCoreShopSellsLootBoxesForUltraCores()
+    public void ABosssCoresRaiseTheBossCurrencyThatTheBossCoreShopTakes()
     {
+        EnterFloor();
         var shop = Place<DungeonNPC.BossCoreShop>(s =>
         {
             s.lootType = DungeonNPC.BossCoreShop.LootType.Dye;
@@ -261,10 +300,15 @@ public class ItemsTests : HubTest
         TalkAndAccept();
         Assert.Equal(0, Data.CommonLootBoxes);
 
-        Data.BossCurrency = 5;
+        LootManager.SpawnBossCurrency(Player.transform.position + new Vector3(0, 0, 6)); // as a boss's death drops its cores
+        foreach (CurrencyDrop core in Object.FindObjectsOfType<CurrencyDrop>()) Program.WalkTo(pad, core.transform.position);
+        Assert.Equal(2, Data.BossCurrency);
+        Assert.Equal("2", UI.UI_Manager.instance.PlayerUI[0].BossCurrencyText.text);
+
+        Program.WalkTo(pad, shop.transform.position);
         TalkAndAccept();
-        Assert.Equal(3, Data.BossCurrency);
-        Assert.Equal(1, PlayerDataManager.instance.Data.CommonLootBoxes);
+        Assert.Equal(0, Data.BossCurrency);
+        Assert.Equal(1, Data.CommonLootBoxes);
     }
 
     [Fact]

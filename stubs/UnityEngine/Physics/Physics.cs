@@ -115,20 +115,23 @@ namespace UnityEngine
 
         // How far a body that fell by 'fell' this step must rise to rest on the top of a static solid collider (no rigidbody, not a
         // trigger) that it was above before the step and now sinks into: the floor it lands on.
+        static List<(Vector3 min, Vector3 max)> s_Floors;
         internal static bool Floor(Rigidbody rb, float fell, out float lift)
         {
             lift = 0f;
+            if (s_Floors == null)
+            {
+                s_Floors = new List<(Vector3, Vector3)>();
+                foreach (Collider c in colliders)
+                    if (Live(c) && !c.isTrigger && c.attachedRigidbody == null) { c.WorldShape().GetAABB(out Vector3 min, out Vector3 max); s_Floors.Add((min, max)); }
+            }
             foreach (Collider own in rb.GetComponentsInChildren<Collider>())
             {
                 if (!Live(own) || own.isTrigger || own.attachedRigidbody != rb) continue;
                 own.WorldShape().GetAABB(out Vector3 bmin, out Vector3 bmax);
-                foreach (Collider c in colliders)
-                {
-                    if (!Live(c) || c.isTrigger || c.attachedRigidbody != null) continue;
-                    c.WorldShape().GetAABB(out Vector3 min, out Vector3 max);
-                    if (bmin.x > max.x || bmax.x < min.x || bmin.z > max.z || bmax.z < min.z || bmin.y >= max.y || (bmin.y + bmax.y) / 2f - fell < max.y) continue;
-                    lift = Mathf.Max(lift, max.y - bmin.y);
-                }
+                foreach (var (min, max) in s_Floors)
+                    if (bmin.x <= max.x && bmax.x >= min.x && bmin.z <= max.z && bmax.z >= min.z && bmin.y < max.y && (bmin.y + bmax.y) / 2f - fell >= max.y)
+                        lift = Mathf.Max(lift, max.y - bmin.y);
             }
             return lift > 0f;
         }
@@ -143,6 +146,7 @@ namespace UnityEngine
             if (dt <= 0f) return;
             bodies.RemoveAll(b => b == null);
             colliders.RemoveAll(c => c == null);
+            s_Floors = null;   // the static colliders are gathered once a step, when a body first falls
             foreach (Rigidbody b in bodies)
                 if (b.gameObject.activeInHierarchy && !b.gameObject.isAsset) b.Step(dt);
 
