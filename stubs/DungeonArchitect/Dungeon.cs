@@ -1,7 +1,7 @@
 // Stand-in for Dungeon Architect (asset store): the Dungeon component, config/model/builder bases, markers, event hooks, grid geometry.
 // Build() lays out the dungeon (GridDungeonBuilder), calls the listeners' OnPostDungeonLayoutBuild, runs the marker emitters, then
 // OnPostDungeonBuild. Themes are built in their plainest form: each theme's marker nodes place their template on the matching markers,
-// placed, turned and scaled by the marker's transform.
+// placed, turned and scaled by the marker's transform, by the nodes' affinity and consume-on-attach.
 using System.Collections.Generic;
 using UnityEngine;
 using DungeonArchitect.Builders.Grid;
@@ -119,17 +119,19 @@ namespace DungeonArchitect
                 if (listener.enabled) listener.OnPostDungeonLayoutBuild(this, model);
             foreach (var emitter in GetComponents<DungeonMarkerEmitter>())
                 if (emitter.enabled) emitter.EmitMarkers(builder);
+            var random = new System.Random(unchecked((int)config.Seed));
             foreach (Graph theme in dungeonThemes)
                 if (theme != null)
                     foreach (PropSocket socket in builder.PropSockets)
                         foreach (MarkerNode node in theme.Markers)
-                            if (node.Caption == socket.SocketType && node.Template != null)
-                            {
-                                Matrix4x4 m = socket.Transform;
-                                GameObject placed = Instantiate(node.Template, m.MultiplyPoint3x4(Vector3.zero), Quaternion.LookRotation(m.MultiplyVector(Vector3.forward)));
-                                placed.transform.localScale = new Vector3(m.MultiplyVector(Vector3.right).magnitude, m.MultiplyVector(Vector3.up).magnitude, m.MultiplyVector(Vector3.forward).magnitude);
-                                built.Add(placed);
-                            }
+                        {
+                            if (node.Caption != socket.SocketType || node.Template == null || random.NextDouble() >= node.Affinity) continue;
+                            Matrix4x4 m = socket.Transform;
+                            GameObject placed = Instantiate(node.Template, m.MultiplyPoint3x4(Vector3.zero), Quaternion.LookRotation(m.MultiplyVector(Vector3.forward)));
+                            placed.transform.localScale = new Vector3(m.MultiplyVector(Vector3.right).magnitude, m.MultiplyVector(Vector3.up).magnitude, m.MultiplyVector(Vector3.forward).magnitude);
+                            built.Add(placed);
+                            if (node.ConsumeOnAttach) break;
+                        }
             foreach (var listener in GetComponents<DungeonEventListener>())
                 if (listener.enabled) listener.OnPostDungeonBuild(this, model);
         }
@@ -165,10 +167,14 @@ namespace DungeonArchitect.Graphs
         public List<MarkerNode> Markers = new List<MarkerNode>();
     }
 
+    // As the asset's visual nodes: placed with the chance of its affinity (from the dungeon's seed), in order; one that consumes
+    // the marker leaves it to no node after it.
     [System.Serializable]
     public class MarkerNode
     {
         public string Caption;
         public GameObject Template;
+        public float Affinity = 1f;
+        public bool ConsumeOnAttach;
     }
 }

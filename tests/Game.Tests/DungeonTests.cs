@@ -150,24 +150,6 @@ public class DungeonTests : HubTest
     }
 
     [Fact]
-    public void BuyingTheMapRevealsEveryRoomAndTheSpecialOnes()
-    {
-        LocalDungeonData floor = Enter(Seed, waitForFadeIn: true);
-        Assert.Contains(floor._Rooms, r => !r._MapWall.activeSelf);
-        var stall = SceneWiring.Create("MapStall", typeof(MapShop));
-        stall.transform.position = floor._Rooms.First(r => r._Type == RoomTypes.Shop).Center;
-        stall.SetActive(true);
-        int before = Object.FindObjectsOfType<SpriteRenderer>().Length;
-
-        stall.GetComponent<MapShop>().SelectObject();
-
-        Assert.All(floor._Rooms, r => Assert.True(r._MapWall.activeSelf));
-        Assert.All(floor._HallwayGroups, h => Assert.True(h._MapWall.activeSelf));
-        int special = floor._Rooms.Count(r => r._Type != RoomTypes.Enemy && r._Type != RoomTypes.Starting);
-        Assert.True(Object.FindObjectsOfType<SpriteRenderer>().Length - before >= special);
-    }
-
-    [Fact]
     public void TheBossPortalTakesThePlayersToTheLair()
     {
         LocalDungeonData floor = Enter(Seed, waitForFadeIn: true);
@@ -213,13 +195,7 @@ public class DungeonTests : HubTest
         Assert.Equal(start.x, Player.transform.position.x, 2);
         Assert.Equal(start.z, Player.transform.position.z, 2);
 
-        GameObject teleporter = SceneWiring.Create("Teleporter", typeof(BoxCollider), typeof(DungeonTeleporter));
-        teleporter.GetComponent<BoxCollider>().isTrigger = true;
-        teleporter.GetComponent<BoxCollider>().size = new Vector3(3, 3, 3);
-        teleporter.GetComponent<BoxCollider>().center = new Vector3(0, 1.5f, 0);
-        teleporter.transform.position = floor.EndingRoom.Center + new Vector3(4, 0, 4);
-        teleporter.SetActive(true);
-        Place(teleporter.transform.position);
+        Place(Object.FindObjectOfType<DungeonTeleporter>().transform.position);   // in the boss room
         Engine.Step(2);
         Press("Interact");
         Vector3 lair = BossSpawnManager.instance.GetDebugBossLairTeleport().position;

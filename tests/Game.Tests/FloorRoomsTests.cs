@@ -9,6 +9,7 @@ using Xunit;
 public class FloorRoomsTests : FloorTest
 {
     PlayerManager Manager => PlayersManagementSystem.instance.GetPlayerManager(0);
+    GameData Data => PlayerItems.PlayerItemManager.GameData;
 
     void Push(int action)
     {
@@ -43,14 +44,17 @@ public class FloorRoomsTests : FloorTest
         TalkAt(InRoom<HealthShop>(RoomTypes.Shop));
         Assert.Equal(health, Manager.Health);
 
-        Manager.CurrencyPickup(25 - Manager.Currency);
-        foreach (ShopBase stall in new ShopBase[] { InRoom<HealthShop>(RoomTypes.Shop), InRoom<ShieldShop>(RoomTypes.Shop), InRoom<TonicShop>(RoomTypes.Shop), InRoom<MapShop>(RoomTypes.Shop) })
-            TalkAt(stall);
+        ShopBase[] stalls = { InRoom<HealthShop>(RoomTypes.Shop), InRoom<ShieldShop>(RoomTypes.Shop), InRoom<TonicShop>(RoomTypes.Shop), InRoom<MapShop>(RoomTypes.Shop) };
+        Manager.CurrencyPickup(stalls.Sum(s => s.Cost) - Manager.Currency);
+        foreach (ShopBase stall in stalls) TalkAt(stall);
 
         Assert.Equal(0, Manager.Currency);
         Assert.True(Manager.Health > health && Manager.Shield > shield);
         Assert.Equal(runes + 1, Shrines.ShrineManager.ShrineEffects[0].Count);
         Assert.All(Floor._Rooms, r => Assert.True(r._MapWall.activeSelf));
+        SpriteRenderer[] overlays = Object.FindObjectsOfType<SpriteRenderer>();
+        Assert.All(Floor._Rooms.Where(r => r._Type != RoomTypes.Enemy && r._Type != RoomTypes.Starting),
+            r => Assert.Contains(overlays, o => new Vector2(o.transform.position.x - r.Center.x, o.transform.position.z - r.Center.z).magnitude < 0.1f));
     }
 
     [Fact]
@@ -75,6 +79,8 @@ public class FloorRoomsTests : FloorTest
         WalkInto(RoomOf(RoomTypes.Treasure));
         Manager.LoseHealth_Shrine(2);
         int life = Manager.Health + Manager.Shield;
+        // Every dye, rune and armour piece left is already owed by a box held: only the two locked weapons remain
+        Data.CommonLootBoxes = 5; Data.UncommonLootBoxes = 5; Data.RareLootBoxes = 70;
         ItemBox chest = InRoom<ItemBox>(RoomTypes.Treasure);
 
         Program.WalkTo(pad, chest.transform.position + new Vector3(0, 0, -1.5f));
@@ -88,6 +94,32 @@ public class FloorRoomsTests : FloorTest
         Assert.All(pickups, p => Assert.Equal((Vector3.zero, 0.3f), (p.GetComponent<Rigidbody>().velocity, p.transform.position.y)));
         foreach (PickupObj pickup in pickups) Program.WalkTo(pad, pickup.transform.position);
         Assert.True(Manager.Health + Manager.Shield > life);
+        Assert.Equal(1, Data.EpicLootBoxes);
+        Assert.Equal(1, Data.LootBoxEndGameGroups[3].Amount);
+        Assert.Contains(Object.FindObjectsOfType<LootPickupObj>(), l => l.name.Contains("Epic"));
+
+        // with the weapons owed too, a chest gives no box
+        Data.EpicLootBoxes = 2;
+        LootManager.SpawnPickupTreasure(chest.transform, false, PlayerDataManager._CurrentDifficulty);
+        Assert.Equal((5, 5, 70, 2), (Data.CommonLootBoxes, Data.UncommonLootBoxes, Data.RareLootBoxes, Data.EpicLootBoxes));
+    }
+
+    [Fact]
+    public void TheWeaponInTheTreasureChestSwapsIntoThePlayersHands()
+    {
+        EnterFloor();
+        WalkInto(RoomOf(RoomTypes.Treasure));
+        ItemBox chest = InRoom<ItemBox>(RoomTypes.Treasure);
+        Program.WalkTo(pad, chest.transform.position + new Vector3(0, 0, -1.5f));
+        Push(18);
+        Engine.Step(30);
+
+        Push(18);   // reach for the weapon
+        Push(14);   // take it
+        WeaponCreationManager.Weapon taken = Data.CurWeapon[0];
+        Assert.Contains(taken.Skin, new[] { "Falchion", "Hand Axe" });
+        Assert.Equal(taken.Core.Damage + taken.Bonus.Damage, Manager._WeaponStats.Damage);
+        Assert.Equal("Straight Sword", chest.Weapon.GetComponent<WeaponSwapObj>().Weapon.Skin);
     }
 
     [Fact]
@@ -97,6 +129,8 @@ public class FloorRoomsTests : FloorTest
         WalkInto(RoomOf(RoomTypes.Treasure));
         JarHealth jar = InRoom<JarHealth>(RoomTypes.Treasure);
         GameObject shards = jar.breakTargert;
+        Manager.LoseHealth_Shrine(2);
+        int life = Manager.Health + Manager.Shield;
 
         Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -1f));
         Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -0.9f));
@@ -105,5 +139,59 @@ public class FloorRoomsTests : FloorTest
 
         Assert.False(jar.gameObject.activeSelf);
         Assert.True(shards.activeSelf);
+        Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -6f));   // out of the way while what fell out lands
+        foreach (PickupObj pickup in Object.FindObjectsOfType<PickupObj>()) Program.WalkTo(pad, pickup.transform.position);
+        Assert.True(Manager.Health + Manager.Shield > life);
+    }
+
+    [Fact]
+    public void TheShopRoomsWandererTakesOneOfItsThreeOffersAndPaysOut()
+    {
+        EnterFloor();
+        WalkInto(RoomOf(RoomTypes.Shop));
+        DungeonNPC.DungeonNPCBase[] npcs = InRoom<DungeonNPCmanager>(RoomTypes.Shop).GetComponents<DungeonNPC.DungeonNPCBase>();
+        Manager.CurrencyPickup(20);
+        Manager.ShieldPickup();
+        int currency = Manager.Currency, health = Manager.Health, shield = Manager.Shield;
+        Assert.Single(npcs, n => n.enabled);
+
+        TalkAt(npcs[0]);
+
+        if (npcs[0].enabled) Assert.Equal(shield - 1, Manager.Shield);
+        else if (npcs[1].enabled) Assert.True(Manager.Health < health || Shrines.ShrineManager.ShrineEffects[0].Count > 0 || Manager.Currency > currency);
+        else Assert.True(Manager.Currency <= currency - 6);
+        Assert.Equal(0, npcs.Single(n => n.enabled).Uses);
+    }
+
+    [Fact]
+    public void TheChallengeShrineRunsThreeWavesThenGivesAChestIfUnhurt()
+    {
+        EnterFloor(37);   // its shrine room holds the challenge shrine
+        WalkInto(RoomOf(RoomTypes.Shrine));
+        PlayerManager.ChallengeDamagetaken = false;
+        var shrine = InRoom<Shrines.ChallengeShrine>(RoomTypes.Shrine);
+        int runes = Shrines.ShrineManager.ShrineEffects[0].Count;
+
+        TalkAt(shrine);
+
+        Assert.Equal(runes + 2, Shrines.ShrineManager.ShrineEffects[0].Count);
+        Assert.True(shrine.isActive);
+        Assert.True(PlayerManager.ChallengeShrineActivated);
+        int waves = 0;
+        for (int frame = 0; frame < 600 && shrine.isActive; frame++)
+        {
+            var alive = EnemySpawnManager.AvailableEnemies.Where(e => e != null && e.activeInHierarchy).ToList();
+            if (alive.Count > 0)
+            {
+                waves++;
+                alive.ForEach(e => e.SetActive(false)); // the wave is cut down
+            }
+            Engine.Step(1);
+        }
+
+        Assert.Equal(3, waves);
+        Assert.False(PlayerManager.ChallengeShrineActivated);
+        Assert.True(Floor.CurrentRoom.isCleared);
+        Assert.NotNull(InRoom<ItemBox>(RoomTypes.Shrine));
     }
 }

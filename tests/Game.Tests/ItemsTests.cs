@@ -173,46 +173,6 @@ public class ItemsTests : FloorTest
     }
 
     [Fact]
-    public void TheHealthShopSellsForCoresAndRefusesWithoutThem()
-    {
-        HealthShop shop = Place<HealthShop>(s => { s.Cost = 5; s.conversation = Lines(); s.outOfStockConvo = Lines(); });
-        Manager.LoseHealth_Shrine(2);
-        int health = Manager.Health;
-
-        TalkAndAccept();
-        Assert.Equal(health, Manager.Health);
-
-        Manager.CurrencyPickup(7);
-        TalkAndAccept();
-        Assert.Equal(2, Manager.Currency);
-        Assert.True(Manager.Health > health);
-    }
-
-    [Fact]
-    public void AJarBreaksIntoAPickupThatHeals()
-    {
-        Manager.LoseHealth_Shrine(2);
-        int health = Manager.Health, shield = Manager.Shield;
-        GameObject broken = new GameObject("Shards");
-        broken.SetActive(false);
-        PlayerDataManager.instance.Analytics.DungeonStart(); // as the floor does when it is built
-        JarHealth jar = Place<JarHealth>(j => { j.breakTargert = broken; j.spawnLoot = true; });
-
-        jar.Smash(true);
-        Engine.Step(30);
-        // the player walks to what fell out
-        foreach (PickupObj pickup in Object.FindObjectsOfType<PickupObj>())
-        {
-            pickup.GetComponent<Rigidbody>().velocity = Vector3.zero;
-            pickup.transform.position = Player.transform.position + Vector3.up;
-        }
-        Engine.Step(5);
-
-        Assert.True(Manager.Health > health || Manager.Shield > shield);
-        Assert.True(broken.activeSelf);
-    }
-
-    [Fact]
     public void TheKickstarterRoomStaysShutWithoutTheFlagAndUnlocksTheBackerPieces()
     {
         KickstarterRoomTeleporter door = Place<KickstarterRoomTeleporter>(d => d.isSteamVersion = true);
@@ -312,53 +272,8 @@ public class ItemsTests : FloorTest
     }
 
     [Fact]
-    public void AChestDropsPickupsAndALootBoxOfAKindWithItemsLeft()
+    public void ATrinketStandSwapsItsTrinketIntoThePlayersHands()
     {
-        PlayerDataManager.instance.Analytics.DungeonStart();
-        // Every dye, rune and armour piece left is already owed by a box held: only the two locked weapons remain
-        Data.CommonLootBoxes = 5; Data.UncommonLootBoxes = 5; Data.RareLootBoxes = 70;
-        LootManager.SpawnItemBox(Player.transform.position);
-        ItemBox chest = Object.FindObjectOfType<ItemBox>();
-        chest.GetComponent<Rigidbody>().isKinematic = true; // landed on the room's floor
-        chest.transform.position = Player.transform.position;
-        Engine.Step(2);
-
-        Push(18);
-        Engine.Step(30);
-
-        Assert.True(chest.opened);
-        Assert.Equal(1, Data.EpicLootBoxes);
-        Assert.Equal(1, Data.LootBoxEndGameGroups[3].Amount);
-        Assert.Contains(Object.FindObjectsOfType<LootPickupObj>(), l => l.name.Contains("Epic"));
-        Assert.NotEmpty(Object.FindObjectsOfType<PickupObj>());
-
-        // with the weapons owed too, a chest gives no box
-        Data.EpicLootBoxes = 2;
-        LootManager.SpawnPickupTreasure(chest.transform, false, PlayerDataManager._CurrentDifficulty);
-        Assert.Equal((5, 5, 70, 2), (Data.CommonLootBoxes, Data.UncommonLootBoxes, Data.RareLootBoxes, Data.EpicLootBoxes));
-    }
-
-    [Fact]
-    public void TheWeaponInAChestAndATrinketStandSwapIntoThePlayersHands()
-    {
-        PlayerDataManager.instance.Analytics.DungeonStart();
-        WeaponCreationManager.instance.DungeonSetupData();
-        LootManager.SpawnItemBox(Player.transform.position);
-        ItemBox chest = Object.FindObjectOfType<ItemBox>();
-        chest.GetComponent<Rigidbody>().isKinematic = true;
-        chest.transform.position = Player.transform.position;
-        Engine.Step(2);
-        Push(18);
-        Engine.Step(30);
-
-        Push(18);   // reach for the weapon
-        Push(14);   // take it
-        WeaponCreationManager.Weapon taken = Data.CurWeapon[0];
-        Assert.Contains(taken.Skin, new[] { "Falchion", "Hand Axe" });
-        Assert.Equal(taken.Core.Damage + taken.Bonus.Damage, Manager._WeaponStats.Damage);
-        Assert.Equal("Straight Sword", chest.Weapon.GetComponent<WeaponSwapObj>().Weapon.Skin);
-
-        Object.DestroyImmediate(chest.gameObject);
         TrinketSwapObj stand = Object.Instantiate(Resources.Load<GameObject>("Items/TrinketSwap"), Player.transform.position, Quaternion.identity).GetComponent<TrinketSwapObj>();
         TrinketBonus offered = stand.Trinket;
         Engine.Step(60);
@@ -366,64 +281,6 @@ public class ItemsTests : FloorTest
         Push(14);
         Assert.Same(offered, PlayerItemManager.EquippedTrinket[0]);
         Assert.Equal("TRINKET_NONE", stand.Trinket.Bonus);
-    }
-
-    [Fact]
-    public void TheShieldAndTonicShopsTakeTheirPriceAndGiveTheirGoods()
-    {
-        Manager.CurrencyPickup(20);
-        ShieldShop shields = Place<ShieldShop>(s => { s.Cost = 4; s.conversation = Lines(); s.outOfStockConvo = Lines(); });
-        int shield = Manager.Shield;
-        TalkAndAccept();
-        Assert.Equal(16, Manager.Currency);
-        Assert.True(Manager.Shield > shield);
-        Object.DestroyImmediate(shields.gameObject);
-
-        int runes = Shrines.ShrineManager.ShrineEffects[0].Count, tonics = PlayerDataManager.TonicsThisRun;
-        Place<TonicShop>(s => { s.Cost = 6; s.conversation = Lines(); s.outOfStockConvo = Lines(); });
-        TalkAndAccept();
-        Assert.Equal(10, Manager.Currency);
-        Assert.Equal(runes + 1, Shrines.ShrineManager.ShrineEffects[0].Count);
-        Assert.Equal(tonics + 1, PlayerDataManager.TonicsThisRun);
-    }
-
-    [Fact]
-    public void TheWanderingNpcTakesOneOfItsThreeOffersAndPaysOut()
-    {
-        var go = new GameObject("WanderingNPC");
-        go.SetActive(false);
-        go.transform.position = Player.transform.position;
-        go.AddComponent<BoxCollider>().isTrigger = true;
-        go.GetComponent<BoxCollider>().size = new Vector3(3, 3, 3);
-        var adventurer = new GameObject("Adventurer", typeof(Animator));
-        adventurer.transform.SetParent(go.transform, false);
-        new GameObject("Armor", typeof(MeshRenderer), typeof(ArmorColorSetPiece)).transform.SetParent(adventurer.transform, false);
-        var npcs = new DungeonNPC.DungeonNPCBase[] { go.AddComponent<DungeonNPC.SacrificeArmorNPC>(), go.AddComponent<DungeonNPC.SacrificeHealthNPC>(), go.AddComponent<DungeonNPC.SpendCoresNPC>() };
-        foreach (var npc in npcs)
-        {
-            npc.enabled = false;
-            npc.conversation = Lines(); npc.responseConvo = Lines(5); npc.returnConvo = Lines(); npc.initialConvo = Lines();
-            npc.animator = adventurer.GetComponent<Animator>();
-            SceneWiring.Fill(npc, 2);
-        }
-        var manager = go.AddComponent<DungeonNPCmanager>();
-        manager.ArmorNPC = (DungeonNPC.SacrificeArmorNPC)npcs[0];
-        manager.HealthNPC = (DungeonNPC.SacrificeHealthNPC)npcs[1];
-        manager.CoresNPC = (DungeonNPC.SpendCoresNPC)npcs[2];
-        manager.Adventurers = new[] { adventurer };
-        go.SetActive(true);
-        Engine.Step(2);
-
-        Manager.CurrencyPickup(20);
-        Manager.ShieldPickup();
-        int currency = Manager.Currency, health = Manager.Health, shield = Manager.Shield;
-        Assert.Single(npcs, n => n.enabled);
-        TalkAndAccept();
-
-        if (npcs[0].enabled) Assert.Equal(shield - 1, Manager.Shield);
-        else if (npcs[1].enabled) Assert.True(Manager.Health < health || Shrines.ShrineManager.ShrineEffects[0].Count > 0 || Manager.Currency > currency);
-        else Assert.True(Manager.Currency <= currency - 6);
-        Assert.Equal(0, npcs.Single(n => n.enabled).Uses);
     }
 
     [Fact]
@@ -473,89 +330,5 @@ public class ItemsTests : FloorTest
         Assert.Equal("WormBoss", book.BossName.text);
         Assert.Equal("Forgotten Coast", book.BossZone.text);
         Assert.Equal("It burrows.", book.Description.text);
-    }
-}
-
-/// <summary>What needs a floor of the dungeon scene: the map shop and the challenge shrine, which lock and reveal its rooms.</summary>
-public class FloorItemsTests : HubTest
-{
-    static void Talk(Rewired.Player pad)
-    {
-        pad.SetActionState(18, true, 1f); Engine.Step(1); pad.SetActionState(18, false, 0f); Engine.Step(2);
-        for (int i = 0; i < 20 && (UI.UI_Manager.instance.currentState != UI.UI_Manager.UIState.None || UI.UI_Manager.instance.DialogueUp); i++)
-        {
-            pad.SetActionState(14, true, 1f); Engine.Step(1); pad.SetActionState(14, false, 0f); Engine.Step(2);
-        }
-    }
-
-    // Into a floor as the hub's portal leads, at a fixed seed
-    DungeonData.LocalDungeonData EnterFloor()
-    {
-        PlayerDataManager._CurrentTrack = PlayerDataManager.TrackTypes.Forest;
-        PlayerDataManager._CurrentDifficulty = PlayerDataManager.DifficultyTypes.Easy;
-        PlayerDataManager.FromHub = true;
-        DungeonScene.Register();
-        UnityEngine.SceneManagement.SceneManager.LoadScene(DungeonScene.BuildIndex);
-        Engine.Step(1);
-        DungeonData.SeedManager.seed = 1234;
-        DungeonData.SeedManager.seedindex = 0;
-        for (int i = 0; i < 2000 && !DungeonData.LocalDungeonData.instance.DungeonBuildComplete; i++) Engine.Step(1);
-        Engine.Step(400);
-        return DungeonData.LocalDungeonData.instance;
-    }
-
-    [Fact]
-    public void TheMapShopRevealsEveryRoomForItsPrice()
-    {
-        DungeonData.LocalDungeonData floor = EnterFloor();
-        PlayerManager manager = PlayersManagementSystem.instance.GetPlayerManager(0);
-        manager.CurrencyPickup(15 - manager.Currency);
-        GameObject stall = SceneWiring.Create("MapShop", typeof(BoxCollider), typeof(MapShop));
-        stall.GetComponent<BoxCollider>().isTrigger = true;
-        stall.GetComponent<BoxCollider>().size = new Vector3(3, 3, 3);
-        stall.transform.position = Player.transform.position;
-        stall.GetComponent<MapShop>().Cost = 10;
-        stall.GetComponent<MapShop>().conversation = new[] { new DialogueManager.ConversationLineData() };
-        stall.SetActive(true);
-        Engine.Step(2);
-        Assert.Contains(floor._Rooms, r => !r._MapWall.activeSelf);
-
-        Talk(pad);
-
-        Assert.Equal(5, manager.Currency);
-        Assert.All(floor._Rooms, r => Assert.True(r._MapWall.activeSelf));
-    }
-
-    [Fact]
-    public void TheChallengeShrineRunsThreeWavesThenGivesAChestIfUnhurt()
-    {
-        EnterFloor();
-        PlayerManager.ChallengeDamagetaken = false;
-        GameObject statue = Object.Instantiate(Resources.Load<GameObject>("Shrines/DungeonShrineChallengeStatue"), Player.transform.position, Quaternion.identity);
-        var shrine = statue.GetComponent<Shrines.ChallengeShrine>();
-        Engine.Step(2);
-        int runes = Shrines.ShrineManager.ShrineEffects[0].Count;
-
-        Talk(pad);
-
-        Assert.Equal(runes + 2, Shrines.ShrineManager.ShrineEffects[0].Count);
-        Assert.True(shrine.isActive);
-        Assert.True(PlayerManager.ChallengeShrineActivated);
-        int waves = 0;
-        for (int frame = 0; frame < 600 && shrine.isActive; frame++)
-        {
-            var alive = EnemySpawnManager.AvailableEnemies.Where(e => e != null && e.activeInHierarchy).ToList();
-            if (alive.Count > 0)
-            {
-                waves++;
-                alive.ForEach(e => e.SetActive(false)); // the wave is cut down
-            }
-            Engine.Step(1);
-        }
-
-        Assert.Equal(3, waves);
-        Assert.False(PlayerManager.ChallengeShrineActivated);
-        Assert.True(DungeonData.LocalDungeonData.instance.CurrentRoom.isCleared);
-        Assert.NotNull(Object.FindObjectOfType<Loot.ItemBox>());
     }
 }
