@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Items, loot, shops and shrines as the hub and the floor hold them.</summary>
-public class ItemsTests : FloorTest
+public class ItemsTests : HubTest
 {
     PlayerManager Manager => PlayersManagementSystem.instance.GetPlayerManager(0);
     GameData Data => PlayerItemManager.GameData;
@@ -151,7 +151,8 @@ public class ItemsTests : FloorTest
     {
         Data.CommonLootBoxes = 1;
         int dyes = Data.MASTER_ARMORDYE_LIST.Count(d => d.IsUnlocked);
-        AtStation<Selector.LootboxSelect>();
+        Selector.LootboxSelect station = AtStation<Selector.LootboxSelect>();
+        Assert.Equal(0f, station.objects[3].GetComponent<Animator>().speed);   // the epic box, none held, stands still
 
         Push(12);   // along to the common box
         Push(14);
@@ -251,16 +252,12 @@ public class ItemsTests : FloorTest
     [Fact]
     public void ABosssCoresRaiseTheBossCurrencyThatTheBossCoreShopTakes()
     {
-        EnterFloor();
-        var shop = Place<DungeonNPC.BossCoreShop>(s =>
-        {
-            s.lootType = DungeonNPC.BossCoreShop.LootType.Dye;
-            s.conversation = Lines(); s.responseConvo = Lines(); s.returnConvo = Lines(); s.initialConvo = Lines();
-        });
+        DungeonNPC.BossCoreShop shop = Object.FindObjectOfType<DungeonNPC.BossCoreShop>();
+        Program.WalkTo(pad, shop.transform.position);
         TalkAndAccept();
         Assert.Equal(0, Data.CommonLootBoxes);
 
-        LootManager.SpawnBossCurrency(Player.transform.position + new Vector3(0, 0, 6)); // as a boss's death drops its cores
+        LootManager.SpawnBossCurrency(Player.transform.position + new Vector3(0, 0, -6)); // as a boss's death drops its cores
         foreach (CurrencyDrop core in Object.FindObjectsOfType<CurrencyDrop>()) Program.WalkTo(pad, core.transform.position);
         Assert.Equal(2, Data.BossCurrency);
         Assert.Equal("2", UI.UI_Manager.instance.PlayerUI[0].BossCurrencyText.text);
