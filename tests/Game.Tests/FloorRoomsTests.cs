@@ -132,8 +132,8 @@ public class FloorRoomsTests : FloorTest
         Manager.LoseHealth_Shrine(2);
         int life = Manager.Health + Manager.Shield;
 
-        Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -1f));
-        Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -0.9f));
+        Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -3f));
+        Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -1f));   // up to it, facing it
         Push(0);
         Engine.Step(30);
 
