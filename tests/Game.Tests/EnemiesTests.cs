@@ -134,6 +134,22 @@ public class EnemiesTests : RoomTest
     }
 
     [Fact]
+    public void ASkitterbotHidesBehindTheRoomsCoverThenShellsThePlayer()
+    {
+        EnterFloor(777);
+        Room room = RoomOf(RoomTypes.Enemy);                // a single nug
+        WalkInto(room);
+        Program.WalkTo(pad, room.Center + new Vector3(-6, 0, -6));
+        EnemyData bot = Spawn(EnemyType.Skitterbot, 6, EnemyRarity.Normal, EnemyPassive.Custom);
+        Vector3 spawned = bot.transform.position;
+
+        StepUntil(() => Object.FindObjectsOfType<BossMortar>().Length > 0, 900);
+
+        Assert.NotEmpty(Object.FindObjectsOfType<BossMortar>());
+        Assert.True(Vector3.Distance(bot.transform.position, spawned) > 3f);
+    }
+
+    [Fact]
     public void AChargerPathsAroundAWallToThePlayer()
     {
         EnterFloor(777);
