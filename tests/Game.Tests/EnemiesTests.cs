@@ -150,25 +150,23 @@ public class EnemiesTests : RoomTest
     }
 
     [Fact]
-    public void AChargerPathsAroundAWallToThePlayer()
+    public void AChargerPathsAroundTheRoomsCoverToThePlayer()
     {
         EnterFloor(777);
-        Room room = RoomOf(RoomTypes.Enemy);                // a single nug
-        var wall = new GameObject("Wall", typeof(BoxCollider)) { layer = 9 };
-        wall.transform.position = room.Center + new Vector3(0, 1, 3);
-        wall.GetComponent<BoxCollider>().size = new Vector3(8, 2, 1);
+        Room room = RoomOf(RoomTypes.Enemy);                // a single nug; its cover: crystals 3 wide at (-5, 5) and (5, -5)
         WalkInto(room);                                     // the room's graph is scanned as it starts
-        EnemyData charger = Spawn(EnemyType.Charger, 8);
+        Program.WalkTo(pad, room.Center + new Vector3(-5, 0, 1));
+        EnemyData charger = Spawn(EnemyType.Charger, 9);    // behind the crystal
 
         float closest = float.MaxValue, widest = 0;
         for (int i = 0; i < 600 && closest > 3f; i++)
         {
             Engine.Step(1);
             closest = Mathf.Min(closest, Vector3.Distance(charger.transform.position, Player.transform.position));
-            widest = Mathf.Max(widest, Mathf.Abs(charger.transform.position.x - room.Center.x));
+            widest = Mathf.Max(widest, Mathf.Abs(charger.transform.position.x - Player.transform.position.x));
         }
 
-        Assert.True(widest > 4f);                           // round the wall's end (it is 8 wide)
+        Assert.True(widest > 1.5f);                         // round the crystal's side
         Assert.True(closest <= 3f);
     }
 
