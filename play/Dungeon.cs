@@ -31,7 +31,8 @@ public static class DungeonScene
         astar.SetActive(true);
         GameObject managers = SceneWiring.Create("DungeonManagers", typeof(EnemyDataManager), typeof(EnemySpawnManager), typeof(EnvironmentManager));
         EnemyGroups.Fill(managers.GetComponent<EnemyDataManager>());
-        GameObject lair = SceneWiring.Create("BossLair", typeof(BossLair), typeof(TombsSealEvents));
+        GameObject lair = BossLairScene.Create(typeof(TombsSealEvents));
+        BossLairScene.TombsSeal(lair.GetComponent<TombsSealEvents>());
         managers.SetActive(true);
         lair.transform.position = new Vector3(0, 0, -400);   // the boss lair, away from the floor
         lair.SetActive(true);

@@ -50,6 +50,7 @@ public static class Program
 
         // The run: the hub's portal loads the dungeon scene (build index 1); the start builds it as it loads, and the floor generates
         DungeonScene.Register();
+        FinalBossScene.Register();
         WalkTo(pad, Object.FindObjectOfType<DistortPortal>().transform.position);
         pad.SetActionState(18, true, 1f);
         Engine.Step(1);

@@ -30,7 +30,7 @@ public static class TrainingArena
         GameObject managers = SceneWiring.Create("ArenaManagers", typeof(EnemyDataManager), typeof(EnemySpawnManager), typeof(EnvironmentManager));
         EnemyGroups.Fill(managers.GetComponent<EnemyDataManager>());
         managers.SetActive(true);
-        SceneWiring.Create("BossLair", typeof(BossLair)).SetActive(true);
+        BossLairScene.Create().SetActive(true);
 
         // The arena's objects read the pad: made after the input manager and before the players spawn, so they see a press first
         GameObject[] arena = null;
@@ -57,6 +57,11 @@ public static class TrainingArena
         manager.SpawnPos = SpawnPos;
         manager.Opener = opener.gameObject;
         manager.LockerOutside = locker.gameObject;
+        manager.WormBoss = Resources.Load<GameObject>("Bosses/WormBoss");      // the bosses its choice spawns again after a fight
+        manager.SpawnerBoss = Resources.Load<GameObject>("Bosses/SpawnerBoss");
+        manager.BuilderBoss = Resources.Load<GameObject>("Bosses/BuilderBoss");
+        manager.DieBoss = Resources.Load<GameObject>("Bosses/DieBoss");
+        manager.MachineBoss = Resources.Load<GameObject>("Bosses/MachineBoss");
 
         GameObject station = SceneWiring.Create("EnemySelect", typeof(BoxCollider), typeof(EnemySelect));
         station.transform.position = Center + new Vector3(0, 0, -22);

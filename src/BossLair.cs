@@ -442,6 +442,7 @@ public class BossLair : MonoBehaviour
         CameraController.Get.GetComponent<UnityStandardAssets.ImageEffects.ColorCorrectionLookup>().Convert(curBossRefs.LUT, curBossRefs.LUT.name);
 
         SetAstar(bossType);
+        StartCoroutine(BossIntro(bossType));
     }
 
     public void SetAstar(BossType bossType)

@@ -844,6 +844,8 @@ public class EnemyData : MonoBehaviour, iPoolable
                     BossControllerReference.GetComponent<NewDieBossController>().UpgradeBoss();
                 else if (BossControllerReference && BossControllerReference.GetComponent<TheMachineBoss>())
                     BossControllerReference.GetComponent<TheMachineBoss>().UpgradeBoss();
+                else if (GetComponent<GolemBoss>())
+                    GetComponent<GolemBoss>().upgradeBoss();
                 else
                     play = false;
 

@@ -57,6 +57,11 @@ namespace Animations
             {
                 jar.Smash(true);
             }
+            AjudicatorHeart heart = other.GetComponent<AjudicatorHeart>();
+            if (heart)
+            {
+                heart.Hit();
+            }
 
             //A boss piece takes the hit for its boss, once a swing
             EnemyData enemy = other.GetComponent<EnemyData>();

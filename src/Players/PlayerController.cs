@@ -643,6 +643,7 @@ public class PlayerController : CharController
             PlayerAnimator.SetBool("isRunning", false);
         }
         isWalkingToPos = false;
+        isInShop = false;
     }
     #endregion
 

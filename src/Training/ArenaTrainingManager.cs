@@ -125,6 +125,7 @@ namespace Training
             portal.GetComponentInChildren<DistortPortal>().loadNextLevel = false;
             portal.GetComponentInChildren<DistortPortal>().SetUp();
             PlayerDataManager._CurrentDifficulty = (PlayerDataManager.DifficultyTypes)EnemyToSpawn.SpecialModNum;
+            BossLair.curBoss = new[] { BossLair.BossType.Worm, BossLair.BossType.Spawner, BossLair.BossType.Builder, BossLair.BossType.Die, BossLair.BossType.Machine }[EnemyToSpawn.SpecialModNum];
         }
         public void ResetBoss()
         {

@@ -19,6 +19,7 @@ public abstract class FloorTest : HubTest
         PlayerDataManager._CurrentDifficulty = difficulty;
         PlayerDataManager.FromHub = true;
         PlayerManager.BossActivated = false;
+        PlayersManagementSystem.instance.SaveStats();   // the players' health and shield carried into the run, as the hub's portal keeps them
         DungeonScene.Register();
         SceneManager.LoadScene(DungeonScene.BuildIndex);
         Engine.Step(1);

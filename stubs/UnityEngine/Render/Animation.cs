@@ -94,7 +94,7 @@ namespace UnityEngine
                 }
                 if (host.Cursor != cursor || to < clip.length) continue;
                 if (clip.loop) cursor.time = to - clip.length;
-                else if (!Start(b, clip.next)) host.Cursor = null;
+                else if (!Start(b, clip.next) && !(b is Animator a && a.StartHeldBool(clip.state))) host.Cursor = null;
             }
         }
     }
@@ -128,6 +128,10 @@ namespace UnityEngine
         }
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetTrigger(string name) { bools[name] = true; triggersSet.Add(name); ClipPlayback.Start(this, name); }
+
+        // When a clip ends with no clip after it, the controller goes on to the clip of another bool still set, as a transition on it would
+        internal bool StartHeldBool(string ended) =>
+            ClipPlayback.Start(this, clips.FirstOrDefault(c => c.state != ended && GetBool(c.state) && !triggersSet.Contains(c.state))?.state);
         public void SetFloat(string name, float value) => floats[name] = value;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
