@@ -59,6 +59,8 @@ public class FinalBossSceneManager : MonoBehaviour
 	{
 		PlayerManager.BossActivated = true;
 		PlayerManager.BossDamageTaken = false;
+		PlayerDataManager.bossNamesThisRun.Add("The Adjudicator");	// the run's results show it, as the lair records its bosses
+		PlayerDataManager.instance.Data.BossesThisRun[PlayerDataManager.bossNamesThisRun.Count - 1] = "The Adjudicator";
 		for (int i = 0; i < PlayersManagementSystem.instance.playerCount; i++)
 			PlayersManagementSystem.instance.GetPlayerController(i).inBossRoom = true;
 

@@ -83,7 +83,7 @@ public class BossesTests : FloorTest, System.IDisposable
     static Transform BossOf(EnemyData boss)
     {
         Transform t = boss.transform;
-        while (!t.parent.GetComponent<BossLair>()) t = t.parent;
+        while (t.parent && !t.parent.GetComponent<BossLair>() && !t.parent.GetComponent<FinalBossSceneManager>()) t = t.parent;
         return t;
     }
 
@@ -118,6 +118,33 @@ public class BossesTests : FloorTest, System.IDisposable
         int coins = 1 + (int)System.Math.Ceiling(((int)difficulty + 1) / 2f); // more on harder floors
         Assert.Equal(coins, Object.FindObjectsOfType<CurrencyDrop>().Count(c => c.name.StartsWith("Pickup_Currency_Boss")));
         Assert.NotNull(lair.tp1);
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    [Fact]
+    public void TheFinalBossWakesAtASwordOnItsHeartAndItsDeathEndsTheRunInVictory()
+    {
+        FinalBossScene.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(FinalBossScene.BuildIndex);
+        Engine.Step(60);
+        FinalBossSceneManager scene = FinalBossSceneManager.Instance;
+        AjudDemo boss = scene.boss;
+        Assert.Equal(scene.playerStartPositions[0].position, Player.transform.position);
+
+        Program.WalkTo(pad, boss.GetComponentInChildren<AjudicatorHeart>().transform.position + new Vector3(0, 0, -1.5f));
+        Press("Melee");
+        Engine.Step(60);
+        Assert.True(boss.animator.GetBool("Activate"));
+        Assert.True(PlayerManager.BossActivated);
+        Engine.Step(150);
+        Assert.Contains(new[] { "Sweep_Left", "Sweep_Right", "Grid", "Tiles" }, boss.animator.GetBool); // its attacks follow
+
+        boss.enemyData.SetHealth(10); // the fight shortened to a sword hit
+        for (int i = 0; i < 20 && boss.enemyData.Health > 0; i++) SwingAt(boss.enemyData);
+        Assert.True(boss.animator.GetBool("IsDead"));
+        Engine.Step(300);
+        Assert.False(PlayerManager.BossActivated);
+        Assert.True("Victory" == EndGame.EndGameManager.instance.UI.WinText.text, log.ToString());
         Assert.DoesNotContain("Exception", log.ToString());
     }
 }

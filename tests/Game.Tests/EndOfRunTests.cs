@@ -197,4 +197,22 @@ public class TrainingArenaTests : SceneTest
         Assert.True(portal == null);
         Assert.Equal(PlayerDataManager.DifficultyTypes.Easy, PlayerDataManager._CurrentDifficulty);
     }
+
+    [Fact]
+    public void ABossChoiceSpawnsTheChosenBossThroughItsPortal()
+    {
+        Choose(7);      // the third boss (Hard): the builder
+        WalkIn();
+        Engine.Step(60);
+        Vector3 portal = Object.FindObjectOfType<DistortPortal>().transform.position;
+        pad.SetActionState(6, false, 1f);   // on up to the portal
+        for (int i = 0; i < 300 && Player.position.z < portal.z - 0.5f; i++) Engine.Step(1);
+        pad.SetActionState(6, false, 0f);
+        Engine.Step(2);
+        Push(18);
+        Engine.Step(120);
+        Assert.Equal(BossLair.BossType.Builder, BossLair.instance.curBoss);
+        Assert.True(BossLair.instance.builderBoss.activeSelf);
+        Assert.NotNull(BossLair.instance.builderBoss.GetComponent<BuilderBossController>());
+    }
 }
