@@ -3,7 +3,7 @@ using System.Collections;
 using PlayerData;
 
 // The Tombs seal, reached after a track's last floor: the players arrive at the track's spot, the track's part of the seal
-// lights up, then the way out (a DistortPortal marked isTombsSealTeleporter) opens.
+// lights up, then the way out (a DistortPortal marked isTombsSealTeleporter) opens and the cutscene's bars go.
 public class TombsSealEvents : MonoBehaviour
 {
     public static TombsSealEvents instance { get; private set; }
@@ -33,5 +33,6 @@ public class TombsSealEvents : MonoBehaviour
 
         if (exitPortal)
             exitPortal.SetActive(true);
+        UI.UI_Manager.instance._CutsceneBars.Hide();   // the seal's cutscene is over
     }
 }

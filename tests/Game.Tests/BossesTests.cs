@@ -26,24 +26,24 @@ public class BossesTests : FloorTest, System.IDisposable
     PlayerManager Manager => PlayersManagementSystem.instance.GetPlayerManager(0);
 
     // The boss kinds the tracks and difficulties choose, each at a seed whose floor's corridors lead to its room
-    static readonly (PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string)[] kinds =
-    {
-        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, 9, "Monstrous Borer"),
-        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, 5, "Hardshell Giant"),
-        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Medium, 65, "Overgrown Sentinel"),
-        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Hard, 10, "Manifold Combustor"),
-        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Insane, 57, "Gambler's Remorse"),
-        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Satanic, 32, "Octave Repeater"),
+    static readonly (PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string)[] kinds =
+    {   // track, difficulty, seed, the boss, where its portal leads
+        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, 9, "Monstrous Borer", "Forest Medium"),
+        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, 5, "Hardshell Giant", "Forest Medium"),
+        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Medium, 65, "Overgrown Sentinel", "Coastal Hard"),
+        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Hard, 10, "Manifold Combustor", "Forest Insane"),
+        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Insane, 57, "Gambler's Remorse", "Victory"),
+        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Satanic, 32, "Octave Repeater", "Forest Demonic"),
         // the turtles of the harder floors charge the players down in a lair without its pillars; the spawners' fights go through their enemies
-        (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 3, "Dragon Snapper"),
-        (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Insane, 9, "Freezing Ridgeback"),
+        (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 3, "Dragon Snapper", null),
+        (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Insane, 9, "Freezing Ridgeback", null),
     };
-    public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string> Bosses => Data(kinds.Length);
-    public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string> SwordBosses => Data(6);
-    static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string> Data(int count)
+    public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> Bosses => Data(kinds.Length);
+    public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> SwordBosses => Data(6);
+    static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> Data(int count)
     {
-        var data = new TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string>();
-        foreach (var (track, difficulty, seed, name) in kinds.Take(count)) data.Add(track, difficulty, seed, name);
+        var data = new TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string>();
+        foreach (var (track, difficulty, seed, name, next) in kinds.Take(count)) data.Add(track, difficulty, seed, name, next);
         return data;
     }
 
@@ -60,7 +60,7 @@ public class BossesTests : FloorTest, System.IDisposable
     }
 
     [Theory, MemberData(nameof(Bosses))]
-    public void TheBossPortalsIntroFreesThePlayerAndTheBossHurtsThemByItself(PlayerDataManager.TrackTypes track, PlayerDataManager.DifficultyTypes difficulty, int seed, string name)
+    public void TheBossPortalsIntroFreesThePlayerAndTheBossHurtsThemByItself(PlayerDataManager.TrackTypes track, PlayerDataManager.DifficultyTypes difficulty, int seed, string name, string next)
     {
         ToTheBoss(track, difficulty, seed, 0);
         Vector3 arrived = Player.transform.position;
@@ -98,8 +98,9 @@ public class BossesTests : FloorTest, System.IDisposable
     }
 
     [Theory, MemberData(nameof(SwordBosses))]
-    public void TheSwordEnragesTheBossAtHalfHealthAndKillsIt(PlayerDataManager.TrackTypes track, PlayerDataManager.DifficultyTypes difficulty, int seed, string name)
+    public void TheSwordEnragesTheBossAtHalfHealthKillsItAndItsPortalLeadsOn(PlayerDataManager.TrackTypes track, PlayerDataManager.DifficultyTypes difficulty, int seed, string name, string next)
     {
+        PlayerDataManager.instance.Data.CoastalTrackUnlocked = next == "Coastal Hard"; // the way to the coast shows once the Forest is beaten
         ToTheBoss(track, difficulty, seed, 130);
         EnemyData boss = Object.FindObjectsOfType<EnemyData>().Single(e => e.isBoss);
         Assert.Contains(name, PlayerDataManager.bossNamesThisRun);
@@ -111,7 +112,7 @@ public class BossesTests : FloorTest, System.IDisposable
         Assert.True(glows.Length == 0 || glows.Any(g => g.Meshes.Any(m => m.material.GetColor("_EmissionColor").r > 0))); // enraged
         for (int i = 0; i < 60 && boss && boss.Health > 0; i++) SwingAt(boss);
         Assert.True(Manager.Health > 0);
-        Engine.Step(300);
+        for (int i = 0; i < 600 && !UI.UI_Manager.instance.allowContinueDungeonClearUI; i++) Engine.Step(1); // the floor's cleared screen
 
         BossLair lair = BossLair.instance;
         Assert.NotNull(lair.trinketSwap);
@@ -119,6 +120,23 @@ public class BossesTests : FloorTest, System.IDisposable
         Assert.Equal(coins, Object.FindObjectsOfType<CurrencyDrop>().Count(c => c.name.StartsWith("Pickup_Currency_Boss")));
         Assert.NotNull(lair.tp1);
         Assert.DoesNotContain("Exception", log.ToString());
+
+        Press("Submit"); // past it, to the portal where the run goes on (open once it is up): the next floor, the next track, the seal
+        Engine.Step(100);
+        Program.WalkTo(pad, lair.tp1.transform.position + new Vector3(0, 0, 3));
+        Program.WalkTo(pad, lair.tp1.transform.position);
+        Press("Interact");
+        Engine.Step(250);
+        if (next == "Victory")
+        {
+            Engine.Step(100);
+            Program.WalkTo(pad, TombsSealEvents.instance.exitPortal.transform.position);
+            Press("Interact");
+            Engine.Step(100);
+            Assert.Equal(next, EndGame.EndGameManager.instance.UI.WinText.text);
+        }
+        else
+            Assert.Equal(next, PlayerDataManager._CurrentTrack + " " + PlayerDataManager._CurrentDifficulty);
     }
 
     [Fact]
