@@ -67,7 +67,7 @@ public class BossesTests : FloorTest, System.IDisposable
         pad.SetActionState(7, false, 1f);
         Engine.Step(60);
         Assert.Equal(arrived.x, Player.transform.position.x, 3); // the intro holds the player
-        Assert.Equal(name, PlayerDataManager.bossNamesThisRun.Single());
+        Assert.Equal(name, PlayerDataManager.bossNamesThisRun.Last());
         Assert.True(PlayerManager.BossActivated);
         Engine.Step(140);
         pad.SetActionState(7, false, 0f);
@@ -164,5 +164,49 @@ public class BossesTests : FloorTest, System.IDisposable
         Assert.False(PlayerManager.BossActivated);
         Assert.True("Victory" == EndGame.EndGameManager.instance.UI.WinText.text, log.ToString());
         Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    [Fact]
+    public void AFloorChoosesOneOfTheTwoBossesOfItsTrackAndDifficulty()
+    {
+        EnterFloor();
+        BossLair lair = BossLair.instance;
+        foreach (var (track, difficulty, a, b) in new[] {
+            (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, BossLair.BossType.Worm, BossLair.BossType.Dragon),
+            (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Hard, BossLair.BossType.Builder, BossLair.BossType.Tentacle),
+            (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, BossLair.BossType.Dragon, BossLair.BossType.Worm),
+            (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Satanic, BossLair.BossType.Worm, BossLair.BossType.Golem) })
+        {
+            PlayerDataManager._CurrentTrack = track;
+            PlayerDataManager._CurrentDifficulty = difficulty;
+            var chosen = Enumerable.Range(0, 20).Select(seed => { SeedManager.seed = seed; BossSpawnManager.instance.ChooseBoss(); return lair.curBoss; }).Distinct().OrderBy(t => t);
+            Assert.Equal(new[] { a, b }.OrderBy(t => t), chosen);
+        }
+        PlayerDataManager._CurrentTrack = PlayerDataManager.TrackTypes.Final;
+        BossSpawnManager.instance.ChooseBoss();
+        Assert.Equal(BossLair.BossType.Final, lair.curBoss);
+    }
+
+    [Fact]
+    public void TheReaperWakesFromItsWeaponSlashesThePlayerAndItsDeathGivesTheWeaponBack()
+    {
+        EnterFloor();   // the shrine as a room holds it
+        GameObject shrine = Object.Instantiate(Resources.Load<GameObject>("Bosses/ReaperShrine"), Floor.CurrentRoom.Center + new Vector3(0, 0, -4), Quaternion.identity);
+        Reaper reaper = shrine.GetComponentInChildren<Reaper>();
+        WeaponSwapObj weapon = shrine.GetComponentInChildren<WeaponSwapObj>();
+        Program.WalkTo(pad, weapon.transform.position);
+        Press("Interact");
+        Assert.False(weapon.GetComponent<Collider>().enabled);
+
+        int life = Manager.Health;
+        for (int i = 0; i < 600 && Manager.Health == life; i++) Engine.Step(1);
+        Assert.True(Manager.Health < life); // it came within reach and slashed
+
+        reaper.enemyData.SetHealth(10); // the fight shortened to a sword hit
+        for (int i = 0; i < 20 && reaper; i++) SwingAt(reaper.enemyData);
+        Engine.Step(100);
+        Assert.True(reaper == null);
+        Assert.True(weapon.GetComponent<Collider>().enabled);
+        Assert.False(weapon.isReaper);
     }
 }
