@@ -7,23 +7,13 @@ using DungeonArchitect.Builders.Grid;
 using DungeonData;
 using Enemies;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public static class DungeonScene
 {
     public const int BuildIndex = 1;
 
-    /// <summary>Builds the dungeon scene whenever the game loads build index 1, as Unity would load its contents.</summary>
-    public static void Register()
-    {
-        SceneManager.sceneLoaded -= OnSceneLoaded;
-        SceneManager.sceneLoaded += OnSceneLoaded;
-    }
-
-    static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
-    {
-        if (scene.buildIndex == BuildIndex) Load();
-    }
+    /// <summary>Builds the dungeon scene whenever the game loads build index 1.</summary>
+    public static void Register() => SceneWiring.OnLoad(BuildIndex, Load);
 
     public static void Load()
     {

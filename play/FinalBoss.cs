@@ -1,26 +1,16 @@
-// The final boss's scene (build index 3, "_FinalBoss") as Unity loads it: A*, the enemy and environment managers, the scene's manager (FinalBossSceneManager) with the
-// four altars and the players' starting spots, the Adjudicator asleep until a weapon hits its heart, the end-of-run stage (EndGame.cs)
-// and the managers every scene holds (Hub.Managers).
+// The final boss's scene (build index 3, "_FinalBoss") as Unity loads it: A*, the enemy and environment managers, the scene's manager
+// (FinalBossSceneManager) with the four altars and the players' starting spots, the Adjudicator asleep until a weapon hits its heart,
+// the end-of-run stage (EndGame.cs) and the managers every scene holds (Hub.Managers).
 using DungeonData;
 using Enemies;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public static class FinalBossScene
 {
     public const int BuildIndex = 3;
 
-    /// <summary>Builds the final boss's scene whenever the game loads build index 3, as Unity would load its contents.</summary>
-    public static void Register()
-    {
-        SceneManager.sceneLoaded -= OnSceneLoaded;
-        SceneManager.sceneLoaded += OnSceneLoaded;
-    }
-
-    static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
-    {
-        if (scene.buildIndex == BuildIndex) Load();
-    }
+    /// <summary>Builds the final boss's scene whenever the game loads build index 3.</summary>
+    public static void Register() => SceneWiring.OnLoad(BuildIndex, Load);
 
     public static void Load()
     {

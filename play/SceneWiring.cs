@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class SceneWiring
 {
@@ -12,6 +13,21 @@ public static class SceneWiring
     static readonly Assembly game = typeof(PlayersManagementSystem).Assembly;
     static readonly List<Component> made = new List<Component>();
     static readonly Dictionary<Type, ScriptableObject> assets = new Dictionary<Type, ScriptableObject>();
+
+    static readonly Dictionary<int, Action> builders = new Dictionary<int, Action>();
+
+    /// <summary>Builds a scene whenever the game loads its build index, as Unity would load its contents.</summary>
+    public static void OnLoad(int buildIndex, Action build)
+    {
+        SceneManager.sceneLoaded -= Loaded;
+        SceneManager.sceneLoaded += Loaded;
+        builders[buildIndex] = build;
+    }
+
+    static void Loaded(Scene scene, LoadSceneMode mode)
+    {
+        if (builders.TryGetValue(scene.buildIndex, out Action build)) build();
+    }
 
     /// <summary>Creates an inactive object with the components, fills their references, and returns it for the caller to activate.</summary>
     public static GameObject Create(string name, params Type[] components)
