@@ -34,12 +34,13 @@ public class BossesTests : FloorTest, System.IDisposable
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Hard, 10, "Manifold Combustor", "Forest Insane"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Insane, 57, "Gambler's Remorse", "Victory"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Satanic, 32, "Octave Repeater", "Forest Demonic"),
+        (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 43, "Frothing Lasher", "Coastal Satanic"),
         // the turtles of the harder floors charge the players down in a lair without its pillars; the spawners' fights go through their enemies
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 3, "Dragon Snapper", null),
         (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Insane, 9, "Freezing Ridgeback", null),
     };
     public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> Bosses => Data(kinds.Length);
-    public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> SwordBosses => Data(6);
+    public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> SwordBosses => Data(7);
     static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> Data(int count)
     {
         var data = new TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string>();
@@ -119,7 +120,6 @@ public class BossesTests : FloorTest, System.IDisposable
         int coins = 1 + (int)System.Math.Ceiling(((int)difficulty + 1) / 2f); // more on harder floors
         Assert.Equal(coins, Object.FindObjectsOfType<CurrencyDrop>().Count(c => c.name.StartsWith("Pickup_Currency_Boss")));
         Assert.NotNull(lair.tp1);
-        Assert.DoesNotContain("Exception", log.ToString());
 
         Press("Submit"); // past it, to the portal where the run goes on (open once it is up): the next floor, the next track, the seal
         Engine.Step(100);
@@ -137,6 +137,7 @@ public class BossesTests : FloorTest, System.IDisposable
         }
         else
             Assert.Equal(next, PlayerDataManager._CurrentTrack + " " + PlayerDataManager._CurrentDifficulty);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]
