@@ -35,7 +35,8 @@ public class BossesTests : FloorTest, System.IDisposable
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Insane, 57, "Gambler's Remorse", "Victory"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Satanic, 32, "Octave Repeater", "Forest Demonic"),
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 43, "Frothing Lasher", "Coastal Satanic"),
-        // the turtles of the harder floors charge the players down in a lair without its pillars; the spawners' fights go through their enemies
+        // the intro and attacks only: the turtles of the harder floors charge the players down in a lair without its pillars to stun them
+        // (the spawners, whose fights go through the enemies they spawn, and the Refinery, whose floors' corridors lead elsewhere, are left out)
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 3, "Dragon Snapper", null),
         (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Insane, 9, "Freezing Ridgeback", null),
     };
@@ -76,7 +77,7 @@ public class BossesTests : FloorTest, System.IDisposable
 
         int life = Manager.Health;
         for (int i = 0; i < 1200 && Manager.Health == life; i++) Engine.Step(1);
-        Assert.True(Manager.Health < life);
+        Assert.True(Manager.Health < life); // the boss attacks by itself
         Assert.DoesNotContain("Exception", log.ToString());
     }
 
@@ -163,7 +164,7 @@ public class BossesTests : FloorTest, System.IDisposable
         Assert.True(boss.animator.GetBool("IsDead"));
         Engine.Step(300);
         Assert.False(PlayerManager.BossActivated);
-        Assert.True("Victory" == EndGame.EndGameManager.instance.UI.WinText.text, log.ToString());
+        Assert.Equal("Victory", EndGame.EndGameManager.instance.UI.WinText.text);
         Assert.DoesNotContain("Exception", log.ToString());
     }
 
