@@ -12,14 +12,17 @@ public class BossesTests : FloorTest, System.IDisposable
     readonly System.IO.StringWriter log = new System.IO.StringWriter();
     readonly System.IO.TextWriter console = System.Console.Error;
 
-    public BossesTests() => System.Console.SetError(log);   // the exceptions the game logs
+    public BossesTests()
+    {
+        System.Console.SetError(log);   // the exceptions the game logs
+        PlayerDataManager.bossNamesThisRun.Clear(); // a run from the hub, which clears it, has met no boss yet
+    }
 
-    // The run's statics the lair sets go back to the hub's, for the tests after these
+    // The console back, and the boss fight's flag off for the tests after these
     void System.IDisposable.Dispose()
     {
         System.Console.SetError(console);
         Dispose();
-        PlayerDataManager.bossNamesThisRun.Clear();
         PlayerManager.BossActivated = false;
     }
 
@@ -35,13 +38,14 @@ public class BossesTests : FloorTest, System.IDisposable
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Insane, 57, "Gambler's Remorse", "Victory"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Satanic, 32, "Octave Repeater", "Forest Demonic"),
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 43, "Frothing Lasher", "Coastal Satanic"),
+        (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Satanic, 196, "Decrepit Refinery", "Victory"),
         // the intro and attacks only: the turtles of the harder floors charge the players down in a lair without its pillars to stun them
-        // (the spawners, whose fights go through the enemies they spawn, and the Refinery, whose floors' corridors lead elsewhere, are left out)
+        // (the spawners, whose fights go through the enemies they spawn, are left out)
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 3, "Dragon Snapper", null),
         (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Insane, 9, "Freezing Ridgeback", null),
     };
     public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> Bosses => Data(kinds.Length);
-    public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> SwordBosses => Data(7);
+    public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> SwordBosses => Data(8);
     static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> Data(int count)
     {
         var data = new TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string>();
@@ -69,7 +73,7 @@ public class BossesTests : FloorTest, System.IDisposable
         pad.SetActionState(7, false, 1f);
         Engine.Step(60);
         Assert.Equal(arrived.x, Player.transform.position.x, 3); // the intro holds the player
-        Assert.Equal(name, PlayerDataManager.bossNamesThisRun.Last());
+        Assert.Equal(name, PlayerDataManager.bossNamesThisRun.Single());
         Assert.True(PlayerManager.BossActivated);
         Engine.Step(140);
         pad.SetActionState(7, false, 0f);
