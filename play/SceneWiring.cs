@@ -1,5 +1,6 @@
 // The host's part of a scene: the references a scene file would hold. Each null serialized reference of a component gets an object
 // of its own under the component's object (a manager the scene already holds is shared instead), as the scene's objects would be.
+// OnLoad keeps the builder of each scene that play/ builds, run when the game loads its build index.
 using System;
 using System.Collections.Generic;
 using System.Linq;

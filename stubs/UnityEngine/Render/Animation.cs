@@ -1,6 +1,7 @@
 // Stand-in for Unity's Animator, StateMachineBehaviour, legacy Animation and AnimationEvent: they keep the parameters set and the states
 // played; nothing is animated. Clips listed in a prefab's data (`clips`: the state, trigger or bool that starts each, its length, whether
-// it loops, the state that follows, its events) play on frames and send their events to the GameObject, as Unity's clips do.
+// it loops, the state that follows, its events) play on frames and send their events to the GameObject, as Unity's clips do; an
+// Animator's clip that ends with none after it goes on to the clip of a bool still set.
 using System;
 using System.Collections.Generic;
 using System.Linq;
