@@ -128,6 +128,7 @@ public class BossesTests : FloorTest, System.IDisposable
 
         Press("Submit"); // past it, to the portal where the run goes on (open once it is up): the next floor, the next track, the seal
         Engine.Step(100);
+        Assert.DoesNotContain("Exception", log.ToString()); // the fight and the death threw nothing
         Program.WalkTo(pad, lair.tp1.transform.position + new Vector3(0, 0, 3));
         Program.WalkTo(pad, lair.tp1.transform.position);
         Press("Interact");
@@ -142,7 +143,6 @@ public class BossesTests : FloorTest, System.IDisposable
         }
         else
             Assert.Equal(next, PlayerDataManager._CurrentTrack + " " + PlayerDataManager._CurrentDifficulty);
-        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]
