@@ -53,6 +53,7 @@ public static class Program
 
         // The run: the hub's portal loads the dungeon scene (build index 1); the start builds it as it loads, and the floor generates
         DungeonScene.Register();
+        FinalBossScene.Register();
         EnterPortal(pad);
         DungeonData.LocalDungeonData floor = DungeonData.LocalDungeonData.instance;
         Debug.Log("Scene " + SceneManager.GetActiveScene().name + ": floor of " + floor._Rooms.Count + " rooms, " + floor._Doors.Count + " doors");

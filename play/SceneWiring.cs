@@ -1,10 +1,12 @@
 // The host's part of a scene: the references a scene file would hold. Each null serialized reference of a component gets an object
 // of its own under the component's object (a manager the scene already holds is shared instead), as the scene's objects would be.
+// OnLoad keeps the builder of each scene that play/ builds, run when the game loads its build index.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class SceneWiring
 {
@@ -12,13 +14,19 @@ public static class SceneWiring
     static readonly Assembly game = typeof(PlayersManagementSystem).Assembly;
     static readonly List<Component> made = new List<Component>();
     static readonly Dictionary<Type, ScriptableObject> assets = new Dictionary<Type, ScriptableObject>();
-    static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
+    static readonly Dictionary<int, Action> builders = new Dictionary<int, Action>();
 
-    /// <summary>Builds a scene's contents whenever the game loads its build index, as Unity loads the scene's file.</summary>
+    /// <summary>Builds a scene whenever the game loads its build index, as Unity would load its contents.</summary>
     public static void OnLoad(int buildIndex, Action build)
     {
-        if (scenes.Count == 0) UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scenes.TryGetValue(scene.buildIndex, out Action b)) b(); };
-        scenes[buildIndex] = build;
+        SceneManager.sceneLoaded -= Loaded;
+        SceneManager.sceneLoaded += Loaded;
+        builders[buildIndex] = build;
+    }
+
+    static void Loaded(Scene scene, LoadSceneMode mode)
+    {
+        if (builders.TryGetValue(scene.buildIndex, out Action build)) build();
     }
 
     /// <summary>Creates an inactive object with the components, fills their references, and returns it for the caller to activate.</summary>

@@ -18,6 +18,7 @@ public abstract class FloorTest : HubTest
         PlayerDataManager._CurrentTrack = track;
         PlayerDataManager._CurrentDifficulty = difficulty;
         PlayerManager.BossActivated = false;
+        PlayersManagementSystem.instance.SaveStats();   // the players' health and shield carried into the run, as the hub's portal keeps them
         DungeonScene.Register();
         Player.transform.position = Object.FindObjectOfType<DistortPortal>().transform.position;
         Engine.Step(2);

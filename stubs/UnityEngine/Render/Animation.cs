@@ -1,6 +1,7 @@
 // Stand-in for Unity's Animator, StateMachineBehaviour, legacy Animation and AnimationEvent: they keep the parameters set and the states
 // played; nothing is animated. Clips listed in a prefab's data (`clips`: the state, trigger or bool that starts each, its length, whether
-// it loops, the state that follows, its events) play on frames and send their events to the GameObject, as Unity's clips do.
+// it loops, the state that follows, its events) play on frames and send their events to the GameObject, as Unity's clips do; an
+// Animator's clip that ends with none after it goes on to the clip of a bool still set.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,7 +95,7 @@ namespace UnityEngine
                 }
                 if (host.Cursor != cursor || to < clip.length) continue;
                 if (clip.loop) cursor.time = to - clip.length;
-                else if (!Start(b, clip.next)) host.Cursor = null;
+                else if (!Start(b, clip.next) && !(b is Animator a && a.StartHeldBool(clip.state))) host.Cursor = null;
             }
         }
     }
@@ -128,6 +129,10 @@ namespace UnityEngine
         }
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetTrigger(string name) { bools[name] = true; triggersSet.Add(name); ClipPlayback.Start(this, name); }
+
+        // When a clip ends with no clip after it, the controller goes on to the clip of another bool still set, as a transition on it would
+        internal bool StartHeldBool(string ended) =>
+            ClipPlayback.Start(this, clips.FirstOrDefault(c => c.state != ended && GetBool(c.state) && !triggersSet.Contains(c.state))?.state);
         public void SetFloat(string name, float value) => floats[name] = value;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
