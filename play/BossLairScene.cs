@@ -1,5 +1,5 @@
 // The boss lair as the dungeon and training scenes hold it (BossLair): each boss slot holds its prefab from Resources/Bosses, asleep
-// until the lair spawns it (a boss's variants share its prefab; the tentacle bosses have none, their slots stay blank), and each
+// until the lair spawns it (a boss's variants share its prefab), and each
 // boss's refs hold its room, colour LUT, intro camera spot and the two spots where the exit portals open.
 using System;
 using System.Collections.Generic;
@@ -20,7 +20,7 @@ public static class BossLairScene
         ["forestGolemBoss"] = "GolemBoss", ["golemBoss"] = "GolemBoss", ["mountainGolemBoss"] = "GolemBoss",
         ["builderBoss"] = "BuilderBoss", ["sandDunesBuilderBoss"] = "BuilderBoss", ["keepBuilderBoss"] = "BuilderBoss",
         ["dieBoss"] = "DieBoss", ["keepDiceBoss"] = "DieBoss", ["machineBoss"] = "MachineBoss", ["foundryBoss"] = "FoundryBoss",
-        ["finalBoss"] = "Adjudicator",
+        ["plantBoss"] = "TentacleBoss", ["krakenBoss"] = "TentacleBoss", ["finalBoss"] = "Adjudicator",
     };
 
     /// <summary>Creates the lair (inactive, with the other components given) for the caller to place and activate.</summary>

@@ -43,6 +43,8 @@ public class BossesTests : FloorTest, System.IDisposable
         // (the spawners, whose fights go through the enemies they spawn, are left out)
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 3, "Dragon Snapper", null),
         (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Insane, 9, "Freezing Ridgeback", null),
+        // and the tentacle boss (the kraken; the Forest's plant shares its prefab), whose slams are all its fight holds
+        (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Satanic, 10, "Ghastly Lurker", null),
     };
     public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> Bosses => Data(kinds.Length);
     public static TheoryData<PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string> SwordBosses => Data(8);
