@@ -140,7 +140,10 @@ public class FloorRoomsTests : FloorTest
         Assert.False(jar.gameObject.activeSelf);
         Assert.True(shards.activeSelf);
         Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -6f));   // out of the way while what fell out lands
-        foreach (PickupObj pickup in Object.FindObjectsOfType<PickupObj>()) Program.WalkTo(pad, pickup.transform.position);
+        Engine.Step(100);
+        for (int i = 0; i < 3; i++)
+            foreach (PickupObj pickup in Object.FindObjectsOfType<PickupObj>()) Program.WalkTo(pad, pickup.transform.position);
+        Engine.Step(100);   // what was picked up flies to the player's bar first
         Assert.True(Manager.Health + Manager.Shield > life);
     }
 
