@@ -137,10 +137,10 @@ public class EnemiesTests : RoomTest
     public void ASkitterbotHidesBehindTheRoomsCoverThenShellsThePlayer()
     {
         EnterFloor(777);
-        Room room = RoomOf(RoomTypes.Enemy);                // a single nug
+        Room room = RoomOf(RoomTypes.Enemy);                // a single nug; its cover: crystals 3 wide at (-5, 5) and (5, -5)
         WalkInto(room);
-        Program.WalkTo(pad, room.Center + new Vector3(-6, 0, -6));
-        EnemyData bot = Spawn(EnemyType.Skitterbot, 6, EnemyRarity.Normal, EnemyPassive.Custom);
+        Program.WalkTo(pad, room.Center + new Vector3(-5, 0, 2.2f));   // just before a crystal, which hides what is behind it
+        EnemyData bot = Spawn(EnemyType.Skitterbot, -6, EnemyRarity.Normal, EnemyPassive.Custom);   // in the open
         Vector3 spawned = bot.transform.position;
 
         StepUntil(() => Object.FindObjectsOfType<BossMortar>().Length > 0, 900);
