@@ -51,6 +51,17 @@ public abstract class RoomTest : FloorTest
         Press("Melee");
         Engine.Step(20);
     }
+    /// <summary>Strikes the nearest live enemy with Melee until the room is cleared (or the player falls).</summary>
+    protected void FightOff(Room room)
+    {
+        for (int i = 0; i < 150 && !room.isCleared && Player.isAlive; i++)
+        {
+            EnemyData target = Object.FindObjectsOfType<EnemyData>().Where(e => e.isAlive)
+                .OrderBy(e => Vector3.Distance(e.transform.position, Player.transform.position)).First();
+            if (target.transform.position.y > -0.5f) Strike(target);
+            else { Program.WalkTo(pad, target.transform.position + Vector3.right); Engine.Step(5); }    // a nug under ground: wait by its hole
+        }
+    }
 }
 
 public class EnemiesTests : RoomTest
@@ -139,6 +150,7 @@ public class EnemiesTests : RoomTest
         EnterFloor(777);
         Room room = RoomOf(RoomTypes.Enemy);                // a single nug; its cover: crystals 3 wide at (-5, 5) and (5, -5)
         WalkInto(room);
+        FightOff(room);
         Program.WalkTo(pad, room.Center + new Vector3(-5, 0, 2.2f));   // just before a crystal, which hides what is behind it
         EnemyData bot = Spawn(EnemyType.Skitterbot, -6, EnemyRarity.Normal, EnemyPassive.Custom);   // in the open
         Vector3 spawned = bot.transform.position;
@@ -213,13 +225,7 @@ public class EnemiesTests : RoomTest
         Room room = RoomOf(RoomTypes.Enemy);
         WalkInto(room);
 
-        for (int i = 0; i < 150 && !room.isCleared && Player.isAlive; i++)
-        {
-            EnemyData target = Object.FindObjectsOfType<EnemyData>().Where(e => e.isAlive)
-                .OrderBy(e => Vector3.Distance(e.transform.position, Player.transform.position)).First();
-            if (target.transform.position.y > -0.5f) Strike(target);
-            else { Program.WalkTo(pad, target.transform.position + Vector3.right); Engine.Step(5); }    // a nug under ground: wait by its hole
-        }
+        FightOff(room);
 
         Assert.True(room.isCleared);
         Assert.True(Player.isAlive);
