@@ -125,12 +125,17 @@ public class BossesTests : FloorTest, System.IDisposable
         BossLair lair = BossLair.instance;
         Assert.NotNull(lair.trinketSwap);
         int coins = 1 + (int)System.Math.Ceiling(((int)difficulty + 1) / 2f); // more on harder floors
-        Assert.Equal(coins, Object.FindObjectsOfType<CurrencyDrop>().Count(c => c.name.StartsWith("Pickup_Currency_Boss")));
+        CurrencyDrop[] cores = Object.FindObjectsOfType<CurrencyDrop>().Where(c => c.name.StartsWith("Pickup_Currency_Boss")).ToArray();
+        Assert.Equal(coins, cores.Length);
         Assert.NotNull(lair.tp1);
 
         Press("Submit"); // past it, to the portal where the run goes on (open once it is up): the next floor, the next track, the seal
         Engine.Step(100);
         Assert.DoesNotContain("Exception", log.ToString()); // the fight and the death threw nothing
+        int bossCurrency = PlayerDataManager.instance.Data.BossCurrency;
+        foreach (CurrencyDrop core in cores) Program.WalkTo(pad, core.transform.position);
+        Assert.Equal(bossCurrency + cores.Sum(c => c.amount), PlayerDataManager.instance.Data.BossCurrency); // the cores go to the save
+        Assert.Equal(PlayerDataManager.instance.Data.BossCurrency.ToString(), UI.UI_Manager.instance.PlayerUI[0].BossCurrencyText.text);
         Program.WalkTo(pad, lair.tp1.transform.position + new Vector3(0, 0, 3));
         Program.WalkTo(pad, lair.tp1.transform.position);
         Press("Interact");

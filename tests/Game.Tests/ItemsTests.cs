@@ -250,19 +250,14 @@ public class ItemsTests : HubTest
     }
 
     [Fact]
-    public void ABosssCoresRaiseTheBossCurrencyThatTheBossCoreShopTakes()
+    public void TheBossCoreShopTakesTheBossCurrencyForALootBoxAndRefusesWithout()
     {
         DungeonNPC.BossCoreShop shop = Object.FindObjectOfType<DungeonNPC.BossCoreShop>();
         Program.WalkTo(pad, shop.transform.position);
         TalkAndAccept();
         Assert.Equal(0, Data.CommonLootBoxes);
 
-        LootManager.SpawnBossCurrency(Player.transform.position + new Vector3(0, 0, -6)); // as a boss's death drops its cores
-        foreach (CurrencyDrop core in Object.FindObjectsOfType<CurrencyDrop>()) Program.WalkTo(pad, core.transform.position);
-        Assert.Equal(2, Data.BossCurrency);
-        Assert.Equal("2", UI.UI_Manager.instance.PlayerUI[0].BossCurrencyText.text);
-
-        Program.WalkTo(pad, shop.transform.position);
+        Data.BossCurrency = 2;  // the cores of the bosses beaten before (the boss tests collect them)
         TalkAndAccept();
         Assert.Equal(0, Data.BossCurrency);
         Assert.Equal(1, Data.CommonLootBoxes);
