@@ -147,18 +147,17 @@ public class EnemiesTests : RoomTest
     [Fact]
     public void ASkitterbotHidesBehindTheRoomsCoverThenShellsThePlayer()
     {
-        EnterFloor(777);
-        Room room = RoomOf(RoomTypes.Enemy);                // a single nug; its cover: crystals 3 wide at (-5, 5) and (5, -5)
+        EnterFloor(19);
+        Room room = RoomOf(RoomTypes.Enemy);                // two slimes and a skitterbot; its cover: crystals 3 wide at (-5, 5) and (5, -5)
         WalkInto(room);
-        FightOff(room);
-        Program.WalkTo(pad, room.Center + new Vector3(-5, 0, 2.2f));   // just before a crystal, which hides what is behind it
-        EnemyData bot = Spawn(EnemyType.Skitterbot, -6, EnemyRarity.Normal, EnemyPassive.Custom);   // in the open
+        EnemyData bot = EnemySpawnManager.AvailableEnemies.Select(e => e.GetComponent<EnemyData>()).Single(e => e._Data.Type == EnemyType.Skitterbot);
         Vector3 spawned = bot.transform.position;
+        Program.WalkTo(pad, room.Center + new Vector3(-5, 0, 2.2f));   // off the trap, just before a crystal
 
-        StepUntil(() => Object.FindObjectsOfType<BossMortar>().Length > 0, 900);
+        StepUntil(() => Object.FindObjectsOfType<BossMortar>().Length > 0, 600);
 
         Assert.NotEmpty(Object.FindObjectsOfType<BossMortar>());
-        Assert.True(Vector3.Distance(bot.transform.position, spawned) > 3f);
+        Assert.True(Vector3.Distance(bot.transform.position, spawned) > 1f);   // into the crystal's shadow
     }
 
     [Fact]

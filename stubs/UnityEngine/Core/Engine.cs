@@ -104,12 +104,12 @@ namespace UnityEngine
 
         internal static bool HasMethod(object target, string name) => Find(target.GetType(), name) != null;
 
-        /// <summary>Calls a method named in an asset's data (an animation event, a UnityEvent's persistent call) on the object's scripts
-        /// that have it (all of them, or the first), else on the GameObject itself, with the argument of the parameter's type.</summary>
+        /// <summary>Calls a method named in an asset's data on the object's scripts that have it: all of them for an animation event;
+        /// the first for a UnityEvent's persistent call, else the GameObject's own (SetActive). The argument is of the parameter's type.</summary>
         internal static void CallNamed(GameObject go, string method, float f, int i, string s, bool b, object data, bool allScripts)
         {
             var receivers = go.components.Where(c => c is MonoBehaviour mb && !mb.destroyed && HasMethod(c, method)).Cast<object>().ToList();
-            if (receivers.Count == 0 && HasMethod(go, method)) receivers.Add(go);
+            if (receivers.Count == 0 && !allScripts && HasMethod(go, method)) receivers.Add(go);
             if (receivers.Count == 0) Debug.LogError("'" + method + "' has no receiver on " + go.name + "!");
             foreach (object r in allScripts ? receivers : receivers.Take(1))
             {
