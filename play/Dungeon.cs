@@ -5,7 +5,6 @@ using System.Linq;
 using DungeonArchitect;
 using DungeonArchitect.Builders.Grid;
 using DungeonData;
-using Enemies;
 using UnityEngine;
 
 public static class DungeonScene
@@ -17,13 +16,9 @@ public static class DungeonScene
 
     public static void Load()
     {
-        GameObject astar = SceneWiring.Create("A*", typeof(AstarPath));
-        astar.SetActive(true);
-        GameObject managers = SceneWiring.Create("DungeonManagers", typeof(EnemyDataManager), typeof(EnemySpawnManager), typeof(EnvironmentManager));
-        EnemyGroups.Fill(managers.GetComponent<EnemyDataManager>());
+        EnemyGroups.Managers("DungeonManagers");
         GameObject lair = BossLairScene.Create(typeof(TombsSealEvents));
         BossLairScene.TombsSeal(lair.GetComponent<TombsSealEvents>());
-        managers.SetActive(true);
         lair.transform.position = new Vector3(0, 0, -400);   // the boss lair, away from the floor
         lair.SetActive(true);
         Hub.Managers();

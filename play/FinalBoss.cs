@@ -1,8 +1,6 @@
 // The final boss's scene (build index 3, "_FinalBoss") as Unity loads it: A*, the enemy and environment managers, the scene's manager
 // (FinalBossSceneManager) with the four altars and the players' starting spots, the Adjudicator asleep until a weapon hits its heart,
 // the end-of-run stage (EndGame.cs) and the managers every scene holds (Hub.Managers).
-using DungeonData;
-using Enemies;
 using UnityEngine;
 
 public static class FinalBossScene
@@ -14,10 +12,7 @@ public static class FinalBossScene
 
     public static void Load()
     {
-        SceneWiring.Create("A*", typeof(AstarPath)).SetActive(true);
-        GameObject managers = SceneWiring.Create("FinalBossManagers", typeof(EnemyDataManager), typeof(EnemySpawnManager), typeof(EnvironmentManager));
-        EnemyGroups.Fill(managers.GetComponent<EnemyDataManager>());
-        managers.SetActive(true);
+        EnemyGroups.Managers("FinalBossManagers");
         GameObject go = SceneWiring.Create("FinalBossSceneManager", typeof(FinalBossSceneManager));
         FinalBossSceneManager manager = go.GetComponent<FinalBossSceneManager>();
         manager.boss = Object.Instantiate(Resources.Load<GameObject>("Bosses/Adjudicator"), new Vector3(0, 0, 12), Quaternion.identity, go.transform).GetComponent<AjudDemo>();

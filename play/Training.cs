@@ -26,10 +26,7 @@ public static class TrainingArena
         if (!SceneManager.BuildScenes.Contains(Name)) SceneManager.BuildScenes.Add(Name);
         SceneManager.SetActiveScene(SceneManager.BuildScenes.IndexOf(Name));
 
-        SceneWiring.Create("A*", typeof(AstarPath)).SetActive(true);
-        GameObject managers = SceneWiring.Create("ArenaManagers", typeof(EnemyDataManager), typeof(EnemySpawnManager), typeof(EnvironmentManager));
-        EnemyGroups.Fill(managers.GetComponent<EnemyDataManager>());
-        managers.SetActive(true);
+        EnemyGroups.Managers("ArenaManagers");
         BossLairScene.Create().SetActive(true);
 
         // The arena's objects read the pad: made after the input manager and before the players spawn, so they see a press first

@@ -51,17 +51,6 @@ public abstract class RoomTest : FloorTest
         Press("Melee");
         Engine.Step(20);
     }
-    /// <summary>Strikes the nearest live enemy with Melee until the room is cleared (or the player falls).</summary>
-    protected void FightOff(Room room)
-    {
-        for (int i = 0; i < 150 && !room.isCleared && Player.isAlive; i++)
-        {
-            EnemyData target = Object.FindObjectsOfType<EnemyData>().Where(e => e.isAlive)
-                .OrderBy(e => Vector3.Distance(e.transform.position, Player.transform.position)).First();
-            if (target.transform.position.y > -0.5f) Strike(target);
-            else { Program.WalkTo(pad, target.transform.position + Vector3.right); Engine.Step(5); }    // a nug under ground: wait by its hole
-        }
-    }
 }
 
 public class EnemiesTests : RoomTest
@@ -224,7 +213,13 @@ public class EnemiesTests : RoomTest
         Room room = RoomOf(RoomTypes.Enemy);
         WalkInto(room);
 
-        FightOff(room);
+        for (int i = 0; i < 150 && !room.isCleared && Player.isAlive; i++)
+        {
+            EnemyData target = Object.FindObjectsOfType<EnemyData>().Where(e => e.isAlive)
+                .OrderBy(e => Vector3.Distance(e.transform.position, Player.transform.position)).First();
+            if (target.transform.position.y > -0.5f) Strike(target);
+            else { Program.WalkTo(pad, target.transform.position + Vector3.right); Engine.Step(5); }    // a nug under ground: wait by its hole
+        }
 
         Assert.True(room.isCleared);
         Assert.True(Player.isAlive);

@@ -50,7 +50,7 @@ namespace UnityEngine
         public float time;
     }
 
-    // Plays the listed clips each frame, after Update, and sends their events through SendMessage.
+    // Plays the listed clips each frame, after Update, and sends their events to the scripts of the clip's object.
     internal static class ClipPlayback
     {
         static readonly List<Behaviour> hosts = new List<Behaviour>();
@@ -88,7 +88,8 @@ namespace UnityEngine
                 AnimationClipData clip = cursor.clip;
                 float from = cursor.time, to = from + deltaTime * host.Speed;
                 cursor.time = to;
-                foreach (AnimationEvent e in clip.events.Where(e => Math.Min(e.time, clip.length * 0.999f) >= from && Math.Min(e.time, clip.length * 0.999f) < to).ToList())
+                // an event at or past the clip's end fires as it ends
+                foreach (AnimationEvent e in clip.events.Where(e => Math.Min(e.time, clip.length * 0.999f) is float at && at >= from && at < to).ToList())
                 {
                     if (host.Cursor != cursor || !b.isActiveAndEnabled) break;
                     Engine.CallNamed(b.gameObject, e.functionName, e.floatParameter, e.intParameter, e.stringParameter, false, e, true);
