@@ -31,6 +31,7 @@ public static class DungeonScene
     {
         GameObject floor = SceneWiring.Create("LocalDungeonData", typeof(Dungeon), typeof(GridDungeonConfig), typeof(GridDungeonModel), typeof(GridDungeonBuilder),
             typeof(PooledDungeonSceneProvider), typeof(MarkerEmitterEmptySpace), typeof(LocalDungeonData), typeof(MarkerEmitterRoomTypes));
+        floor.GetComponent<GridDungeonConfig>().GridCellSize = new Vector3(5, 2, 5);   // rooms 10 to 40 wide, in steps of 5
         MarkerEmitterRoomTypes markers = floor.GetComponent<MarkerEmitterRoomTypes>();
         markers.MarkerName_RoomLayout = "RoomLayout";
         markers.MarkerName_Treasure = "TreasureRoom";

@@ -2,8 +2,8 @@
 // Layout: NumCells rectangles scattered round the origin, each pushed outward until it overlaps none; the large ones are rooms. Rooms are
 // joined by a minimum spanning tree plus a few loops; each connection is an L-shaped path whose unused cells become Corridor cells,
 // with 1x1 CorridorPadding cells where the path crosses empty ground. Rooms are listed from one end of the room graph to its far end.
-// A "Door" marker is emitted where a corridor path enters a room, on the edge between the two cells, turned to face along the path;
-// a "Ground" marker on each cell of the model.
+// A "Door" marker is emitted where a corridor path leaves a room, on the edge between the two cells, turned to face along the path;
+// a "Wall" marker on each straight run of room and corridor edges that no path crosses; a "Ground" marker on each cell of the model.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -148,17 +148,44 @@ namespace DungeonArchitect.Builders.Grid
                 }
             }
 
-            // Doors: where a path steps between a room cell and a corridor cell.
-            var doors = new HashSet<(int, int, int, int)>();
+            // Doors: where a path steps out of a room into another cell.
+            var crossed = new HashSet<(int, int, int, int)>();
             foreach (var path in paths)
                 for (int k = 1; k < path.Count; k++)
                 {
                     var (px, pz) = path[k - 1];
                     var (qx, qz) = path[k];
-                    if ((types[owner[px - minX, pz - minZ]] == CellType.Room) == (types[owner[qx - minX, qz - minZ]] == CellType.Room)
-                        || !doors.Add((Math.Min(px, qx), Math.Min(pz, qz), Math.Max(px, qx), Math.Max(pz, qz)))) continue;
+                    int op = owner[px - minX, pz - minZ], oq = owner[qx - minX, qz - minZ];
+                    if (!crossed.Add((Math.Min(px, qx), Math.Min(pz, qz), Math.Max(px, qx), Math.Max(pz, qz)))
+                        || op == oq || (types[op] != CellType.Room && types[oq] != CellType.Room)) continue;
                     var pos = new Vector3(((px + qx) / 2f + 0.5f) * cfg.GridCellSize.x, 0f, ((pz + qz) / 2f + 0.5f) * cfg.GridCellSize.z);
                     EmitMarker("Door", Matrix4x4.TRS(pos, Quaternion.Euler(0, px != qx ? 90 : 0, 0), Vector3.one), new IntVector(px, 0, pz), -1);
+                }
+
+            // Walls: along each edge of a room or corridor tile that borders empty ground, and between a room and another cell where no
+            // path crosses; a "Wall" marker on each straight run of such edges, at its middle, turned along it and scaled to its length.
+            bool Used(int x, int z) => x >= 0 && z >= 0 && x < sizeX && z < sizeZ && owner[x, z] >= 0 && types[owner[x, z]] != CellType.Unknown;
+            bool Walled(int ax, int az, int bx, int bz)
+            {
+                if (Used(ax, az) != Used(bx, bz)) return true;
+                if (!Used(ax, az) || owner[ax, az] == owner[bx, bz]) return false;
+                return (types[owner[ax, az]] == CellType.Room || types[owner[bx, bz]] == CellType.Room) && !crossed.Contains((ax + minX, az + minZ, bx + minX, bz + minZ));
+            }
+            for (int alongZ = 0; alongZ < 2; alongZ++)
+                for (int i = -1; i < (alongZ == 1 ? sizeX : sizeZ); i++)
+                {
+                    int length = alongZ == 1 ? sizeZ : sizeX, run = 0;
+                    for (int j = 0; j <= length; j++)
+                    {
+                        if (j < length && (alongZ == 1 ? Walled(i, j, i + 1, j) : Walled(j, i, j, i + 1))) { run++; continue; }
+                        if (run == 0) continue;
+                        float middle = j - run / 2f;
+                        var pos = alongZ == 1 ? new Vector3((i + 1 + minX) * cfg.GridCellSize.x, 0f, (middle + minZ) * cfg.GridCellSize.z)
+                            : new Vector3((middle + minX) * cfg.GridCellSize.x, 0f, (i + 1 + minZ) * cfg.GridCellSize.z);
+                        EmitMarker("Wall", Matrix4x4.TRS(pos, Quaternion.Euler(0, alongZ * 90, 0), new Vector3(run * (alongZ == 1 ? cfg.GridCellSize.z : cfg.GridCellSize.x), 1f, 1f)),
+                            new IntVector(alongZ == 1 ? i + minX : j + minX, 0, alongZ == 1 ? j + minZ : i + minZ), -1);
+                        run = 0;
+                    }
                 }
 
             // 5. The model: rooms first (from one end of the room graph to its far end), then corridors and padding.

@@ -31,9 +31,9 @@ public class BossesTests : FloorTest, System.IDisposable
     // The boss kinds the tracks and difficulties choose, each at a seed whose floor's corridors lead to its room
     static readonly (PlayerDataManager.TrackTypes, PlayerDataManager.DifficultyTypes, int, string, string)[] kinds =
     {   // track, difficulty, seed, the boss, where its portal leads
-        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, 9, "Monstrous Borer", "Forest Medium"),
+        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, 32, "Monstrous Borer", "Forest Medium"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, 5, "Hardshell Giant", "Forest Medium"),
-        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Medium, 65, "Overgrown Sentinel", "Coastal Hard"),
+        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Medium, 43, "Overgrown Sentinel", "Coastal Hard"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Hard, 10, "Manifold Combustor", "Forest Insane"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Insane, 57, "Gambler's Remorse", "Victory"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Satanic, 32, "Octave Repeater", "Forest Demonic"),
@@ -42,7 +42,7 @@ public class BossesTests : FloorTest, System.IDisposable
         // the intro and attacks only: the turtles of the harder floors charge the players down in a lair without its pillars to stun them
         // (the spawners, whose fights go through the enemies they spawn, are left out)
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 3, "Dragon Snapper", null),
-        (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Insane, 9, "Freezing Ridgeback", null),
+        (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Insane, 32, "Freezing Ridgeback", null),
         // and the tentacle boss (the kraken; the Forest's plant shares its prefab), whose slams are all its fight holds
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Satanic, 10, "Ghastly Lurker", null),
     };

@@ -54,7 +54,7 @@ public class DungeonTests : FloorTest
         Engine.Step(400);
         List<(Vector3, Vector3)> first = Layout(Floor);
         Assert.Same(Floor.StartingRoom, Floor.CurrentRoom);
-        Assert.True(Floor.StartingRoom._Cell.Bounds.Contains_Float(Player.transform.position.x / 4f, Player.transform.position.z / 4f));
+        Assert.True(Floor.StartingRoom._Cell.Bounds.Contains_Float(Player.transform.position.x / 5f, Player.transform.position.z / 5f));
         Assert.NotEmpty(Floor._Doors);
 
         Assert.Equal(first, Layout(Enter(Seed)));

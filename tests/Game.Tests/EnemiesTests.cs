@@ -84,7 +84,7 @@ public class EnemiesTests : RoomTest
     [Fact]
     public void ARoomsEnemiesSpawnFromTheirPoolsWithHealthForTheDifficulty()
     {
-        EnterFloor(difficulty: PlayerDataManager.DifficultyTypes.Hard);
+        EnterFloor(2, difficulty: PlayerDataManager.DifficultyTypes.Hard);
         Room room = RoomOf(RoomTypes.Enemy);
 
         WalkInto(room);

@@ -33,32 +33,36 @@ public abstract class FloorTest : HubTest
 
     protected Room RoomOf(RoomTypes type) => Floor._Rooms.First(r => r._Type == type);
 
-    /// <summary>Walks from the current room into the room through corridors and cleared rooms, by the middle of each edge the path crosses.</summary>
+    /// <summary>Walks from the current room into the room through corridors and cleared rooms, tile by tile where no wall, door or cover
+    /// stands between two tiles' middles.</summary>
     protected void WalkInto(Room room)
     {
-        GridDungeonModel model = Object.FindObjectOfType<GridDungeonModel>();
-        var from = new Dictionary<Cell, Cell> { [Floor.CurrentRoom._Cell] = null };
-        var queue = new Queue<Cell>(new[] { Floor.CurrentRoom._Cell });
-        while (queue.Count > 0 && !from.ContainsKey(room._Cell))
-        {
-            Cell c = queue.Dequeue();
-            foreach (Cell n in c.AdjacentCells.OrderBy(i => i).Select(model.GetCell))
-                if (!from.ContainsKey(n) && (n.CellType != CellType.Room || n == room._Cell || Floor._Rooms.Any(r => r._Cell == n && r.isCleared))) { from[n] = c; queue.Enqueue(n); }
-        }
-        var path = new List<Cell>();
-        for (Cell c = room._Cell; c != null; c = from[c]) path.Insert(0, c);
-        Vector3 size = model.Config.GridCellSize;
-        for (int i = 1; i < path.Count; i++)
-        {
-            Program.WalkTo(pad, Vector3.Scale(SharedEdgeMiddle(path[i - 1].Bounds, path[i].Bounds), size));
-            Program.WalkTo(pad, Vector3.Scale(path[i].CenterF, size));
-        }
+        foreach (Vector3 tile in PathInto(room)) Program.WalkTo(pad, tile);
     }
 
-    static Vector3 SharedEdgeMiddle(DungeonArchitect.Rectangle a, DungeonArchitect.Rectangle b)
+    /// <summary>The middles of the tiles from the player's tile into the room's middle one, or null if no way leads there.</summary>
+    protected List<Vector3> PathInto(Room room)
     {
-        float x0 = Mathf.Max(a.Location.x, b.Location.x), x1 = Mathf.Min(a.Location.x + a.Size.x, b.Location.x + b.Size.x);
-        float z0 = Mathf.Max(a.Location.z, b.Location.z), z1 = Mathf.Min(a.Location.z + a.Size.z, b.Location.z + b.Size.z);
-        return new Vector3((x0 + x1) / 2f, 0, (z0 + z1) / 2f);
+        GridDungeonModel model = Object.FindObjectOfType<GridDungeonModel>();
+        Vector3 size = model.Config.GridCellSize;
+        Vector3 Middle((int x, int z) t) => new Vector3((t.x + 0.5f) * size.x, 1f, (t.z + 0.5f) * size.z);
+        bool Open((int x, int z) t) => model.Cells.Any(c => c.Bounds.Contains_Float(t.x + 0.5f, t.z + 0.5f)
+            && (c.CellType != CellType.Room || c == room._Cell || Floor._Rooms.Any(r => r._Cell == c && (r.isCleared || r == Floor.CurrentRoom))));
+        Vector3 p = Player.transform.position;
+        (int x, int z) start = ((int)System.Math.Floor(p.x / size.x), (int)System.Math.Floor(p.z / size.z));
+        var goal = (room._Cell.Center.x, room._Cell.Center.z);
+        var from = new Dictionary<(int, int), (int, int)> { [start] = start };
+        var queue = new Queue<(int x, int z)>(new[] { start });
+        while (queue.Count > 0 && !from.ContainsKey(goal))
+        {
+            var t = queue.Dequeue();
+            foreach (var n in new[] { (t.x + 1, t.z), (t.x - 1, t.z), (t.x, t.z + 1), (t.x, t.z - 1) })
+                if (!from.ContainsKey(n) && Open(n) && !Physics.SphereCast(Middle(t), 0.6f, Middle(n) - Middle(t), out _, (Middle(n) - Middle(t)).magnitude, 512 | 1 << 29))
+                { from[n] = t; queue.Enqueue(n); }
+        }
+        if (!from.ContainsKey(goal)) return null;
+        var path = new List<Vector3>();
+        for (var t = goal; !t.Equals(start); t = from[t]) path.Insert(0, Middle(t));
+        return path;
     }
 }

@@ -8,6 +8,7 @@ using Xunit;
 /// <summary>The special rooms of a floor reached as the hub's portal leads: what they hold, used with the stick, Interact and Submit.</summary>
 public class FloorRoomsTests : FloorTest
 {
+    const int Seed = 5;   // a floor whose corridors lead to its shop, shrine and treasure rooms
     PlayerManager Manager => PlayersManagementSystem.instance.GetPlayerManager(0);
     GameData Data => PlayerItems.PlayerItemManager.GameData;
 
@@ -30,13 +31,13 @@ public class FloorRoomsTests : FloorTest
     T InRoom<T>(RoomTypes type) where T : Component
     {
         Room room = RoomOf(type);
-        return Object.FindObjectsOfType<T>().First(c => room._Cell.Bounds.Contains_Float(c.transform.position.x / 4f, c.transform.position.z / 4f));
+        return Object.FindObjectsOfType<T>().First(c => room._Cell.Bounds.Contains_Float(c.transform.position.x / 5f, c.transform.position.z / 5f));
     }
 
     [Fact]
     public void TheShopRoomSellsHealthShieldTonicAndTheMapForCoresAndRefusesWithTooFew()
     {
-        EnterFloor();
+        EnterFloor(Seed);
         WalkInto(RoomOf(RoomTypes.Shop));
         Manager.LoseHealth_Shrine(2);
         int health = Manager.Health, shield = Manager.Shield, runes = Shrines.ShrineManager.ShrineEffects[0].Count;
@@ -60,7 +61,7 @@ public class FloorRoomsTests : FloorTest
     [Fact]
     public void TheShrineRoomHoldsAShrineToPrayAt()
     {
-        EnterFloor();
+        EnterFloor(Seed);
         WalkInto(RoomOf(RoomTypes.Shrine));
         Shrines.ShrineBase shrine = InRoom<Shrines.ShrineBase>(RoomTypes.Shrine);
         int uses = shrine.Uses;
@@ -75,7 +76,7 @@ public class FloorRoomsTests : FloorTest
     [Fact]
     public void TheTreasureRoomsChestOpensToPickupsThatRestOnTheFloorAndAreCollected()
     {
-        EnterFloor();
+        EnterFloor(Seed);
         WalkInto(RoomOf(RoomTypes.Treasure));
         Manager.LoseHealth_Shrine(2);
         int life = Manager.Health + Manager.Shield;
@@ -107,7 +108,7 @@ public class FloorRoomsTests : FloorTest
     [Fact]
     public void TheWeaponInTheTreasureChestSwapsIntoThePlayersHands()
     {
-        EnterFloor();
+        EnterFloor(Seed);
         WalkInto(RoomOf(RoomTypes.Treasure));
         ItemBox chest = InRoom<ItemBox>(RoomTypes.Treasure);
         Program.WalkTo(pad, chest.transform.position + new Vector3(0, 0, -1.5f));
@@ -125,7 +126,7 @@ public class FloorRoomsTests : FloorTest
     [Fact]
     public void TheTreasureRoomsJarsBreakToTheSword()
     {
-        EnterFloor();
+        EnterFloor(Seed);
         WalkInto(RoomOf(RoomTypes.Treasure));
         JarHealth jar = InRoom<JarHealth>(RoomTypes.Treasure);
         GameObject shards = jar.breakTargert;
@@ -150,7 +151,7 @@ public class FloorRoomsTests : FloorTest
     [Fact]
     public void TheShopRoomsWandererTakesOneOfItsThreeOffersAndPaysOut()
     {
-        EnterFloor();
+        EnterFloor(Seed);
         WalkInto(RoomOf(RoomTypes.Shop));
         DungeonNPC.DungeonNPCBase[] npcs = InRoom<DungeonNPCmanager>(RoomTypes.Shop).GetComponents<DungeonNPC.DungeonNPCBase>();
         Manager.CurrencyPickup(20);
@@ -169,7 +170,7 @@ public class FloorRoomsTests : FloorTest
     [Fact]
     public void TheChallengeShrineRunsThreeWavesThenGivesAChestIfUnhurt()
     {
-        EnterFloor(37);   // its shrine room holds the challenge shrine
+        EnterFloor(45);   // its shrine room holds the challenge shrine
         WalkInto(RoomOf(RoomTypes.Shrine));
         PlayerManager.ChallengeDamagetaken = false;
         var shrine = InRoom<Shrines.ChallengeShrine>(RoomTypes.Shrine);
