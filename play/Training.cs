@@ -19,13 +19,19 @@ public static class TrainingArena
     static readonly PlayerDataManager.DifficultyTypes[] bosses = { PlayerDataManager.DifficultyTypes.Easy, PlayerDataManager.DifficultyTypes.Medium,
         PlayerDataManager.DifficultyTypes.Hard, PlayerDataManager.DifficultyTypes.Insane, PlayerDataManager.DifficultyTypes.Satanic };
 
-    /// <summary>Opens the arena scene and builds it; the players stand at the station.</summary>
+    /// <summary>Opens the arena scene and builds it, and again whenever the game loads it (a boss's return portal reloads it); the
+    /// players stand at the station.</summary>
     public static void Load()
     {
         if (SceneManager.BuildScenes.Count == 0) SceneManager.BuildScenes.AddRange(Hub.Scenes);
         if (!SceneManager.BuildScenes.Contains(Name)) SceneManager.BuildScenes.Add(Name);
         SceneManager.SetActiveScene(SceneManager.BuildScenes.IndexOf(Name));
+        SceneWiring.OnLoad(SceneManager.BuildScenes.IndexOf(Name), Contents);
+        Contents();
+    }
 
+    static void Contents()
+    {
         EnemyGroups.Managers("ArenaManagers");
         BossLairScene.Create().SetActive(true);
 

@@ -525,6 +525,7 @@ public class DistortPortal : MonoBehaviour
             }
             
             UI_Manager.instance.ShowPlayerButton(false, playerNum);
+            UI_Manager.instance.currentState = UI_Manager.UIState.None;
             BossSpawnManager.instance.SpawnBoss();
         }
     }

@@ -96,13 +96,17 @@ public class BossesTests : FloorTest, System.IDisposable
     }
 
     // Walks up to the part of the boss a sword reaches (its own collider, or a piece that takes the hit for it) and swings at it
-    void SwingAt(EnemyData boss)
+    void SwingAt(EnemyData boss) => SwingAt(pad, boss);
+    internal static void SwingAt(Rewired.Player pad, EnemyData boss)
     {
+        Transform player = PlayersManagementSystem.instance.GetPlayerController(0).transform;
         Collider part = BossOf(boss).GetComponentsInChildren<Collider>().Where(c => c.enabled && (c.GetComponent<EnemyData>() == boss || c.GetComponent<BossPiece>()?.bossData == boss))
-            .OrderBy(c => Vector3.Distance(c.transform.position, Player.transform.position)).FirstOrDefault();
-        if (part) Program.WalkTo(pad, part.transform.position + (Player.transform.position - part.transform.position).normalized * 1.5f);
-        Press("Melee");
-        Engine.Step(12);
+            .OrderBy(c => Vector3.Distance(c.transform.position, player.position)).FirstOrDefault();
+        if (part) Program.WalkTo(pad, part.transform.position + (player.position - part.transform.position).normalized * 1.5f);
+        pad.SetActionState("Melee", true, 1f);
+        Engine.Step(1);
+        pad.SetActionState("Melee", false, 0f);
+        Engine.Step(13);
     }
 
     [Theory, MemberData(nameof(SwordBosses))]

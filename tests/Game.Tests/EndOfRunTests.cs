@@ -270,7 +270,7 @@ public class TrainingArenaTests : SceneTest
     }
 
     [Fact]
-    public void ABossChoiceSpawnsTheChosenBossThroughItsPortal()
+    public void ABossChoiceSpawnsTheChosenBossThroughItsPortalAndItsReturnPortalRebuildsTheArenaForTheNextChoice()
     {
         Choose(7);      // the third boss (Hard): the builder
         WalkIn();
@@ -285,5 +285,23 @@ public class TrainingArenaTests : SceneTest
         Assert.Equal(BossLair.BossType.Builder, BossLair.instance.curBoss);
         Assert.True(BossLair.instance.builderBoss.activeSelf);
         Assert.NotNull(BossLair.instance.builderBoss.GetComponent<BuilderBossController>());
+
+        Engine.Step(130);   // past the intro
+        EnemyData boss = BossLair.instance.builderBoss.GetComponent<EnemyData>();
+        boss.SetHealth(10); // the fight shortened to a sword hit
+        for (int i = 0; i < 60 && boss && boss.Health > 0; i++) BossesTests.SwingAt(pad, boss);
+        for (int i = 0; i < 600 && !BossLair.instance.tp1; i++) Engine.Step(1);
+        ArenaTrainingManager before = Arena;
+        Program.WalkTo(pad, BossLair.instance.tp1.transform.position + new Vector3(0, 0, 3));
+        Program.WalkTo(pad, BossLair.instance.tp1.transform.position);
+        Push(18);
+        Engine.Step(250);
+        Assert.Equal(TrainingArena.Name, SceneManager.GetActiveScene().name);
+        Assert.True(Arena && Arena != before);     // built anew
+        Assert.True(Vector3.Distance(Object.FindObjectOfType<Selector.EnemySelect>().transform.position, Player.position) < 2f);
+
+        Choose(1);          // the charger
+        WalkIn();
+        Assert.Equal(Enemy.EnemyType.Charger, Assert.Single(EnemySpawnManager.AvailableEnemies).GetComponent<EnemyData>()._Data.Type);
     }
 }
