@@ -27,15 +27,20 @@ public class TutorialManager : MonoBehaviour
     void Start()
     {
         UI.UI_Manager.instance.EnableLoading(false);
+        PlayerDataManager.instance.Analytics.StartTutorial();
     }
 
     public void HitDummy()
     {
+        if (!hitDummy)
+            PlayerDataManager.instance.Analytics.Melee();
         hitDummy = true;
     }
 
     public void UsedLazer()
     {
+        if (!usedLazer)
+            PlayerDataManager.instance.Analytics.Beam();
         usedLazer = true;
     }
 
@@ -43,5 +48,6 @@ public class TutorialManager : MonoBehaviour
     {
         tutDone = true;
         PlayerDataManager.instance.Data.TutorialCompleted = true;
+        PlayersManagementSystem.instance.SaveStats();
     }
 }

@@ -278,6 +278,7 @@ public class PlayersManagementSystem : MonoBehaviour
             return;
 
         PlayerManager.GameOver = true;
+        PlayerDataManager.instance.Analytics.Death();
         DisableAllPlayersMovement();
         if (UI_Manager.instance)
         {
