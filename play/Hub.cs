@@ -40,9 +40,10 @@ public static class Hub
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Environment/PortalDoor"), new Vector3(-8, 0, 8), Quaternion.identity, portalSpot.transform)
             .GetComponent<DistortPortal>().isHubTeleporter = true;
         portalSpot.SetActive(true);
-        // The loot box and armour stations
+        // The loot box and armour stations, and the dye station beside the armour station
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Environment/LootboxStation"), new Vector3(8, 0, 8), Quaternion.identity);
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Environment/ArmorStation"), new Vector3(8, 0, -8), Quaternion.identity);
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Environment/DyeStation"), new Vector3(14, 0, -8), Quaternion.identity);
     }
 
     /// <summary>The managers every scene of the game holds (players, UI, items, save data, camera), built and activated; sceneObjects

@@ -73,7 +73,7 @@ public class FloorRoomsTests : FloorTest
     }
 
     [Fact]
-    public void TheTreasureRoomsChestOpensToPickupsThatRestOnTheFloorAndAreCollected()
+    public void TheTreasureRoomsChestOpensToPickupsAndALootBoxThatRestOnTheFloorAndAreCollected()
     {
         EnterFloor();
         WalkInto(RoomOf(RoomTypes.Treasure));
@@ -90,13 +90,18 @@ public class FloorRoomsTests : FloorTest
 
         Assert.True(chest.opened);
         PickupObj[] pickups = Object.FindObjectsOfType<PickupObj>();
+        LootPickupObj box = Object.FindObjectsOfType<LootPickupObj>().Single();
         Assert.NotEmpty(pickups);
         Assert.All(pickups, p => Assert.Equal((Vector3.zero, 0.3f), (p.GetComponent<Rigidbody>().velocity, p.transform.position.y)));
+        Assert.Equal((Vector3.zero, 0.4f), (box.GetComponent<Rigidbody>().velocity, box.transform.position.y));   // the box dropped lands too
+        Vector3 landed = box.transform.position;
         foreach (PickupObj pickup in pickups) Program.WalkTo(pad, pickup.transform.position);
+        Program.WalkTo(pad, landed);
         Assert.True(Manager.Health + Manager.Shield > life);
         Assert.Equal(1, Data.EpicLootBoxes);
         Assert.Equal(1, Data.LootBoxEndGameGroups[3].Amount);
-        Assert.Contains(Object.FindObjectsOfType<LootPickupObj>(), l => l.name.Contains("Epic"));
+        Assert.Contains("Epic", box.name);
+        Assert.Contains(Object.FindObjectsOfType<NotificationUIMessage>(), m => m.title.text == "Weapon Chest +1");
 
         // with the weapons owed too, a chest gives no box
         Data.EpicLootBoxes = 2;

@@ -147,30 +147,75 @@ public class ItemsTests : HubTest
     }
 
     [Fact]
-    public void TheLootBoxStationOpensABoxAndUnlocksItsItems()
+    public void TheLootBoxStationOpensBoxesOneAfterAnotherAndRefusesAKindNoneAreHeldOf()
     {
-        Data.CommonLootBoxes = 1;
+        Data.CommonLootBoxes = 2;
         int dyes = Data.MASTER_ARMORDYE_LIST.Count(d => d.IsUnlocked);
         Selector.LootboxSelect station = AtStation<Selector.LootboxSelect>();
-        Assert.Equal(0f, station.objects[3].GetComponent<Animator>().speed);   // the epic box, none held, stands still
+        Animator epic = station.objects[3].GetComponent<Animator>();
+        Push(14);   // the epic box, none held, stands still and stays shut
+        Assert.Equal((0f, false, "Unavailable"), (epic.speed, epic.GetBool("Open"), station.ButtonText.text));
 
         Push(12);   // along to the common box
-        Push(14);
-        Engine.Step(100);
+        for (int box = 0; box < 2; box++)
+        {
+            Push(14);   // open
+            Engine.Step(200);
+            Assert.Equal("Continue", station.ButtonText.text);
+            Push(14);   // continue: the box closes
+            Engine.Step(100);
+        }
 
         Assert.Equal(0, Data.CommonLootBoxes);
-        Assert.True(Data.MASTER_ARMORDYE_LIST.Count(d => d.IsUnlocked) > dyes);
+        Assert.True(Data.MASTER_ARMORDYE_LIST.Count(d => d.IsUnlocked) >= dyes + 2);
+        Push(15);
+        Assert.Equal(UI.UI_Manager.UIState.None, UI.UI_Manager.instance.currentState);
+    }
+
+    static PlayerArmorPiece Worn(PlayerArmorType type)
+    {
+        PlayerArmorSet set = PlayerItemManager.EquippedArmorSet[0];
+        return new[] { set.HeadPiece, set.ChestPiece, set.ArmsPiece, set.LegsPiece, set.ShouldersPiece, set.CapePiece }.First(p => p.Type == type);
     }
 
     [Fact]
-    public void TheBasicArmourIsEquippedAtTheArmourStation()
+    public void TheArmourStationEquipsAPieceUnlockedFromABoxOnThePlayerAndRefusesALockedOne()
     {
-        PlayerItemManager.EquipArmorPiece("Buccaneer", PlayerArmorType.Head, 0);
+        string[] unlocked = LootManager.GetLootBoxLoot(LootBoxTypes.Rare)[0].Keycode.Split(' ');   // e.g. "Celtic Arms"
+        PlayerArmorType type = System.Enum.Parse<PlayerArmorType>(unlocked[1]);
+        PlayerArmorPiece piece = Data.MASTER_ARMORPIECES_LIST.Find(p => p.Keycode == unlocked[0] && p.Type == type);
+        PlayerArmorPiece locked = Data.MASTER_ARMORPIECES_LIST.Find(p => p.Type == type && !p.IsUnlocked);
         NewArmorSelect station = AtStation<NewArmorSelect>();
+        int category = System.Array.FindIndex(station.CategoryButtons, b => b.name == unlocked[1]);
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(station.CategoryButtons[category]);   // the stick on its category
+        Engine.Step(2);
 
-        station.ChangeArmorPiece(station.CategoryGrids[0].Find("Basic").gameObject);   // its button clicked
+        PlayerArmorPiece worn = Worn(type);
+        station.ChangeArmorPiece(station.CategoryGrids[category].Find(locked.Keycode).gameObject);   // its button clicked
+        Assert.Same(worn, Worn(type));
 
-        Assert.Equal("Basic", PlayerItemManager.EquippedArmorSet[0].HeadPiece.Keycode);
+        station.ChangeArmorPiece(station.CategoryGrids[category].Find(piece.Keycode).gameObject);
+        Assert.Same(piece, Worn(type));
+        Assert.Contains(piece.InGameObjects[0], m => m.transform.IsChildOf(Player.transform));
+    }
+
+    [Fact]
+    public void TheDyeStationDyesTheArmourWithAnUnlockedDyeAndRefusesALockedOne()
+    {
+        PlayerArmorPiece chest = Worn(PlayerArmorType.Chest);
+        ColorsToSet primary = chest.Colors[0]._Colors[0];
+        ArmorDye[] others = Data.MASTER_ARMORDYE_LIST.Where(d => d.Color.Name != primary).ToArray();
+        ArmorDye dye = others[0], locked = others[1];
+        dye.IsUnlocked = true;   // as a dye chest opened before leaves it
+        NewDyeSelect station = AtStation<NewDyeSelect>();   // the whole set, its first colour
+
+        station.ChangeColor(station.dyeGrid.transform.Find(locked.Color.Name.ToString()).gameObject);   // its button clicked
+        Assert.Equal(primary, chest.Colors[0]._Colors[0]);
+
+        station.ChangeColor(station.dyeGrid.transform.Find(dye.Color.Name.ToString()).gameObject);
+        Assert.All(new[] { PlayerArmorType.Head, PlayerArmorType.Chest, PlayerArmorType.Arms, PlayerArmorType.Legs, PlayerArmorType.Shoulders },
+            t => Assert.Equal(dye.Color.Name, Worn(t).Colors[0]._Colors[0]));
+        Assert.Equal(dye.Color.Color, chest.InGameObjects[0].Single().GetComponent<Renderer>().material.GetColor("_PrimaryColor"));
     }
 
     [Fact]
@@ -261,6 +306,32 @@ public class ItemsTests : HubTest
         TalkAndAccept();
         Assert.Equal(0, Data.BossCurrency);
         Assert.Equal(1, Data.CommonLootBoxes);
+    }
+
+    [Fact]
+    public void EachOfTheWanderersOffersAsksItsQuestion()
+    {
+        var asked = new System.Collections.Generic.Dictionary<System.Type, string>();
+        for (int i = 0; i < 30 && asked.Count < 3; i++)
+        {
+            // the shop room as a floor holds it: its wanderer takes one of its three offers
+            GameObject room = Object.Instantiate(Resources.Load<GameObject>("Environment/ShopRoom"), new Vector3(0, 0, -30), Quaternion.identity);
+            Engine.Step(2);
+            DungeonNPC.DungeonNPCBase offer = room.GetComponentsInChildren<DungeonNPC.DungeonNPCBase>().Single(n => n.enabled);
+            if (!asked.ContainsKey(offer.GetType()))
+            {
+                Program.WalkTo(pad, offer.transform.position);
+                Push(18);
+                Push(14);   // the question shown whole
+                asked[offer.GetType()] = UI.UI_Manager.instance._DialogueManager.DialogueText.text;
+                Push(15);   // no
+            }
+            Object.DestroyImmediate(room);
+        }
+
+        Assert.Contains("shields?", asked[typeof(DungeonNPC.SacrificeArmorNPC)]);
+        Assert.Contains("health?", asked[typeof(DungeonNPC.SacrificeHealthNPC)]);
+        Assert.Contains("cores", asked[typeof(DungeonNPC.SpendCoresNPC)]);
     }
 
     [Fact]

@@ -1,7 +1,8 @@
 // Stand-in for Unity's Animator, StateMachineBehaviour, legacy Animation and AnimationEvent: they keep the parameters set and the states
 // played; nothing is animated. Clips listed in a prefab's data (`clips`: the state, trigger or bool that starts each, its length, whether
 // it loops, the state that follows, its events) play on frames and send their events to the GameObject, as Unity's clips do; an
-// Animator's clip that ends with none after it goes on to the clip of a bool still set.
+// Animator's clip that ends with none after it goes on to the clip of a bool still set; a clip listed as "!" and a bool's name plays
+// when that bool is set false after true.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -123,10 +124,13 @@ namespace UnityEngine
         ClipCursor IClipHost.Cursor { get => cursor; set => cursor = value; }
         float IClipHost.Speed => speed;
 
+        // A bool set false after true starts the clip listed as "!" and its name, as a transition on the bool's going false would
         public void SetBool(string name, bool value)
         {
+            bool was = GetBool(name);
             bools[name] = value;
-            if (value) ClipPlayback.Start(this, name); else ClipPlayback.Stop(this, name);
+            if (value) ClipPlayback.Start(this, name);
+            else { ClipPlayback.Stop(this, name); if (was) ClipPlayback.Start(this, "!" + name); }
         }
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetTrigger(string name) { bools[name] = true; triggersSet.Add(name); ClipPlayback.Start(this, name); }
