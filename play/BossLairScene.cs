@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static class BossLairScene
 {
-    const int WallLayer = 8;   // the walls' layer, in the turtles' wallLayers (256)
+    const int WallLayer = 9;   // the walls' layer, in the turtles' wallLayers (512)
 
     static readonly Dictionary<string, string> prefabs = new Dictionary<string, string>
     {
@@ -40,7 +40,10 @@ public static class BossLairScene
                 slot.SetValue(lair, boss);
             }
             var refs = (BossRefs)refsField.GetValue(lair);
-            refs.gameObjects = new[] { Room(Spot(go, slot.Name + "Room", Vector3.zero)) };
+            TurtleBossController turtle = ((GameObject)slot.GetValue(lair)).GetComponent<TurtleBossController>();
+            refs.gameObjects = new[] { Room(Spot(go, slot.Name + "Room", Vector3.zero), turtle) };
+            if (turtle)   // a charging turtle may fall at a wall: its treasure drops in the middle of its room
+                turtle.treasureSpawnLocation = Spot(go, slot.Name + "Treasure", new Vector3(0, 0, 5));
             refs.endTeleporterSpots = new[] { Spot(go, "End0", new Vector3(-5, 0, -6)), Spot(go, "End1", new Vector3(5, 0, -6)) };
             refs.introPanSpot = Spot(go, "Pan", new Vector3(0, 0, 10));
             refs.LUT = Resources.Load<Texture2D>("LUT/" + slot.Name);
@@ -66,15 +69,20 @@ public static class BossLairScene
         seal.exitPortal.GetComponent<DistortPortal>().isTombsSealTeleporter = true;
     }
 
-    // The boss's room: its four walls (on the walls' layer, which a charging boss stops at) around the boss and the players' spot
-    static GameObject Room(Transform room)
+    // The boss's room: its four walls (the game's walls, on the walls' layer, which a charging boss stops at) around the boss and the
+    // players' spot; a turtle's room holds the pillars that stun it when its charge breaks one
+    static GameObject Room(Transform room, bool pillars)
     {
         foreach (Vector3 side in new[] { Vector3.forward, Vector3.back, -Vector3.right, Vector3.right })
         {
             Transform wall = Spot(room.gameObject, "Wall", new Vector3(0, 2, 5) + side * 21);
             wall.gameObject.layer = WallLayer;
+            wall.gameObject.tag = "Wall";
             wall.gameObject.AddComponent<BoxCollider>().size = side.x == 0 ? new Vector3(42, 4, 1) : new Vector3(1, 4, 42);
         }
+        if (pillars)
+            foreach (Vector3 spot in new[] { new Vector3(-9, 0, -3), new Vector3(9, 0, -3), new Vector3(-9, 0, 13), new Vector3(9, 0, 13) })
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Bosses/Parts/TurtlePillar"), room).transform.localPosition = spot;
         return room.gameObject;
     }
 

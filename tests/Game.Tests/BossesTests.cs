@@ -4,6 +4,7 @@ using Loot;
 using PlayerData;
 using UnityEngine;
 using Xunit;
+using static Enemies.Enemy;
 
 /// <summary>The boss fights as the game leads to them: a floor of the track and difficulty (at a seed whose boss room the corridors
 /// reach), the player walked with the stick into the boss room and onto its portal, Interact, then frames and Melee.</summary>
@@ -39,8 +40,8 @@ public class BossesTests : FloorTest, System.IDisposable
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Satanic, 32, "Octave Repeater", "Forest Demonic"),
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 43, "Frothing Lasher", "Coastal Satanic"),
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Satanic, 196, "Decrepit Refinery", "Victory"),
-        // the intro and attacks only: the turtles of the harder floors charge the players down in a lair without its pillars to stun them
-        // (the spawners, whose fights go through the enemies they spawn, are left out)
+        // the intro and attacks only: the harder turtles fall only when a pillar stuns them, and the spawners through the enemies they
+        // spawn (tests of their own below)
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 3, "Dragon Snapper", null),
         (PlayerDataManager.TrackTypes.Mountain, PlayerDataManager.DifficultyTypes.Insane, 9, "Freezing Ridgeback", null),
         // and the tentacle boss (the kraken; the Forest's plant shares its prefab), whose slams are all its fight holds
@@ -150,6 +151,61 @@ public class BossesTests : FloorTest, System.IDisposable
         }
         else
             Assert.Equal(next, PlayerDataManager._CurrentTrack + " " + PlayerDataManager._CurrentDifficulty);
+    }
+
+    [Fact]
+    public void AHardTurtleChargingIntoAPillarIsStunnedAndFallsToTheSwordOfAPlayerWithTheGamesFourHealth()
+    {
+        ToTheBoss(PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 3, 130);
+        Assert.Equal("Dragon Snapper", PlayerDataManager.bossNamesThisRun.Single());
+        EnemyData boss = Object.FindObjectsOfType<EnemyData>().Single(e => e.isBoss);
+        Animator turtle = boss.GetComponent<Animator>();
+        boss.SetHealth(20); // the fight shortened: two sword hits
+        Assert.Equal(4, Manager.Health);
+        JarHealth pillar = BossLair.instance.turtleBossRefs.gameObjects[0].GetComponentsInChildren<JarHealth>()
+            .OrderBy(p => Vector3.Distance(p.transform.position, Player.transform.position)).First();
+        Vector3 at = pillar.transform.position;
+        for (int i = 0; i < 6 && pillar; i++)
+        {   // after each charge the player stands behind the pillar as the turtle sees it, until a charge breaks it
+            for (int f = 0; f < 300 && turtle.GetBool("Charging"); f++) Engine.Step(1);
+            Program.WalkTo(pad, at + (at - boss.transform.position).normalized * 3f);
+            for (int f = 0; f < 300 && pillar && !turtle.GetBool("Charging"); f++) Engine.Step(1);
+            for (int f = 0; f < 300 && pillar && turtle.GetBool("Charging"); f++) Engine.Step(1);
+        }
+        Assert.False(pillar);
+        Assert.True(turtle.GetBool("Falling")); // stunned
+        for (int i = 0; i < 4 && boss.Health > 0; i++) SwingAt(boss);
+        Assert.True(boss.Health <= 0);
+        Assert.Equal(4, Manager.Health);
+        Engine.Step(100);
+        Assert.False(PlayerManager.BossActivated);
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    [Fact]
+    public void TheSpawnersEnemiesStayInsideItsLairsWalls()
+    {
+        ToTheBoss(PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Medium, 3);
+        Assert.Equal("Ancient Assembler", PlayerDataManager.bossNamesThisRun.Single());
+        Bounds room = new Bounds(BossLair.instance.transform.position, Vector3.zero);
+        foreach (Collider wall in BossLair.instance.spawnerBossRefs.gameObjects[0].GetComponentsInChildren<Collider>())
+            room.Encapsulate(wall.bounds);
+        EnemyData[] Spawned() => Object.FindObjectsOfType<EnemyData>().Where(e => !e.isBoss && e.isActiveAndEnabled).ToArray();
+        bool jellyFish = false;
+        for (float end = Time.time + 12f; Time.time < end && Manager.Health > 0; )
+        {   // the sword for those above ground that come at the player; the drifting JellyFish is left to the walls
+            EnemyData target = Spawned().Where(e => e.isAlive && e._Data.Type != EnemyType.JellyFish && e.transform.position.y > -0.5f)
+                .OrderBy(e => Vector3.Distance(e.transform.position, Player.transform.position)).FirstOrDefault();
+            if (target) SwingAt(target); else Engine.Step(10);
+            foreach (EnemyData enemy in Spawned())
+            {
+                jellyFish |= enemy._Data.Type == EnemyType.JellyFish;
+                Vector3 at = enemy.transform.position;
+                Assert.True(room.Contains(new Vector3(at.x, room.center.y, at.z)), enemy.name + " left the lair at " + at);
+            }
+        }
+        Assert.True(Manager.Health > 0); // the fight lasted past the time the JellyFish takes to reach a wall
+        Assert.True(jellyFish);
     }
 
     [Fact]
