@@ -101,7 +101,7 @@ public class CharController : MonoBehaviour
                 break;
 
             case MoveDirection.Down:
-                transform.position -= CheckCollision(Speed * forwardDir.normalized);
+                transform.position += CheckCollision(-Speed * forwardDir.normalized);
 
                 if (rotatesWithMovement)
                 {
@@ -111,7 +111,7 @@ public class CharController : MonoBehaviour
                 break;
 
             case MoveDirection.Left:
-                transform.position -= CheckCollision(Speed * rightDir.normalized);
+                transform.position += CheckCollision(-Speed * rightDir.normalized);
 
                 if (rotatesWithMovement)
                 {
@@ -148,7 +148,7 @@ public class CharController : MonoBehaviour
 
                 break;
             case MoveDirection.DownLeft:
-                transform.position -= CheckCollision(Speed * (forwardDir.normalized + rightDir.normalized).normalized);
+                transform.position += CheckCollision(-Speed * (forwardDir.normalized + rightDir.normalized).normalized);
 
                 if (rotatesWithMovement)
                 {
@@ -157,7 +157,7 @@ public class CharController : MonoBehaviour
 
                 break;
             case MoveDirection.DownRight:
-                transform.position -= CheckCollision(Speed * (forwardDir.normalized - rightDir.normalized).normalized);
+                transform.position += CheckCollision(-Speed * (forwardDir.normalized - rightDir.normalized).normalized);
 
                 if (rotatesWithMovement)
                 {
@@ -211,7 +211,7 @@ public class CharController : MonoBehaviour
                 break;
 
             case MoveDirection.Down:
-                transform.position -= CheckCollision(s * forwardDir.normalized);
+                transform.position += CheckCollision(-s * forwardDir.normalized);
 
                 if (rotatesWithMovement)
                 {
@@ -221,7 +221,7 @@ public class CharController : MonoBehaviour
                 break;
 
             case MoveDirection.Left:
-                transform.position -= CheckCollision(s * rightDir.normalized);
+                transform.position += CheckCollision(-s * rightDir.normalized);
 
                 if (rotatesWithMovement)
                 {
@@ -258,7 +258,7 @@ public class CharController : MonoBehaviour
 
                 break;
             case MoveDirection.DownLeft:
-                transform.position -= CheckCollision(s * (forwardDir.normalized + rightDir.normalized).normalized);
+                transform.position += CheckCollision(-s * (forwardDir.normalized + rightDir.normalized).normalized);
 
                 if (rotatesWithMovement)
                 {
@@ -267,7 +267,7 @@ public class CharController : MonoBehaviour
 
                 break;
             case MoveDirection.DownRight:
-                transform.position -= CheckCollision(s * (forwardDir.normalized - rightDir.normalized).normalized);
+                transform.position += CheckCollision(-s * (forwardDir.normalized - rightDir.normalized).normalized);
 
                 if (rotatesWithMovement)
                 {

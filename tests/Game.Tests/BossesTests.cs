@@ -35,7 +35,7 @@ public class BossesTests : FloorTest, System.IDisposable
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, 32, "Monstrous Borer", "Forest Medium"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Easy, 5, "Hardshell Giant", "Forest Medium"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Medium, 43, "Overgrown Sentinel", "Coastal Hard"),
-        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Hard, 10, "Manifold Combustor", "Forest Insane"),
+        (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Hard, 185, "Manifold Combustor", "Forest Insane"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Insane, 57, "Gambler's Remorse", "Victory"),
         (PlayerDataManager.TrackTypes.Forest, PlayerDataManager.DifficultyTypes.Satanic, 32, "Octave Repeater", "Forest Demonic"),
         (PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 43, "Frothing Lasher", "Coastal Satanic"),

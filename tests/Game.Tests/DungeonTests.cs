@@ -120,13 +120,22 @@ public class DungeonTests : FloorTest
         finally { Track.TreasureNums = treasure; Track.ShrineNums = shrines; }
     }
 
+    static bool Inside(Room room, Vector3 p, float margin = 0f) =>
+        Mathf.Abs(p.x - room.Center.x) <= room.Size.x / 2 + margin && Mathf.Abs(p.z - room.Center.z) <= room.Size.z / 2 + margin;
+
     [Fact]
-    public void WalkingIntoAnEnemyRoomLocksItsDoorsAndSpawnsItsGroup()
+    public void WallsHoldThePlayerInARoomButForItsDoorwaysWhichLockBehindHimInAnEnemyRoomThatSpawnsItsGroup()
     {
         LocalDungeonData floor = EnterFloor(Seed);
-        Room room = RoomOf(RoomTypes.Enemy);
+        Room start = floor.StartingRoom, room = RoomOf(RoomTypes.Enemy);
         Assert.All(floor._Doors, d => Assert.False(d.GetComponent<BoxCollider>().enabled));
+        Vector3 side = new[] { Vector3.forward, Vector3.back, Vector3.right, -Vector3.right }.First(d => !floor._Doors.Any(door =>
+            Inside(start, door.transform.position, 0.5f) && Vector3.Dot(door.transform.position - start.Center, d) > Mathf.Abs(Vector3.Dot(start.Size, d)) / 2 - 0.5f));
+        Program.WalkTo(pad, start.Center + side * 100);   // the stick held towards a side with no door
+        Assert.True(Inside(start, Player.transform.position));
 
+        Program.WalkTo(pad, start.Center);
+        List<Vector3> way = PathInto(room);
         WalkInto(room);
 
         Assert.Same(room, floor.CurrentRoom);
@@ -134,6 +143,8 @@ public class DungeonTests : FloorTest
         Assert.Equal(room._Enemies.Count, EnemySpawnManager.AvailableEnemies.Count);
         Assert.NotEmpty(EnemySpawnManager.AvailableEnemies);
         Assert.False(room.isCleared);
+        Program.WalkTo(pad, way.Last(p => !Inside(room, p)));   // back out by the doorway it came in
+        Assert.True(Inside(room, Player.transform.position));
     }
 
     [Fact]

@@ -133,6 +133,48 @@ public class EnemiesTests : RoomTest
         Assert.True(Vector3.Distance(enemy.transform.position, spawned) > 0.5f || enemy.GetComponent<EnemyMover>() == null);
     }
 
+    // Within the walls of its room: a JellyFish drifting off turns where it meets one; a Nug's shots at a player in another room stop at them
+    [Fact]
+    public void TheWallsHoldAJellyFishInItsRoomAndStopANugsShots()
+    {
+        EnterFloor();
+        Room start = Floor.StartingRoom;
+        bool Inside(Vector3 p) => Mathf.Abs(p.x - start.Center.x) <= start.Size.x / 2 && Mathf.Abs(p.z - start.Center.z) <= start.Size.z / 2;
+        EnemyData jelly = Spawn(EnemyType.JellyFish, 3);   // it drifts along +Z, away from the player
+        float heading = jelly.transform.eulerAngles.y;
+        for (int i = 0; i < 700; i++)
+        {
+            Engine.Step(1);
+            Assert.True(Inside(jelly.transform.position), "the JellyFish left its room at " + jelly.transform.position);
+        }
+        Assert.NotEqual(heading, jelly.transform.eulerAngles.y);
+        jelly.gameObject.SetActive(false);
+
+        Room shrine = RoomOf(RoomTypes.Shrine);   // south of the start room, its corridor from doorway to doorway
+        WalkInto(shrine);
+        Program.WalkTo(pad, shrine.Center + new Vector3(shrine.Size.x / 2 - 3, 0, 3 - shrine.Size.z / 2));
+        int health = Manager.Health;
+        spawner.SpawnSpecific(EnemyType.Nugz, EnemyRarity.Normal, EnemyPassive.None, start.Center + new Vector3(-8, 0, 8));
+        var shots = new HashSet<Projectile>();
+        for (int i = 0; i < 900; i++)
+        {
+            Engine.Step(1);
+            shots.UnionWith(Object.FindObjectsOfType<Projectile>());
+        }
+        Object.FindObjectOfType<DiglettEnemyController>().gameObject.SetActive(false);
+        Engine.Step(300);
+        Assert.NotEmpty(shots);
+        Assert.All(shots, shot => Assert.False(shot.gameObject.activeInHierarchy));   // a shot flies on until it meets something
+        Assert.Equal(health, Manager.Health);
+    }
+
+    [Fact]
+    public void AHarderFloorsRoom25WideCanRollATotem()
+    {
+        EnterFloor(21, difficulty: PlayerDataManager.DifficultyTypes.Hard);
+        Assert.Contains(Floor._Rooms, r => r.Size.x == 25 && r._Enemies.Any(e => e.Data.Type == EnemyType.Totem));
+    }
+
     [Fact]
     public void ASkitterbotHidesBehindTheRoomsCoverThenShellsThePlayer()
     {
