@@ -120,9 +120,6 @@ public class DungeonTests : FloorTest
         finally { Track.TreasureNums = treasure; Track.ShrineNums = shrines; }
     }
 
-    static bool Inside(Room room, Vector3 p, float margin = 0f) =>
-        Mathf.Abs(p.x - room.Center.x) <= room.Size.x / 2 + margin && Mathf.Abs(p.z - room.Center.z) <= room.Size.z / 2 + margin;
-
     [Fact]
     public void WallsHoldThePlayerInARoomButForItsDoorwaysWhichLockBehindHimInAnEnemyRoomThatSpawnsItsGroup()
     {

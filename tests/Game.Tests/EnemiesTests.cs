@@ -139,13 +139,12 @@ public class EnemiesTests : RoomTest
     {
         EnterFloor();
         Room start = Floor.StartingRoom;
-        bool Inside(Vector3 p) => Mathf.Abs(p.x - start.Center.x) <= start.Size.x / 2 && Mathf.Abs(p.z - start.Center.z) <= start.Size.z / 2;
         EnemyData jelly = Spawn(EnemyType.JellyFish, 3);   // it drifts along +Z, away from the player
         float heading = jelly.transform.eulerAngles.y;
         for (int i = 0; i < 700; i++)
         {
             Engine.Step(1);
-            Assert.True(Inside(jelly.transform.position), "the JellyFish left its room at " + jelly.transform.position);
+            Assert.True(Inside(start, jelly.transform.position), "the JellyFish left its room at " + jelly.transform.position);
         }
         Assert.NotEqual(heading, jelly.transform.eulerAngles.y);
         jelly.gameObject.SetActive(false);

@@ -33,6 +33,10 @@ public abstract class FloorTest : HubTest
 
     protected Room RoomOf(RoomTypes type) => Floor._Rooms.First(r => r._Type == type);
 
+    /// <summary>Whether the point lies within the room's bounds on the ground, widened by the margin.</summary>
+    protected static bool Inside(Room room, Vector3 p, float margin = 0f) =>
+        Mathf.Abs(p.x - room.Center.x) <= room.Size.x / 2 + margin && Mathf.Abs(p.z - room.Center.z) <= room.Size.z / 2 + margin;
+
     /// <summary>Walks from the current room into the room through corridors and cleared rooms, tile by tile where no wall, door or cover
     /// stands between two tiles' middles.</summary>
     protected void WalkInto(Room room)
