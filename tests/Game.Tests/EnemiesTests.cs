@@ -38,8 +38,8 @@ public abstract class RoomTest : FloorTest
         Program.WalkTo(pad, enemy.transform.position + away.normalized * 2f);
     }
 
-    /// <summary>Walks up to the enemy, turns to it with the stick and swings the sword.</summary>
-    protected void Strike(EnemyData enemy)
+    /// <summary>Walks up to the enemy, turns to it with the stick and swings the sword; eachFrame runs after each of the swing's frames.</summary>
+    protected void Strike(EnemyData enemy, System.Action eachFrame = null)
     {
         Approach(enemy);
         Vector3 to = (enemy.transform.position - Player.transform.position).normalized;
@@ -49,7 +49,11 @@ public abstract class RoomTest : FloorTest
         pad.SetActionState(7, false, 0f);
         pad.SetActionState(6, false, 0f);
         Press("Melee");
-        Engine.Step(20);
+        for (int i = 0; i < 20; i++)
+        {
+            Engine.Step(1);
+            eachFrame?.Invoke();
+        }
     }
 }
 
@@ -245,6 +249,20 @@ public class EnemiesTests : RoomTest
         Assert.False(automaton.isAlive);
         Assert.Empty(EnemySpawnManager.AvailableEnemies);
         Assert.Equal(before + 1, kills.Amount);
+    }
+
+    [Fact]
+    public void AnEnemyHitByTheSwordKeepsAMaterialOnEachRendererThroughTheFlash()
+    {
+        EnterFloor();
+        EnemyData automaton = Spawn(EnemyType.Automaton, 2, EnemyRarity.Elite);
+        Engine.Step(5);
+        float health = automaton.Health;
+        var renderers = automaton.GetComponentsInChildren<Renderer>(true);
+        Assert.NotEmpty(renderers);
+
+        Strike(automaton, () => Assert.All(renderers, r => Assert.NotNull(r.material)));
+        Assert.True(automaton.Health < health);
     }
 
     [Fact]
