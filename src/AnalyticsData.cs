@@ -52,6 +52,11 @@ public class AnalyticsData : ScriptableObject
 		RuinsData = new DungeonData();
 		TombsData = new DungeonData();
 		GameEndData = new EndGameData();
+		grasslandsDataSet = false;
+		forestDataSet = false;
+		darkForestDataSet = false;
+		ruinsDataSet = false;
+		tombsDataSet = false;
 	}
 
 	//Dungeon Level
@@ -77,8 +82,12 @@ public class AnalyticsData : ScriptableObject
 		
 	public void DungeonEnd(bool win = true)
 	{
+		if(inBoss){
+			tempDungeonData.BossTime = Time.realtimeSinceStartup - bossStartTime;
+		}else{
+			tempDungeonData.DungeonTime = Time.realtimeSinceStartup - dungeonStartTime;
+		}
 		inBoss = false;
-		tempDungeonData.BossTime = Time.realtimeSinceStartup - bossStartTime;
 
 		//Run Specific Logic
 		GameEndData.TotalSouls += tempDungeonData.Souls;
@@ -115,7 +124,9 @@ public class AnalyticsData : ScriptableObject
 				TombsData = tempDungeonData;
 				TombsData.Victory = win;
 				tombsDataSet = true;
-				Victory();
+				if(win){
+					Victory();
+				}
 				break;
 		}
 	}
