@@ -58,8 +58,9 @@ namespace Animations
                 jar.Smash(true);
             }
             AjudicatorHeart heart = other.GetComponent<AjudicatorHeart>();
-            if (heart)
+            if (heart && !enemiesAttacked.Contains(other.gameObject))
             {
+                enemiesAttacked.Add(other.gameObject);
                 heart.Hit();
             }
 
