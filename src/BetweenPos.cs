@@ -33,8 +33,8 @@ public class BetweenPos : MonoBehaviour
 			camForward.y = 0f;
 			camRight.y = 0f;
 
-			Vector3.Normalize(camForward);
-			Vector3.Normalize(camRight);
+			camForward = Vector3.Normalize(camForward);
+			camRight = Vector3.Normalize(camRight);
 
 			tar1 = target1.transform.position;
 			tar2 = target2.transform.position;
