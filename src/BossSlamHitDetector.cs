@@ -75,7 +75,10 @@ public class BossSlamHitDetector : MonoBehaviour {
             if (isFire)
                 _damage = BuilderBossController.fireDamage;
 
-            PlayersManagementSystem.instance.GetPlayerManager(other.gameObject.GetComponent<PlayerController>().playerNum).LoseHealth(_damage, gameObject, false);
+            if (!isTut || PlayersManagementSystem.instance.GetPlayerManager(other.gameObject.GetComponent<PlayerController>().playerNum).Health > 1)
+                PlayersManagementSystem.instance.GetPlayerManager(other.gameObject.GetComponent<PlayerController>().playerNum).LoseHealth(_damage, gameObject, false);
+            else
+                PlayersManagementSystem.instance.GetPlayerManager(other.gameObject.GetComponent<PlayerController>().playerNum).LoseHealth(0, gameObject, false);
         }
         else if (other.gameObject.GetComponent<NugBuddy>())
         {
