@@ -195,6 +195,7 @@ public class CameraController : MonoBehaviour
             curTarget.name = "BetweenPosCoop";
             betweenPos.mainCam = this;
         }
+        curTarget = betweenPos.gameObject;
         playerTarget = curTarget;
     }
 
@@ -363,7 +364,7 @@ public class CameraController : MonoBehaviour
                     StopCoroutine(dollyCamera);
 
                 //EXIT BATTLE MODE
-                curTarget = PlayersManagementSystem.instance.GetPlayerController(0).gameObject;
+                curTarget = playerTarget;
 
                 isInBattle = false;
             }
