@@ -70,6 +70,7 @@ public class ContinuousBeamShot : MonoBehaviour
     void Reset()
     {
         enemiesAttacked.Clear();
+        hasHitBuilderBoss = false;
     }
 
 	void Update ()
@@ -194,10 +195,10 @@ public class ContinuousBeamShot : MonoBehaviour
                 else if (isBossPiece)
                 {
                     if (SearchEnemyList(isBossPiece.bossData.gameObject))
-                        return;
+                        continue;
 
                     if (hasHitBuilderBoss)
-                        return;
+                        continue;
                     
                     enemiesAttacked.Add(isBossPiece.bossData.gameObject);
                     isBossPiece.DoDamage(chargeDamage, playerNum, "Ranged", false);
