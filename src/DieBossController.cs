@@ -241,7 +241,7 @@ public class DieBossController : MonoBehaviour
             {
                 for (var j = 0; j < 16; j++)
                 {
-                    if (i == 0)
+                    if (i % 2 == 0)
                     {
                         var directionToShoot = new Vector3(0, 22.5f * j, 0);
                         if (enemyData._Data.SpecialModNum == 2)
@@ -259,7 +259,7 @@ public class DieBossController : MonoBehaviour
                         dieAttacks.Shoot(directionToShoot);
 
                     }
-                    else if (i == 1)
+                    else
                     {
                         var directionToShoot = new Vector3(0, 22.5f * j + 10, 0);
                         if (enemyData._Data.SpecialModNum == 2)
