@@ -387,6 +387,11 @@ public class DiglettEnemyController : SpawnProjectile, iPoolable {
         if (on) {
             animator.SetBool("Stun", true);
             StopAllCoroutines();
+            if (isSlowed && SlowCoroutine != null)
+                StartCoroutine(SlowCoroutine);
+            if (AudioHQ.instance) {
+                AudioHQ.instance.Stop_SX_Turret_Dig(gameObject);
+            }
         } else {
             animator.SetBool("Stun", false);
 
