@@ -338,7 +338,7 @@ namespace DungeonData
             var abberantNum = _AbberantNums[(int) DungeonDifficulty];
             var shrineNum = _ShrineNums[(int) DungeonDifficulty];
             //TreasureRooms
-            while (treasureNum > 0)
+            while (treasureNum > 0 && _SingleRooms.Count + _DoubleRooms.Count + _OtherRooms.Count > 0)
             {
                 if (_SingleRooms.Count > 0)
                 {
@@ -364,7 +364,7 @@ namespace DungeonData
             }
 
             //Abberant Rooms
-            while (abberantNum > 0)
+            while (abberantNum > 0 && _SingleRooms.Count + _DoubleRooms.Count + _OtherRooms.Count > 0)
             {
                 if (_SingleRooms.Count > 0)
                 {
@@ -392,7 +392,7 @@ namespace DungeonData
             }
 
             //Shrine Rooms
-            while (shrineNum > 0)
+            while (shrineNum > 0 && _SingleRooms.Count + _DoubleRooms.Count + _OtherRooms.Count > 0)
             {
                 if (_SingleRooms.Count > 0)
                 {
