@@ -34,9 +34,11 @@ public class DungeonTeleporter : MonoBehaviour
 
             destination = BossSpawnManager.instance.GetDebugBossLairTeleport().gameObject;
 
-            PlayerController player = PlayersManagementSystem.instance.GetPlayerController(0);
-            player.transform.position = new Vector3(destination.transform.position.x, player.transform.position.y, destination.transform.position.z);
-            player.transform.forward = destination.transform.forward;
+            foreach (PlayerController player in FindObjectsOfType<PlayerController>())
+            {
+                player.transform.position = new Vector3(destination.transform.position.x, player.transform.position.y, destination.transform.position.z);
+                player.transform.forward = destination.transform.forward;
+            }
 
             UI.UI_Manager.instance.ShowPlayerButton(false, 0);
             PlayersManagementSystem.instance.GetPlayerController(0).isTouchingDungeonTeleporter = false;
