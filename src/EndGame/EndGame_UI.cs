@@ -29,9 +29,36 @@ namespace EndGame
             {
                 return;
             }
-            manager.TextUpdateEventEnemies.AddListener((type, delay) => StartCoroutine(CountAfter(delay, () => enemies++)));
-            manager.TextUpdateEventBoxes.AddListener((type, delay) => StartCoroutine(CountAfter(delay, () => boxes++)));
-            manager.TextUpdateEventBosses.AddListener(delay => StartCoroutine(CountAfter(delay, () => bosses++)));
+            manager.TextUpdateEventEnemies.AddListener(CountEnemy);
+            manager.TextUpdateEventBoxes.AddListener(CountBox);
+            manager.TextUpdateEventBosses.AddListener(CountBoss);
+        }
+
+        void OnDisable()
+        {
+            EndGameManager manager = EndGameManager.instance;
+            if (manager == null || manager.TextUpdateEventEnemies == null)
+            {
+                return;
+            }
+            manager.TextUpdateEventEnemies.RemoveListener(CountEnemy);
+            manager.TextUpdateEventBoxes.RemoveListener(CountBox);
+            manager.TextUpdateEventBosses.RemoveListener(CountBoss);
+        }
+
+        private void CountEnemy<T>(T type, float delay)
+        {
+            StartCoroutine(CountAfter(delay, () => enemies++));
+        }
+
+        private void CountBox<T>(T type, float delay)
+        {
+            StartCoroutine(CountAfter(delay, () => boxes++));
+        }
+
+        private void CountBoss(float delay)
+        {
+            StartCoroutine(CountAfter(delay, () => bosses++));
         }
 
         IEnumerator CountAfter(float delay, System.Action count)
