@@ -294,7 +294,7 @@ namespace Enemies
             List<EnemyObj> list = new List<EnemyObj>();
             if (difficulty == PlayerDataManager.DifficultyTypes.Easy)
             {
-                if (r._RoomNum == 1 || r._RoomNum == 2)
+                if (r != null && (r._RoomNum == 1 || r._RoomNum == 2))
                 {
                     UnityEngine.Random.seed = SeedManager.seed + SeedManager.seedindex++;
                     int num = UnityEngine.Random.Range(0, 3);
@@ -329,7 +329,7 @@ namespace Enemies
             }
             TempGroups.Remove(TempGroups[r1]);
             //If difficulty is easy and room is big clone an enemy into the room
-            if (difficulty == PlayerDataManager.DifficultyTypes.Easy && r.Size.x == 25)
+            if (difficulty == PlayerDataManager.DifficultyTypes.Easy && r != null && r.Size.x == 25)
             {
                 list.Add(FindEnemy(list[0].Data.Type, list[0].Data.Rarity, Enemy.EnemyPassive.None));
             }
