@@ -1235,7 +1235,7 @@ public class EnemyData : MonoBehaviour, iPoolable
         this.lastBurnDamage = dmg;
         this.burnTime = duration;
 
-        if (this.timeBurned == 0)
+        if (!this.isBurning)
         {
             StartCoroutine(BurnLoop(dmg, duration, playerNum));
         }
