@@ -545,7 +545,7 @@ public class EnemyMover : CharController, DralaVia.Pooling.iPoolable
                     if (attackScript)
                     {
                         isAttacking = true;
-                        extraAnimator.SetBool("Attacking", true);
+                        if (extraAnimator) { extraAnimator.SetBool("Attacking", true); }
                         yield return new WaitForSeconds(1.5f);
                         attackScript.Attack();
                     }
@@ -558,7 +558,7 @@ public class EnemyMover : CharController, DralaVia.Pooling.iPoolable
                     while (isAttacking) { yield return null; }
                     if (attackScript)
                     {
-                        extraAnimator.SetBool("Attacking", false);
+                        if (extraAnimator) { extraAnimator.SetBool("Attacking", false); }
                         yield return new WaitForSeconds(1.0f);
                         if (!CanSeePlayer())
                         {
