@@ -18,7 +18,7 @@ public class EnemySplitter : MonoBehaviour, iPoolable {
 
     private EnemyData enemyData;
 
-    private IEnumerator damagePlayer;
+    private Dictionary<int, IEnumerator> damagePlayers = new Dictionary<int, IEnumerator>();
 
     private int layerMask;
 
@@ -176,8 +176,14 @@ public class EnemySplitter : MonoBehaviour, iPoolable {
 
         if (other.tag == "Player")
         {
-            damagePlayer = DamagePlayer(other.GetComponent<PlayerController>().playerNum);
-            StartCoroutine(damagePlayer);
+            int enteringPlayerNum = other.GetComponent<PlayerController>().playerNum;
+            IEnumerator existing;
+            if (damagePlayers.TryGetValue(enteringPlayerNum, out existing) && existing != null)
+            {
+                StopCoroutine(existing);
+            }
+            damagePlayers[enteringPlayerNum] = DamagePlayer(enteringPlayerNum);
+            StartCoroutine(damagePlayers[enteringPlayerNum]);
         }
         else if (other.gameObject.GetComponent<NugBuddy>())
         {
@@ -189,9 +195,15 @@ public class EnemySplitter : MonoBehaviour, iPoolable {
     {
         if (other.tag == "Player")
         {
-            if (damagePlayer != null)
+            int exitingPlayerNum = other.GetComponent<PlayerController>().playerNum;
+            IEnumerator exitingRoutine;
+            if (damagePlayers.TryGetValue(exitingPlayerNum, out exitingRoutine))
             {
-                StopCoroutine(damagePlayer);
+                if (exitingRoutine != null)
+                {
+                    StopCoroutine(exitingRoutine);
+                }
+                damagePlayers.Remove(exitingPlayerNum);
             }
         }
     }
