@@ -46,7 +46,11 @@ public class FoundryGun : MonoBehaviour
 	public void Die()
 	{
 		if(AudioHQ.instance)
-		AudioHQ.instance.Play_SX_Boss_Foundry_Death_Gun(this.gameObject);
+		{
+			AudioHQ.instance.Stop_SX_Boss_Foundry_Movement(this.gameObject);
+			AudioHQ.instance.Stop_SX_Boss_Foundry_Laser(this.gameObject);
+			AudioHQ.instance.Play_SX_Boss_Foundry_Death_Gun(this.gameObject);
+		}
 		Laser.SetActive(false);
 		LaserChargeParticle.emit = false;
 		this.StopAllCoroutines();
