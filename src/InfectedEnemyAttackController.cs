@@ -87,13 +87,13 @@ public class InfectedEnemyAttackController : EnemyAttack, iPoolable
         {
             if (canDamage && !playerHit)
             {
-                RaycastHit[] hits = Physics.SphereCastAll(new Ray(transform.position + transform.up + transform.forward * .6f, transform.forward), .5f);
+                Collider[] hits = Physics.OverlapSphere(transform.position + transform.up + transform.forward * .6f, .5f);
                 for (int i = 0; i < hits.Length; i++)
                 {
-                    if (hits[i].collider.tag == "Player")
+                    if (hits[i].tag == "Player")
                     {
                         playerHit = true;
-                        PlayersManagementSystem.instance.GetPlayerManager(hits[i].collider.GetComponent<PlayerController>().playerNum).LoseHealth((int)attackDamage, gameObject);
+                        PlayersManagementSystem.instance.GetPlayerManager(hits[i].GetComponent<PlayerController>().playerNum).LoseHealth((int)attackDamage, gameObject);
 
                         break;
                     }

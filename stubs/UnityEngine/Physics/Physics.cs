@@ -74,6 +74,14 @@ namespace UnityEngine
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => SphereCastAll(ray.origin, radius, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
 
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = ~0,
+            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            bool triggers = queryTriggerInteraction == QueryTriggerInteraction.Collide || (queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && QueriesHitTriggers);
+            return colliders.Where(c => Live(c) && (layerMask & (1 << c.gameObject.layer)) != 0 && (!c.isTrigger || triggers)
+                && c.WorldShape().Distance(position) <= radius).ToArray();
+        }
+
         static bool Nearest(Vector3 o, Vector3 dir, float radius, float maxDistance, int mask, QueryTriggerInteraction q, out RaycastHit hit)
         {
             hit = default;
