@@ -251,9 +251,11 @@ public class JournalPageObject : MonoBehaviour
     {
         SetSeed();
         StatBonus temp = null;
+        int chargeIndex = -1;
         if (PlayersManagementSystem.instance.GetPlayerManager(playerNum).GetChargesAvailable() <= 1)
         {
             temp = StatBonuses.Find(val => val.Keycode == "Charge");
+            chargeIndex = StatBonuses.IndexOf(temp);
             StatBonuses.Remove(temp);
         }
         var r = StatBonuses[Random.Range(0, StatBonuses.Count)];
@@ -271,7 +273,7 @@ public class JournalPageObject : MonoBehaviour
         DebuffSound();
         if (temp != null)
         {
-            StatBonuses.Add(temp);
+            StatBonuses.Insert(chargeIndex, temp);
         }
     }
 
