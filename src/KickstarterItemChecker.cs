@@ -48,23 +48,23 @@ public class KickstarterItemChecker : MonoBehaviour
 		}
         if (player2ActivateBackerCape)
 		{
-			player1.GetComponent<KickstarterItemHolderAndCheckerSpawner>().activateBackerCape();
-			player1ActivateBackerCape = false;
+			player2.GetComponent<KickstarterItemHolderAndCheckerSpawner>().activateBackerCape();
+			player2ActivateBackerCape = false;
 		}
 		if (player2DeactivateBackerCape)
 		{
-			player1.GetComponent<KickstarterItemHolderAndCheckerSpawner>().deactivateBackerCape();
-			player1DeactivateBackerCape = false;
+			player2.GetComponent<KickstarterItemHolderAndCheckerSpawner>().deactivateBackerCape();
+			player2DeactivateBackerCape = false;
 		}
 		if (player2ActivateDefenderCape)
 		{
-			player1.GetComponent<KickstarterItemHolderAndCheckerSpawner>().activateDefenderCape();
-			player1ActivateDefenderCape = false;
+			player2.GetComponent<KickstarterItemHolderAndCheckerSpawner>().activateDefenderCape();
+			player2ActivateDefenderCape = false;
 		}
         if (player2DeactivateDefenderCape)
 		{
-			player1.GetComponent<KickstarterItemHolderAndCheckerSpawner>().deactivateDefenderCape();
-			player1DeactivateDefenderCape = false;
+			player2.GetComponent<KickstarterItemHolderAndCheckerSpawner>().deactivateDefenderCape();
+			player2DeactivateDefenderCape = false;
 		}
 		
 	}
