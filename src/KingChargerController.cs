@@ -70,14 +70,16 @@ public class KingChargerController : MonoBehaviour
     {
         Vector3 startingLeftHandPos = Vector3.zero;
         Vector3 startingRightHandPos = Vector3.zero;
-        if (startingLeftHandPos == Vector3.zero)
+        if (leftHand && startingLeftHandPos == Vector3.zero)
         {
             startingLeftHandPos = leftHand.transform.position;
         }
-        if (startingRightHandPos == Vector3.zero)
+        if (rightHand && startingRightHandPos == Vector3.zero)
         {
             startingRightHandPos = rightHand.transform.position;
         }
+        if (!leftHand) startingLeftHandPos = startingRightHandPos;
+        if (!rightHand) startingRightHandPos = startingLeftHandPos;
 
         Quaternion endRot = Quaternion.Euler(0f, 90f, 0f);
         Quaternion curHandRot;
