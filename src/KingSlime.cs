@@ -188,7 +188,7 @@ public class KingSlime : MonoBehaviour
             tmpPlayerPos.x = player.position.x;
             tmpPlayerPos.z = player.position.z;
 
-            transform.position = Vector3.MoveTowards(transform.position, tmpPlayerPos, jumpFollowSpeed);
+            transform.position = Vector3.MoveTowards(transform.position, tmpPlayerPos, jumpFollowSpeed * Time.deltaTime * 59f);
 
             t += Time.deltaTime;
             yield return null;
