@@ -6,10 +6,10 @@ public class LaserNugMatchRotation : MonoBehaviour {
     public float Rotation;
 
     private void OnEnable() {
-        this.transform.rotation = Quaternion.Euler(0, Rotation - matchedObj.rotation.y, 0);
+        this.transform.rotation = Quaternion.Euler(0, Rotation - matchedObj.eulerAngles.y, 0);
     }
 
     private void Update() {
-        this.transform.rotation = Quaternion.Euler(0, Rotation - matchedObj.rotation.y, 0);
+        this.transform.rotation = Quaternion.Euler(0, Rotation - matchedObj.eulerAngles.y, 0);
     }
 }
