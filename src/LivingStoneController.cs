@@ -74,6 +74,8 @@ public class LivingStoneController : MonoBehaviour, iPoolable
 
             if(!hitWall)    
                 break;
+
+            yield return null;
         }
     }
 
