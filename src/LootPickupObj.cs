@@ -99,22 +99,22 @@ public class LootPickupObj : MonoBehaviour, iPoolable
 
         if (gameObject.name.Contains("Common"))
         {
-            AudioHQ.instance.SetState_Player_Loot_Type(Loot.LootBoxTypes.Common);
+            if (AudioHQ.instance) AudioHQ.instance.SetState_Player_Loot_Type(Loot.LootBoxTypes.Common);
             UI.UI_Manager.instance._NotificationUI.Notification("Dye Chest +1", 0, new Color(), -1.0f);
         }
         else if (gameObject.name.Contains("Uncommon"))
         {
-            AudioHQ.instance.SetState_Player_Loot_Type(Loot.LootBoxTypes.Uncommon);
+            if (AudioHQ.instance) AudioHQ.instance.SetState_Player_Loot_Type(Loot.LootBoxTypes.Uncommon);
             UI.UI_Manager.instance._NotificationUI.Notification("Enchantment Chest +1", 0, new Color(), -1.0f);
         }
         else if (gameObject.name.Contains("Rare"))
         {
-            AudioHQ.instance.SetState_Player_Loot_Type(Loot.LootBoxTypes.Rare);
+            if (AudioHQ.instance) AudioHQ.instance.SetState_Player_Loot_Type(Loot.LootBoxTypes.Rare);
             UI.UI_Manager.instance._NotificationUI.Notification("Armor Chest +1", 0, new Color(), -1.0f);
         }
         else if (gameObject.name.Contains("Epic"))
         {
-            AudioHQ.instance.SetState_Player_Loot_Type(Loot.LootBoxTypes.Epic);
+            if (AudioHQ.instance) AudioHQ.instance.SetState_Player_Loot_Type(Loot.LootBoxTypes.Epic);
             UI.UI_Manager.instance._NotificationUI.Notification("Weapon Chest +1", 0, new Color(), -1.0f);
         }
 
