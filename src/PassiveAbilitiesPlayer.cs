@@ -42,7 +42,6 @@ public class PassiveAbilitiesPlayer : MonoBehaviour
                 }
                 if(PlayersManagementSystem.instance.GetPlayerManager(playerNum).hasStunPassive)
                 {
-                    Random.seed = (int)System.DateTime.Now.Ticks;
                     temp = Random.Range(0, 100);
 
                     if (temp < 3 * counter_Stun * PlayersManagementSystem.instance.GetPlayerManager(playerNum).Luck)
@@ -55,7 +54,6 @@ public class PassiveAbilitiesPlayer : MonoBehaviour
                 }
                 if(PlayersManagementSystem.instance.GetPlayerManager(playerNum).hasBurnPassive)
                 {
-                    Random.seed = (int)System.DateTime.Now.Ticks;
                     temp = Random.Range(0, 100);
 
                     if (temp < 3 * counter_Burn * PlayersManagementSystem.instance.GetPlayerManager(playerNum).Luck)
@@ -68,7 +66,6 @@ public class PassiveAbilitiesPlayer : MonoBehaviour
                 }
                 if(PlayersManagementSystem.instance.GetPlayerManager(playerNum).hasShockPassive)
                 {
-                    Random.seed = (int)System.DateTime.Now.Ticks;
                     temp = Random.Range(0, 100);
 
                     if (temp < 3 * counter_Shock * PlayersManagementSystem.instance.GetPlayerManager(playerNum).Luck)
@@ -81,7 +78,6 @@ public class PassiveAbilitiesPlayer : MonoBehaviour
                 }
                 if(PlayersManagementSystem.instance.GetPlayerManager(playerNum).hasWeaknessPassive)
                 {
-                    Random.seed = (int)System.DateTime.Now.Ticks;
                     temp = Random.Range(0, 100);
 
                     if (temp < 3 * counter_Weakness * PlayersManagementSystem.instance.GetPlayerManager(playerNum).Luck)
@@ -94,7 +90,6 @@ public class PassiveAbilitiesPlayer : MonoBehaviour
                 }
                 if(PlayersManagementSystem.instance.GetPlayerManager(playerNum).hasExplodingPassive)
                 {
-                    Random.seed = (int)System.DateTime.Now.Ticks;
                     temp = Random.Range(0, 100);
 
                     if (temp < 3 * counter_Exploding * PlayersManagementSystem.instance.GetPlayerManager(playerNum).Luck)
