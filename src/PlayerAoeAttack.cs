@@ -75,7 +75,7 @@ public class PlayerAoeAttack : MonoBehaviour, iPoolable
             ParticleSystem[] childParticleSystems = GetComponentsInChildren<ParticleSystem>();
             for (int i = 0; i < childParticleSystems.Length; ++i)
             {
-                childParticleSystems[i].startSize /= 1.35f;
+                childParticleSystems[i].startSize /= 1.25f;
             }
             GetComponent<ParticleSystem>().startSize /= 1.35f;
             GetComponent<CapsuleCollider>().radius /= 1.35f;
