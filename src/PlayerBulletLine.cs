@@ -97,7 +97,7 @@ public class PlayerBulletLine : MonoBehaviour {
                 // boss pieces
                 else if (boss)
                 {
-                    if (SearchEnemyList(boss.bossData.gameObject)) { return; }
+                    if (SearchEnemyList(boss.bossData.gameObject)) { continue; }
                     if (hasHitBuilderBoss) { return; }
 
                     enemiesAttacked.Add(boss.bossData.gameObject);
