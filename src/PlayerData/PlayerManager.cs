@@ -825,12 +825,15 @@ namespace PlayerData
                     AoEChargeMax += num;
                     if (num >= 0)
                     {
-                        UI_Manager.instance.AddCharge(true, playerNum, num);
+                        AoECharges += num;
+                        UI_Manager.instance.AddAoE(true, playerNum, num);
                     }
                     else
                     {
-                        UI_Manager.instance.AddCharge(false, playerNum, (num * -1));
+                        AoECharges = Mathf.Clamp(AoECharges, 0, Mathf.Max(0, AoEChargeMax));
+                        UI_Manager.instance.AddAoE(false, playerNum, (num * -1));
                     }
+                    canUseAoE = AoECharges > 0;
                     break;
                 default:
                     break;
@@ -1202,6 +1205,7 @@ namespace PlayerData
                 if (!_Charges[i].IsAvailable)
                 {
                     _Charges[i].Charge = 100;
+                    canUseBeam = true;
                     return true;
                 }
             }
