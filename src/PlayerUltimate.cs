@@ -35,14 +35,14 @@ public class PlayerUltimate : MonoBehaviour
     IEnumerator SytheUltimate()
     {
         EnemyData[] enemyDatas = FindObjectsOfType<EnemyData>();
-        if(enemyDatas.Length > 1)
+        if(enemyDatas.Length > 0)
         {
             Time.timeScale = 0.05f;
             playerObj.SetActive(false);
             sytheUltimateObj.SetActive(true);
             for(int i = 0; i < enemyDatas.Length; i++)
             {
-                if(!enemyDatas[i].gameObject.GetComponent<TargetDummyHit>())
+                if(enemyDatas[i] && !enemyDatas[i].gameObject.GetComponent<TargetDummyHit>())
                 {
                     float randAngle = Random.Range(0f, 360f);
                     sytheUltimateObj.transform.eulerAngles = new Vector3(sytheUltimateObj.transform.eulerAngles.x,
@@ -59,7 +59,8 @@ public class PlayerUltimate : MonoBehaviour
                         yield return null;
                     }
 
-                    enemyDatas[i].DoDamage(Mathf.Infinity, 0, "SytheUlt");
+                    if(enemyDatas[i])
+                        enemyDatas[i].DoDamage(Mathf.Infinity, 0, "SytheUlt");
 
                     yield return new WaitForSeconds(sytheUltimateBetweenDelay);
                 }
