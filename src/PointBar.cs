@@ -18,7 +18,7 @@ public class PointBar : MonoBehaviour
         int length = num.ToString().Length;
         gotRect.sizeDelta = new Vector2(59 * length + 6, gotRect.sizeDelta.y);
         gotRect.localPosition = new Vector2(-gotRect.sizeDelta.x / 2, gotRect.localPosition.y);
-        string tempNum = num.ToString("D7");
+        string tempNum = num.ToString().PadRight(7, '0');
         for (int i = 0; i < texts.Length; i++)
         {
                 texts[i].text = tempNum[i].ToString();
