@@ -113,6 +113,7 @@ public class RangedAttackBullet : MonoBehaviour
                 return true;
             }
         }
+        enemiesAttackedThisShot.Add(enemy);
         return false;
     }
 }
