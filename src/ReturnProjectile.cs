@@ -1,17 +1,18 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 public class ReturnProjectile : MonoBehaviour
 {
 
-    IEnumerator damagePlayer;
+    Dictionary<Collider, IEnumerator> damagePlayers = new Dictionary<Collider, IEnumerator>();
 
     void OnTriggerEnter(Collider other)
     {
             if (other.tag == "Player")
             {
-                damagePlayer = DamagePlayer(other.GetComponent<PlayerController>().playerNum);
-                StartCoroutine(damagePlayer);
+                damagePlayers[other] = DamagePlayer(other.GetComponent<PlayerController>().playerNum);
+                StartCoroutine(damagePlayers[other]);
             }
             else if (other.gameObject.GetComponent<NugBuddy>())
             {
@@ -25,7 +26,12 @@ public class ReturnProjectile : MonoBehaviour
         
         if (other.tag == "Player")
             {
-                StopCoroutine(damagePlayer);
+                IEnumerator running;
+                if (damagePlayers.TryGetValue(other, out running))
+                {
+                    StopCoroutine(running);
+                    damagePlayers.Remove(other);
+                }
             }
         
     }
