@@ -79,18 +79,22 @@ namespace Selector
 
                     case "Medium":
                         weaponTypes[i] = "Medium";
+                        type = WeaponCreationManager.WeaponType.Medium;
                         break;
 
                     case "Medium Long":
                         weaponTypes[i] = "Medium";
+                        type = WeaponCreationManager.WeaponType.Medium2H;
                         break;
 
                     case "Heavy":
                         weaponTypes[i] = "Heavy";
+                        type = WeaponCreationManager.WeaponType.Heavy;
                         break;
 
                     case "Heavy Long":
                         weaponTypes[i] = "Heavy";
+                        type = WeaponCreationManager.WeaponType.Heavy2H;
                         break;
                 }
 
