@@ -33,7 +33,7 @@ public class ControlOptionsManager : MonoBehaviour
     //For Rewired! Left/right on the rumble power button steps it by 10%
     void HorizontalInput(InputActionEventData action)
     {
-        if (activated && EventSystem.current.currentSelectedGameObject.name == RumblePowerButton.name)
+        if (activated && EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.name == RumblePowerButton.name)
         {
             float power = Mathf.Clamp01(Mathf.RoundToInt(rumblePower * 10 + (action.GetAxis() > 0 ? 1 : -1)) / 10f);
             if (power != rumblePower)
