@@ -74,7 +74,7 @@ public class SupportNug : DiglettEnemyController
             }
 
             timer = 0;
-            while (timer < ShieldTime && !stop)
+            while (timer < ShieldTime && !stop && target != null)
             {
                 Line.SetPosition(0, Line.transform.position);
                 Line.SetPosition(1, new Vector3(target.transform.position.x, Line.transform.position.y, target.transform.position.z));
