@@ -50,6 +50,10 @@ public class TheMachineBossGun : SpawnProjectile
         StopAllCoroutines();
         headAnimator.SetFloat("walkSpeed", 1);
         StopCoroutine("PingPong");
+        if (AudioHQ.instance)
+        {
+            AudioHQ.instance.Stop_SX_Boss_Machine_Movement(gameObject);
+        }
 
         headAnimator.SetTrigger("Death");
     }
