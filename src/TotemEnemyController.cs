@@ -17,6 +17,12 @@ using UnityEngine;
 
         public void Initialize()
         {
+            for (int i = 0; i < _Targets.Count; i++)
+                if (_Targets[i] != null)
+                    Destroy(_Targets[i]);
+            for (int i = 0; i < _Lines.Count; i++)
+                if (_Lines[i] != null)
+                    Destroy(_Lines[i].gameObject);
             _Targets.Clear();
             _Lines.Clear();
             
