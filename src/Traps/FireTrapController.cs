@@ -9,6 +9,7 @@ namespace Traps
         public GameObject Sparks;
         public PlaygroundParticlesC _Particles;
         private BoxCollider _Col;
+        private bool _buddyHit;
 
         private void Awake()
         {
@@ -34,6 +35,7 @@ namespace Traps
             yield return new WaitForSeconds(1.0f);
             _Col.enabled = false;
             canDamage = false;
+            _buddyHit = false;
             yield return new WaitForSeconds(0.25f);
             _Particles.emit = false;
             yield return new WaitForSeconds(0.5f);
@@ -49,10 +51,10 @@ namespace Traps
                 PlayersManagementSystem.instance.GetPlayerManager(other.GetComponent<PlayerController>().playerNum).LoseHealth(damageAmount, gameObject);
                 canDamage = true;
             }
-            else if (other.gameObject.GetComponent<NugBuddy>())
+            else if (!_buddyHit && other.gameObject.GetComponent<NugBuddy>())
             {
                 NugBuddy.Get.LoseHealth(1);
-                canDamage = true;
+                _buddyHit = true;
             }
         }
         public override void Off()
