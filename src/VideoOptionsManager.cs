@@ -81,6 +81,8 @@ public class VideoOptionsManager : MonoBehaviour {
     //For Rewired!
     void HorizontalInput(InputActionEventData action)
     {
+        if (EventSystem.current.currentSelectedGameObject == null)
+            return;
         if (activated && !advancedUp)
         {
             if (EventSystem.current.currentSelectedGameObject.name == ResolutionButton.name)
