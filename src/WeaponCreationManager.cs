@@ -264,6 +264,10 @@ public class WeaponCreationManager : MonoBehaviour
             }
         }
 
+        if (weightedSkins.Count == 0) {
+            weightedSkins.AddRange(AVAILABLE_WEAPON_SKINS);
+        }
+
         PlayerItems.PlayerItem rndSkin = weightedSkins[Random.Range(0, weightedSkins.Count)];
 
         AVAILABLE_WEAPON_SKINS.Remove(rndSkin);
@@ -644,7 +648,7 @@ public class WeaponCreationManager : MonoBehaviour
 		switch(b.Type)
 		{
 			case WeaponStatBonuses.Damage:
-				bonus.Damage = Mathf.CeilToInt(b.Amount * (core.Damage * 0.06f));
+				bonus.Damage += Mathf.CeilToInt(b.Amount * (core.Damage * 0.06f));
 				break;
 			case WeaponStatBonuses.Crit:
 				bonus.Crit = b.Amount * 5f;

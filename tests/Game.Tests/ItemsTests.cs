@@ -72,9 +72,9 @@ public class ItemsTests : HubTest
         else
         {
             Assert.Equal("Hand Axe", w.Skin);
-            Assert.Equal((14f, 2f, 10f), (w.Core.Damage, w.Bonus.Damage, w.Bonus.Crit));
+            Assert.Equal((14f, 3f, 10f), (w.Core.Damage, w.Bonus.Damage, w.Bonus.Crit));
             Assert.Equal(0.8f, w.Base.AttackSpeed, 3);
-            Assert.Equal(0.8f * 2.5f * (16 * 0.9f + 32 * 0.1f), WeaponCreationManager.GetWeaponDPS(w, 0), 3);
+            Assert.Equal(0.8f * 2.5f * (17 * 0.9f + 34 * 0.1f), WeaponCreationManager.GetWeaponDPS(w, 0), 3);
         }
     }
 
