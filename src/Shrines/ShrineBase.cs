@@ -218,9 +218,11 @@ namespace Shrines
 		{
 			this.SetSeed();
 			StatBonus statBonus = null;
+			int chargeIndex = -1;
 			if (PlayersManagementSystem.instance.GetPlayerManager(this.playerInteracting.playerNum).GetChargesAvailable() <= 1)
 			{
 				statBonus = ShrineBase.StatBonuses.Find((StatBonus val) => val.Keycode == "Charge");
+				chargeIndex = ShrineBase.StatBonuses.IndexOf(statBonus);
 				ShrineBase.StatBonuses.Remove(statBonus);
 			}
 			StatBonus statBonus2 = ShrineBase.StatBonuses[UnityEngine.Random.Range(0, ShrineBase.StatBonuses.Count)];
@@ -243,7 +245,7 @@ namespace Shrines
 			this.ShrineDebuffSound();
 			if (statBonus != null)
 			{
-				ShrineBase.StatBonuses.Add(statBonus);
+				ShrineBase.StatBonuses.Insert(chargeIndex, statBonus);
 			}
 		}
 
