@@ -137,6 +137,23 @@ public class EnemiesTests : RoomTest
         Assert.True(Vector3.Distance(enemy.transform.position, spawned) > 0.5f || enemy.GetComponent<EnemyMover>() == null);
     }
 
+    [Fact]
+    public void AnInfectedsRakeMissesAPlayerWhoBacksOffOutOfReach()
+    {
+        EnterFloor();
+        EnemyData infected = Spawn(EnemyType.Infected, 6);
+        InfectedEnemyAttackController rake = infected.GetComponent<InfectedEnemyAttackController>();
+        int health = Manager.Health;
+        StepUntil(() => rake.attacking, 500);
+        Assert.True(rake.attacking);
+
+        Program.WalkTo(pad, Player.transform.position - new Vector3(0, 0, 4));   // straight back, still ahead of it
+        StepUntil(() => !rake.attacking, 60);
+
+        Assert.False(rake.attacking);
+        Assert.Equal(health, Manager.Health);
+    }
+
     // Within the walls of its room: a JellyFish drifting off turns where it meets one; a Nug's shots at a player in another room stop at them
     [Fact]
     public void TheWallsHoldAJellyFishInItsRoomAndStopANugsShots()
@@ -227,6 +244,13 @@ public class EnemiesTests : RoomTest
         Assert.Equal(charger.HealthMax, charger.Health);
         Strike(totem);
         Assert.False(totem.isAlive);
+
+        // the pool hands the same totem out again, with one beam to the charger and one buff on it
+        Assert.Same(totem.gameObject, Spawn(EnemyType.Totem, -2).gameObject);
+        Engine.Step(5);
+        Assert.Single(totem.GetComponentsInChildren<LineRenderer>());
+        Assert.Single(charger.GetComponents<TotemBuffReceiver>());
+        Strike(totem);
         Strike(charger);
         Assert.False(charger.isAlive);
     }
@@ -301,6 +325,7 @@ public class EnemiesTests : RoomTest
         Engine.Step(1);
         Assert.True(enemy.isBurning && enemy.isSlowed && enemy.isStunned);
         Assert.Equal(4, enemy.Health);              // the first burn tick
+        enemy.Burn(1, 3, 0);                        // set alight again while burning: still the one fire
 
         Engine.Step(60);                            // stun over, still slowed
         Assert.False(enemy.isStunned);
@@ -369,6 +394,36 @@ public class EnemiesTests : RoomTest
         int health = Manager.Health;
         StepUntil(() => Manager.Health < health, 400);
         Assert.True(Manager.Health < health);
+    }
+
+    [Fact]
+    public void ASlimeStopsHurtingEachCoopPlayerWhoStepsOffIt()
+    {
+        PlayersManagementSystem.instance.StartCoop();     // the co-op NPC's yes
+        EnterFloor();
+        PlayerController second = PlayersManagementSystem.instance.GetPlayerController(1);
+        PlayerManager secondManager = PlayersManagementSystem.instance.GetPlayerManager(1);
+        Rewired.Player pad2 = Rewired.ReInput.players.GetPlayer(1);
+        EnemyData slime = Spawn(EnemyType.Slime, 3);
+        int health = Manager.Health, health2 = secondManager.Health;
+        StepUntil(() => Manager.Health < health, 400);
+        slime.GetComponent<EnemyMover>().Stun(10, false, 0);    // it stays where it touched the first player
+        Vector3 to = slime.transform.position - second.transform.position;
+        pad2.SetActionState(7, false, Mathf.Sign(to.x));
+        pad2.SetActionState(6, false, Mathf.Sign(to.z));
+        StepUntil(() => secondManager.Health < health2, 60);
+        Assert.True(secondManager.Health < health2);            // both touch it now, the first player first
+        health = Manager.Health;
+        health2 = secondManager.Health;
+
+        pad2.SetActionState(7, false, 0f);
+        pad2.SetActionState(6, false, -1f);                  // both walk off it
+        Program.WalkTo(pad, Player.transform.position - new Vector3(0, 0, 5));
+        pad2.SetActionState(6, false, 0f);
+        Engine.Step(100);
+
+        Assert.Equal(health, Manager.Health);
+        Assert.Equal(health2, secondManager.Health);
     }
 
     [Fact]
