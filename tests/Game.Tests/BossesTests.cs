@@ -158,6 +158,43 @@ public class BossesTests : FloorTest, System.IDisposable
     }
 
     [Fact]
+    public void TheBeamAbilityKeepsHurtingTheTentacleBossWhileItLasts()
+    {
+        ToTheBoss(PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Satanic, 10, 130);
+        EnemyData boss = Object.FindObjectsOfType<EnemyData>().Single(e => e.isBoss);
+        Player.abilityManager.ChangeAbility(PlayerAbilityManager.AbilityType.Continous);
+        Vector3 mouth = boss.GetComponentsInChildren<BossPiece>().Single(p => p.tentacleNum == 9000).transform.position;
+        Program.WalkTo(pad, mouth + new Vector3(0, 0, -6)); // facing its mouth
+        var life = boss.Health;
+        Press("Slam");
+        Engine.Step(10);
+        var hurt = boss.Health;
+        Assert.True(hurt < life);   // the beam's first tick
+        Engine.Step(50);
+        Assert.True(boss.Health < hurt, "the boss stayed at " + hurt + " after the beam's first tick"); // and the ticks after it
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    [Fact]
+    public void TheLaserAbilityPassesBothTentaclesOfTheTentacleBossToAnEnemyBeyondThem()
+    {
+        ToTheBoss(PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Satanic, 10, 130);
+        EnemyData boss = Object.FindObjectsOfType<EnemyData>().Single(e => e.isBoss);
+        Player.abilityManager.ChangeAbility(PlayerAbilityManager.AbilityType.Laser);
+        Vector3 left = boss.GetComponentsInChildren<BossPiece>().Single(p => p.tentacleNum == 0).transform.position;
+        EnemySpawnManager.instance.SpawnSpecific(EnemyType.Charger, EnemyRarity.Normal, EnemyPassive.None, left + new Vector3(14, 0, 0));
+        EnemyData charger = EnemySpawnManager.AvailableEnemies.Last().GetComponent<EnemyData>(); // beyond the right tentacle
+        Program.WalkTo(pad, left + new Vector3(-5, 0, 0));
+        var life = boss.Health;
+        pad.SetActionState(7, false, 1f);   // aimed along the tentacles' line
+        Press("Slam");
+        pad.SetActionState(7, false, 0f);
+        Engine.Step(10);
+        Assert.True(boss.Health < life);
+        Assert.True(charger.Health < charger.HealthMax, "the charger behind the boss kept its health " + charger.Health);
+    }
+
+    [Fact]
     public void AHardTurtleChargingIntoAPillarIsStunnedAndFallsToTheSwordOfAPlayerWithTheGamesFourHealth()
     {
         ToTheBoss(PlayerDataManager.TrackTypes.Coastal, PlayerDataManager.DifficultyTypes.Insane, 3, 130);
