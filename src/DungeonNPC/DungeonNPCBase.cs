@@ -362,10 +362,12 @@ namespace DungeonNPC
             SetSeed();
 
             PlayerItems.StatBonus chargeRune = null;
+            int chargeIndex = -1;
 
             if (PlayersManagementSystem.instance.GetPlayerManager(playerNum).GetChargesAvailable() <= 1)
             {
                 chargeRune = StatBonuses.Find(val => val.Keycode == "Charge");
+                chargeIndex = StatBonuses.IndexOf(chargeRune);
                 StatBonuses.Remove(chargeRune);
             }
 
@@ -387,7 +389,7 @@ namespace DungeonNPC
 
             if (chargeRune != null)
             {
-                StatBonuses.Add(chargeRune);
+                StatBonuses.Insert(chargeIndex, chargeRune);
             }
         }
 
