@@ -197,4 +197,20 @@ public class DungeonTests : FloorTest
         Assert.Equal(lair.x, Player.transform.position.x, 1);
         Assert.Equal(lair.z, Player.transform.position.z, 1);
     }
+
+    [Fact]
+    public void TheBossTeleporterTakesBothCoopPlayersToTheLair()
+    {
+        PlayersManagementSystem.instance.StartCoop();     // the co-op NPC's yes
+        Engine.Step(10);
+        Enter(Seed, waitForFadeIn: true);
+        PlayerController second = PlayersManagementSystem.instance.GetPlayerController(1);
+
+        Place(Object.FindObjectOfType<DungeonTeleporter>().transform.position);   // in the boss room, player 2 left at the start
+        Engine.Step(2);
+        Press("Interact");
+        Vector3 lair = BossSpawnManager.instance.GetDebugBossLairTeleport().position;
+        Assert.Equal(lair.x, second.transform.position.x, 1);
+        Assert.Equal(lair.z, second.transform.position.z, 1);
+    }
 }

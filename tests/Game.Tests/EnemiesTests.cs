@@ -347,6 +347,26 @@ public class EnemiesTests : RoomTest
     }
 
     [Fact]
+    public void ASlowedNugStunnedByAPassiveIsSlowedOnlyForTheSlowsTime()
+    {
+        EnterFloor();
+        EnemyData nug = Spawn(EnemyType.Nugz, 6);
+        DiglettEnemyController digger = nug.GetComponent<DiglettEnemyController>();
+        Engine.Step(2);
+
+        digger.Slow(2, 0.5f, 0);
+        Engine.Step(1);
+        digger.Stun(1, true, 0);                    // as a stunning passive does
+        Engine.Step(60);                            // stun over, still slowed
+        Assert.False(nug.isStunned);
+        Assert.True(nug.isSlowed);
+
+        Engine.Step(50);                            // slow over
+        Assert.False(nug.isSlowed);
+        Assert.False(nug.slowObj.activeSelf);
+    }
+
+    [Fact]
     public void DeadEnemiesLeaveTheLiveListReturnToTheirPoolAndMayDropCurrency()
     {
         EnterFloor();
