@@ -88,9 +88,9 @@ public static class Program
     static void EnterPortal(Player pad)
     {
         WalkTo(pad, Object.FindObjectOfType<DistortPortal>().transform.position);
-        pad.SetActionState(18, true, 1f);
+        pad.SetActionState("Interact", true, 1f);
         Engine.Step(1);
-        pad.SetActionState(18, false, 0f);
+        pad.SetActionState("Interact", false, 0f);
         Engine.Step(500);
     }
 

@@ -29,8 +29,6 @@ public class ControllerRumble : MonoBehaviour
     /// <summary>A rumble whose source is this far from the player or farther is not felt; nearer, it weakens with distance.</summary>
     public float falloffDistance = 20f;
 
-    private const int PLAYERCOUNT = 2; // PlayersManagementSystem.MAXPLAYERCOUNT
-
     private class Rumble
     {
         public float timeLeft;
@@ -59,7 +57,7 @@ public class ControllerRumble : MonoBehaviour
     public void StopRumbles()
     {
         rumbles.Clear();
-        for (int i = 0; i < PLAYERCOUNT; i++)
+        for (int i = 0; i < PlayersManagementSystem.MAXPLAYERCOUNT; i++)
         {
             Rewired.Player player = Rewired.ReInput.players.GetPlayer(i);
             if (player != null)
@@ -100,7 +98,7 @@ public class ControllerRumble : MonoBehaviour
             high = Mathf.Max(high, r.motors.y * fade);
         }
 
-        for (int i = 0; i < PLAYERCOUNT; i++)
+        for (int i = 0; i < PlayersManagementSystem.MAXPLAYERCOUNT; i++)
         {
             Rewired.Player player = Rewired.ReInput.players.GetPlayer(i);
             if (player == null)

@@ -21,7 +21,7 @@ public class EndOfRunTests : HubTest
         Player.transform.position = Object.FindObjectOfType<DistortPortal>().transform.position;
         Engine.Step(60);
         Push(18);
-        for (int i = 0; i < 1500 && !(SceneManager.GetActiveScene().buildIndex == 1 && LocalDungeonData.instance && LocalDungeonData.instance.DungeonBuildComplete); i++)
+        for (int i = 0; i < 1500 && !(SceneManager.GetActiveScene().buildIndex == DungeonScene.BuildIndex && LocalDungeonData.instance && LocalDungeonData.instance.DungeonBuildComplete); i++)
             Engine.Step(1);
         Assert.True(LocalDungeonData.instance.DungeonBuildComplete);
         // the run: twelve slimes and an elite charger killed, seven common boxes and an epic one found, one boss beaten

@@ -84,7 +84,7 @@ public class PlayersTests : HubTest
         Press("Dash");
         Engine.Step(15);
         float z2 = Player.transform.position.z;
-        Engine.Step((int)(Player.dashCooldown / 0.02f));
+        Engine.Step((int)(Player.dashCooldown / Engine.FrameStep));
         Press("Dash");
         Engine.Step(15);
 

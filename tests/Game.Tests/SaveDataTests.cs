@@ -19,16 +19,16 @@ public class SaveDataTests : HubTest
     // The hub loaded again, as a scene load does (objects kept with DontDestroyOnLoad live on)
     void Restart()
     {
-        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Hub.BuildIndex);
         Engine.Step(3);
     }
 
     void Select(Component button, float axis)
     {
         EventSystem.current.SetSelectedGameObject(button.gameObject);
-        pad.SetActionState(12, false, axis);
+        pad.SetActionState("Horizontal", false, axis);
         Engine.Step(1);
-        pad.SetActionState(12, false, 0f);
+        pad.SetActionState("Horizontal", false, 0f);
         Engine.Step(1);
     }
 
