@@ -86,10 +86,10 @@ public static class BossLairScene
         return room.gameObject;
     }
 
-    static Transform Spot(GameObject lair, string name, Vector3 position)
+    static Transform Spot(GameObject parent, string name, Vector3 position)
     {
         var spot = new GameObject(name).transform;
-        spot.SetParent(lair.transform, false);
+        spot.SetParent(parent.transform, false);
         spot.localPosition = position;
         return spot;
     }

@@ -371,9 +371,9 @@ public class AjudDemo : BossBase
         }
     }
 
-    public void fireLaser(int fool)
+    public void fireLaser(int phase)
     {
-        if (fool == 0)
+        if (phase == 0)
         {
             laserExplode.gameObject.GetComponent<PlaygroundParticlesC>().emit = true;
             fullLaser.gameObject.SetActive(false);
@@ -480,9 +480,9 @@ public class AjudDemo : BossBase
         laserSet = true;
     }
 
-    public void armRecharge(int fool)
+    public void armRecharge(int phase)
     {
-        if(fool == 0)
+        if(phase == 0)
         {
             for(int x = 0; x < armRechargeParticles.Length; x++)
             {
@@ -493,7 +493,7 @@ public class AjudDemo : BossBase
         if (isDead)
         { return; }
 
-        if (fool == 1)
+        if (phase == 1)
         {
             StartCoroutine(armRecharger());
             laserDropWall1.SetActive(false);
