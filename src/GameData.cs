@@ -46,7 +46,7 @@ public class GameData : ScriptableObject
     public bool TombsUnlocked;
     public bool TombsCompleted;
     public bool KickstarterRoomTeleporterIsActivated;
-    public bool[] KickstarterDashEffectIsActivated = new bool[2];
+    public bool[] KickstarterDashEffectIsActivated = new bool[PlayersManagementSystem.MAXPLAYERCOUNT];
 
     public int BossCurrency;
     public int CommonLootBoxes;
@@ -60,13 +60,13 @@ public class GameData : ScriptableObject
 
     [Header("Equipped")]
     public PlayerArmorSet[] EquippedArmorSet = new PlayerArmorSet[] { new PlayerArmorSet(), new PlayerArmorSet() };
-    public TrinketBonus[] EquippedTrinket = new TrinketBonus[2];
+    public TrinketBonus[] EquippedTrinket = new TrinketBonus[PlayersManagementSystem.MAXPLAYERCOUNT];
     public string[] PreviousStartingWeapon = new string[] { string.Empty, string.Empty };
     #endregion
 
     #region Run Data
     [Header("Current run")]
-    public WeaponCreationManager.Weapon[] CurWeapon = new WeaponCreationManager.Weapon[2];
+    public WeaponCreationManager.Weapon[] CurWeapon = new WeaponCreationManager.Weapon[PlayersManagementSystem.MAXPLAYERCOUNT];
     public int BossesDefeated;
     public List<string> BossesThisRun = new List<string>();
     //Keycode, type and prefab are set in the inspector; the amounts count the run
@@ -146,7 +146,7 @@ public class GameData : ScriptableObject
         TombsUnlocked = false;
         TombsCompleted = false;
         KickstarterRoomTeleporterIsActivated = false;
-        KickstarterDashEffectIsActivated = new bool[2];
+        KickstarterDashEffectIsActivated = new bool[PlayersManagementSystem.MAXPLAYERCOUNT];
 
         BossCurrency = 0;
         CommonLootBoxes = 0;
@@ -159,7 +159,7 @@ public class GameData : ScriptableObject
         EnemiesEncountered = new List<string>();
 
         EquippedArmorSet = new PlayerArmorSet[] { new PlayerArmorSet(), new PlayerArmorSet() };
-        EquippedTrinket = new TrinketBonus[2];
+        EquippedTrinket = new TrinketBonus[PlayersManagementSystem.MAXPLAYERCOUNT];
         PreviousStartingWeapon = new string[] { string.Empty, string.Empty };
 
         //Each item knows its own starting unlock state

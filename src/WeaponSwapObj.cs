@@ -19,7 +19,7 @@ public class WeaponSwapObj : MonoBehaviour
 	public GameObject[] armors = new GameObject[0];
 
 	private PlayerController playerInteracting;
-	private bool[] touchingPlayers = new bool[2];
+	private bool[] touchingPlayers = new bool[PlayersManagementSystem.MAXPLAYERCOUNT];
 	private Loot.ItemBox chest;
 
 	#region Unity Methods

@@ -17,7 +17,7 @@ namespace PlayerItems
         public static PlayerArmorSet[] EquippedArmorSet { get { return GameData.EquippedArmorSet; } }
         public static TrinketBonus[] EquippedTrinket { get { return GameData.EquippedTrinket; } }
         //The skin of each player's weapon
-        public static PlayerItem[] EquippedSword = new PlayerItem[2];
+        public static PlayerItem[] EquippedSword = new PlayerItem[PlayersManagementSystem.MAXPLAYERCOUNT];
 
         //The armor slots' names, indexed like PlayerArmorType
         public static readonly string[] PlayerArmorDescriptors = { "Helmet", "Cuirass", "Gauntlets", "Greaves", "Spaulders", "Cape" };
@@ -27,7 +27,7 @@ namespace PlayerItems
         //The weapon a new player starts with in the hub
         public string DefaultStartingWeapon = "Straight Sword";
 
-        private static GameObject[] weaponModels = new GameObject[2];
+        private static GameObject[] weaponModels = new GameObject[PlayersManagementSystem.MAXPLAYERCOUNT];
 
         private void Awake()
         {
@@ -202,8 +202,8 @@ namespace PlayerItems
             PlayerArmorPiece piece = GameData.MASTER_ARMORPIECES_LIST.Find(val => val.Keycode == keycode && val.Type == type);
             if (piece == null)
                 return;
-            if (piece.Colors == null || piece.Colors.Length < 2)
-                piece.Colors = new PlayerArmorPiece.ColorsHolder[2];
+            if (piece.Colors == null || piece.Colors.Length < PlayersManagementSystem.MAXPLAYERCOUNT)
+                piece.Colors = new PlayerArmorPiece.ColorsHolder[PlayersManagementSystem.MAXPLAYERCOUNT];
             piece.Colors[playerNum]._Colors = new ColorsToSet[] { primary, secondary, tertiary };
             EquipArmorPiece(keycode, type, playerNum, true);
         }
