@@ -61,7 +61,7 @@ public static class SceneWiring
 
     /// <summary>The scene's data asset of a type: Resources/Data/(type name).asset where the game ships one, else a new one.</summary>
     public static ScriptableObject Asset(Type type) =>
-        (ScriptableObject)Resources.Load("Data/" + type.Name, type) ?? (ScriptableObject)(assets.TryGetValue(type, out ScriptableObject so) ? so : assets[type] = ScriptableObject.CreateInstance(type));
+        (ScriptableObject)Resources.Load("Data/" + type.Name, type) ?? (assets.TryGetValue(type, out ScriptableObject so) ? so : assets[type] = ScriptableObject.CreateInstance(type));
 
     static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract;
 
