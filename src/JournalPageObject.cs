@@ -250,13 +250,13 @@ public class JournalPageObject : MonoBehaviour
     public void RemoveStatRune(int playerNum)
     {
         SetSeed();
-        StatBonus temp = null;
+        StatBonus chargeRune = null;
         int chargeIndex = -1;
         if (PlayersManagementSystem.instance.GetPlayerManager(playerNum).GetChargesAvailable() <= 1)
         {
-            temp = StatBonuses.Find(val => val.Keycode == "Charge");
-            chargeIndex = StatBonuses.IndexOf(temp);
-            StatBonuses.Remove(temp);
+            chargeRune = StatBonuses.Find(val => val.Keycode == "Charge");
+            chargeIndex = StatBonuses.IndexOf(chargeRune);
+            StatBonuses.Remove(chargeRune);
         }
         var r = StatBonuses[Random.Range(0, StatBonuses.Count)];
         string name = r.DisplayName.ToString();
@@ -271,9 +271,9 @@ public class JournalPageObject : MonoBehaviour
 
         PlayersManagementSystem.instance.GetPlayerManager(playerNum).AddStatBonus(r, false, true);
         DebuffSound();
-        if (temp != null)
+        if (chargeRune != null)
         {
-            StatBonuses.Insert(chargeIndex, temp);
+            StatBonuses.Insert(chargeIndex, chargeRune);
         }
     }
 

@@ -103,13 +103,13 @@ namespace Shrines
 		private void One()
 		{
 			base.SetSeed();
-			int num = PlayersManagementSystem.instance.GetPlayerManager(this.playerInteracting.playerNum).HealthMax - PlayersManagementSystem.instance.GetPlayerManager(this.playerInteracting.playerNum).Health;
-			if (num <= 0)
+			int missingHealth = PlayersManagementSystem.instance.GetPlayerManager(this.playerInteracting.playerNum).HealthMax - PlayersManagementSystem.instance.GetPlayerManager(this.playerInteracting.playerNum).Health;
+			if (missingHealth <= 0)
 			{
-				num = 1;
+				missingHealth = 1;
 			}
-			int num2 = UnityEngine.Random.Range(1, num + 1);
-			for (int i = 0; i < num2; i++)
+			int heals = UnityEngine.Random.Range(1, missingHealth + 1);
+			for (int i = 0; i < heals; i++)
 			{
 				PlayersManagementSystem.instance.GetPlayerManager(this.playerInteracting.playerNum).HealthPickup();
 			}

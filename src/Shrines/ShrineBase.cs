@@ -191,14 +191,14 @@ namespace Shrines
 			{
 				statBonus = ShrineBase.StatBonuses[UnityEngine.Random.Range(5, 7)];
 			}
-			string text = statBonus.DisplayName.ToString();
+			string stat = statBonus.DisplayName.ToString();
 			if (statBonus.Type == PlayerManager.BaseStatType.ChargeCooldown || statBonus.Type == PlayerManager.BaseStatType.AoECooldown)
 			{
-				UI_Manager.instance._NotificationUI.Notification(text + " Decreased", this.playerInteracting.playerNum, default(Color), -1f);
+				UI_Manager.instance._NotificationUI.Notification(stat + " Decreased", this.playerInteracting.playerNum, default(Color), -1f);
 			}
 			else
 			{
-				UI_Manager.instance._NotificationUI.Notification(text + " Increased", this.playerInteracting.playerNum, default(Color), -1f);
+				UI_Manager.instance._NotificationUI.Notification(stat + " Increased", this.playerInteracting.playerNum, default(Color), -1f);
 			}
 			PlayersManagementSystem.instance.GetPlayerManager(this.playerInteracting.playerNum).AddStatBonus(statBonus, true, true);
 			ShrineEffect item = new ShrineEffect
@@ -217,35 +217,35 @@ namespace Shrines
 		public void RemoveStatRune()
 		{
 			this.SetSeed();
-			StatBonus statBonus = null;
+			StatBonus chargeRune = null;
 			int chargeIndex = -1;
 			if (PlayersManagementSystem.instance.GetPlayerManager(this.playerInteracting.playerNum).GetChargesAvailable() <= 1)
 			{
-				statBonus = ShrineBase.StatBonuses.Find((StatBonus val) => val.Keycode == "Charge");
-				chargeIndex = ShrineBase.StatBonuses.IndexOf(statBonus);
-				ShrineBase.StatBonuses.Remove(statBonus);
+				chargeRune = ShrineBase.StatBonuses.Find((StatBonus val) => val.Keycode == "Charge");
+				chargeIndex = ShrineBase.StatBonuses.IndexOf(chargeRune);
+				ShrineBase.StatBonuses.Remove(chargeRune);
 			}
-			StatBonus statBonus2 = ShrineBase.StatBonuses[UnityEngine.Random.Range(0, ShrineBase.StatBonuses.Count)];
-			string text = statBonus2.DisplayName.ToString();
-			if (statBonus2.Type == PlayerManager.BaseStatType.ChargeCooldown || statBonus2.Type == PlayerManager.BaseStatType.AoECooldown)
+			StatBonus bonus = ShrineBase.StatBonuses[UnityEngine.Random.Range(0, ShrineBase.StatBonuses.Count)];
+			string stat = bonus.DisplayName.ToString();
+			if (bonus.Type == PlayerManager.BaseStatType.ChargeCooldown || bonus.Type == PlayerManager.BaseStatType.AoECooldown)
 			{
-				UI_Manager.instance._NotificationUI.Notification(text + " Increased", this.playerInteracting.playerNum, default(Color), -1f);
+				UI_Manager.instance._NotificationUI.Notification(stat + " Increased", this.playerInteracting.playerNum, default(Color), -1f);
 			}
 			else
 			{
-				UI_Manager.instance._NotificationUI.Notification(text + " Decreased", this.playerInteracting.playerNum, default(Color), -1f);
+				UI_Manager.instance._NotificationUI.Notification(stat + " Decreased", this.playerInteracting.playerNum, default(Color), -1f);
 			}
-			PlayersManagementSystem.instance.GetPlayerManager(this.playerInteracting.playerNum).AddStatBonus(statBonus2, false, true);
+			PlayersManagementSystem.instance.GetPlayerManager(this.playerInteracting.playerNum).AddStatBonus(bonus, false, true);
 			ShrineEffect item = new ShrineEffect
 			{
-				r = statBonus2,
+				r = bonus,
 				add = false
 			};
 			ShrineManager.ShrineEffects[this.playerInteracting.playerNum].Add(item);
 			this.ShrineDebuffSound();
-			if (statBonus != null)
+			if (chargeRune != null)
 			{
-				ShrineBase.StatBonuses.Insert(chargeIndex, statBonus);
+				ShrineBase.StatBonuses.Insert(chargeIndex, chargeRune);
 			}
 		}
 
