@@ -20,7 +20,7 @@ public class EndOfRunTests : HubTest
         DungeonScene.Register();
         Player.transform.position = Object.FindObjectOfType<DistortPortal>().transform.position;
         Engine.Step(60);
-        Push(18);
+        Push("Interact");
         for (int i = 0; i < 1500 && !(SceneManager.GetActiveScene().buildIndex == DungeonScene.BuildIndex && LocalDungeonData.instance && LocalDungeonData.instance.DungeonBuildComplete); i++)
             Engine.Step(1);
         Assert.True(LocalDungeonData.instance.DungeonBuildComplete);
@@ -51,12 +51,12 @@ public class EndOfRunTests : HubTest
         pad.SetActionState(7, false, 0f);
         pad.SetActionState(6, false, 0f);
         Assert.True(Vector3.Distance(start, Player.transform.position) > 8f);
-        Push(18);
+        Push("Interact");
         for (int i = 0; i < 1500 && !(LocalDungeonData.instance && LocalDungeonData.instance.DungeonBuildComplete); i++) Engine.Step(1);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
     }
 
-    void Push(int action)
+    void Push(string action)
     {
         pad.SetActionState(action, true, 1f);
         Engine.Step(1);
@@ -96,7 +96,7 @@ public class EndOfRunTests : HubTest
     {
         PlayersManagementSystem.instance.EndGameVictory();    // as the Tombs seal's portal ends the run
         Engine.Step(40);
-        Push(14);
+        Push("Submit");
 
         Assert.Equal("Victory", Results.WinText.text);
         Assert.Equal("13", Results.EnemiesText.text);
@@ -105,7 +105,7 @@ public class EndOfRunTests : HubTest
         Assert.True(Results.ContinuePrompt.activeSelf);
         Assert.False(Results.SkipPrompt.activeSelf);
 
-        Push(14);
+        Push("Submit");
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(1f, Time.timeScale);
         TheHubWorks();
@@ -135,7 +135,7 @@ public class TrainingArenaTests : SceneTest
         Engine.Step(60);
     }
 
-    void Push(int action, float axis = 1f)
+    void Push(string action, float axis = 1f)
     {
         pad.SetActionState(action, true, axis);
         Engine.Step(1);
@@ -146,10 +146,10 @@ public class TrainingArenaTests : SceneTest
     // At the station: interact, move right through the choices, submit
     void Choose(int rightPresses)
     {
-        Push(18);
+        Push("Interact");
         Engine.Step(30);
-        for (int i = 0; i < rightPresses; i++) { Push(12); Engine.Step(20); }
-        Push(14);
+        for (int i = 0; i < rightPresses; i++) { Push("Horizontal"); Engine.Step(20); }
+        Push("Submit");
         Engine.Step(10);
     }
 
@@ -167,7 +167,7 @@ public class TrainingArenaTests : SceneTest
         Engine.Step(60);
         Player.position = Arena.Opener.transform.position;
         Engine.Step(3);
-        Push(0);
+        Push("Melee");
         Engine.Step(3);
     }
 
@@ -200,9 +200,9 @@ public class TrainingArenaTests : SceneTest
     [Fact]
     public void CancelAtTheStationLeavesItAndThePlayerWalksOn()
     {
-        Push(18);
+        Push("Interact");
         Engine.Step(30);
-        Push(15);
+        Push("Cancel");
         Engine.Step(10);
 
         Assert.Equal(UI.UI_Manager.UIState.None, UI.UI_Manager.instance.currentState);
@@ -238,7 +238,7 @@ public class TrainingArenaTests : SceneTest
         EnemyData charger = EnemySpawnManager.AvailableEnemies[0].GetComponent<EnemyData>();
         Player.position = charger.transform.position - new Vector3(0, 0, 4);
         Player.forward = facing;
-        Push(1);
+        Push("Slam");
         for (int i = 0; i < 200 && charger.isAlive && charger.Health == charger.HealthMax; i++) Engine.Step(1);
         return charger.isAlive ? charger.Health / charger.HealthMax : 0f;
     }
@@ -280,7 +280,7 @@ public class TrainingArenaTests : SceneTest
         for (int i = 0; i < 300 && Player.position.z < portal.z - 0.5f; i++) Engine.Step(1);
         pad.SetActionState(6, false, 0f);
         Engine.Step(2);
-        Push(18);
+        Push("Interact");
         Engine.Step(120);
         Assert.Equal(BossLair.BossType.Builder, BossLair.instance.curBoss);
         Assert.True(BossLair.instance.builderBoss.activeSelf);
@@ -294,7 +294,7 @@ public class TrainingArenaTests : SceneTest
         ArenaTrainingManager before = Arena;
         Program.WalkTo(pad, BossLair.instance.tp1.transform.position + new Vector3(0, 0, 3));
         Program.WalkTo(pad, BossLair.instance.tp1.transform.position);
-        Push(18);
+        Push("Interact");
         Engine.Step(250);
         Assert.Equal(TrainingArena.Name, SceneManager.GetActiveScene().name);
         Assert.True(Arena && Arena != before);     // built anew

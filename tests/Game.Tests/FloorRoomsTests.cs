@@ -12,7 +12,7 @@ public class FloorRoomsTests : FloorTest
     PlayerManager Manager => PlayersManagementSystem.instance.GetPlayerManager(0);
     GameData Data => PlayerItems.PlayerItemManager.GameData;
 
-    void Push(int action)
+    void Push(string action)
     {
         pad.SetActionState(action, true, 1f);
         Engine.Step(1);
@@ -24,8 +24,8 @@ public class FloorRoomsTests : FloorTest
     void TalkAt(Component at)
     {
         Program.WalkTo(pad, at.transform.position);
-        Push(18);
-        for (int i = 0; i < 20 && (UI.UI_Manager.instance.currentState != UI.UI_Manager.UIState.None || UI.UI_Manager.instance.DialogueUp); i++) Push(14);
+        Push("Interact");
+        for (int i = 0; i < 20 && (UI.UI_Manager.instance.currentState != UI.UI_Manager.UIState.None || UI.UI_Manager.instance.DialogueUp); i++) Push("Submit");
     }
 
     T InRoom<T>(RoomTypes type) where T : Component
@@ -85,7 +85,7 @@ public class FloorRoomsTests : FloorTest
         ItemBox chest = InRoom<ItemBox>(RoomTypes.Treasure);
 
         Program.WalkTo(pad, chest.transform.position + new Vector3(0, 0, -1.5f));
-        Push(18);
+        Push("Interact");
         Program.WalkTo(pad, chest.transform.position + new Vector3(0, 0, -6f));
         Engine.Step(100);
 
@@ -117,11 +117,11 @@ public class FloorRoomsTests : FloorTest
         WalkInto(RoomOf(RoomTypes.Treasure));
         ItemBox chest = InRoom<ItemBox>(RoomTypes.Treasure);
         Program.WalkTo(pad, chest.transform.position + new Vector3(0, 0, -1.5f));
-        Push(18);
+        Push("Interact");
         Engine.Step(30);
 
-        Push(18);   // reach for the weapon
-        Push(14);   // take it
+        Push("Interact");   // reach for the weapon
+        Push("Submit");   // take it
         WeaponCreationManager.Weapon taken = Data.CurWeapon[0];
         Assert.Contains(taken.Skin, new[] { "Falchion", "Hand Axe" });
         Assert.Equal(taken.Core.Damage + taken.Bonus.Damage, Manager._WeaponStats.Damage);
@@ -140,7 +140,7 @@ public class FloorRoomsTests : FloorTest
 
         Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -3f));
         Program.WalkTo(pad, jar.transform.position + new Vector3(0, 0, -1f));   // up to it, facing it
-        Push(0);
+        Push("Melee");
         Engine.Step(30);
 
         Assert.False(jar.gameObject.activeSelf);

@@ -26,7 +26,7 @@ public class ItemsTests : HubTest
         return c;
     }
 
-    void Push(int action)
+    void Push(string action)
     {
         pad.SetActionState(action, true, 1f);
         Engine.Step(1);
@@ -37,8 +37,8 @@ public class ItemsTests : HubTest
     // Interact, then Submit through the lines and the yes/no choice, as a pad would.
     void TalkAndAccept()
     {
-        Push(18);
-        for (int i = 0; i < 20 && (UI.UI_Manager.instance.currentState != UI.UI_Manager.UIState.None || UI.UI_Manager.instance.DialogueUp); i++) Push(14);
+        Push("Interact");
+        for (int i = 0; i < 20 && (UI.UI_Manager.instance.currentState != UI.UI_Manager.UIState.None || UI.UI_Manager.instance.DialogueUp); i++) Push("Submit");
     }
 
     static DialogueManager.ConversationLineData[] Lines(int n = 1) =>
@@ -139,9 +139,9 @@ public class ItemsTests : HubTest
     {
         T station = Object.FindObjectOfType<T>();
         Program.WalkTo(pad, station.transform.position);
-        Push(18);
+        Push("Interact");
         Engine.Step(60);
-        Push(14);
+        Push("Submit");
         Engine.Step(60);
         return station;
     }
@@ -153,22 +153,22 @@ public class ItemsTests : HubTest
         int dyes = Data.MASTER_ARMORDYE_LIST.Count(d => d.IsUnlocked);
         Selector.LootboxSelect station = AtStation<Selector.LootboxSelect>();
         Animator epic = station.objects[3].GetComponent<Animator>();
-        Push(14);   // the epic box, none held, stands still and stays shut
+        Push("Submit");   // the epic box, none held, stands still and stays shut
         Assert.Equal((0f, false, "Unavailable"), (epic.speed, epic.GetBool("Open"), station.ButtonText.text));
 
-        Push(12);   // along to the common box
+        Push("Horizontal");   // along to the common box
         for (int box = 0; box < 2; box++)
         {
-            Push(14);   // open
+            Push("Submit");   // open
             Engine.Step(200);
             Assert.Equal("Continue", station.ButtonText.text);
-            Push(14);   // continue: the box closes
+            Push("Submit");   // continue: the box closes
             Engine.Step(100);
         }
 
         Assert.Equal(0, Data.CommonLootBoxes);
         Assert.True(Data.MASTER_ARMORDYE_LIST.Count(d => d.IsUnlocked) >= dyes + 2);
-        Push(15);
+        Push("Cancel");
         Assert.Equal(UI.UI_Manager.UIState.None, UI.UI_Manager.instance.currentState);
     }
 
@@ -321,10 +321,10 @@ public class ItemsTests : HubTest
             if (!asked.ContainsKey(offer.GetType()))
             {
                 Program.WalkTo(pad, offer.transform.position);
-                Push(18);
-                Push(14);   // the question shown whole
+                Push("Interact");
+                Push("Submit");   // the question shown whole
                 asked[offer.GetType()] = UI.UI_Manager.instance._DialogueManager.DialogueText.text;
-                Push(15);   // no
+                Push("Cancel");   // no
             }
             Object.DestroyImmediate(room);
         }
@@ -340,8 +340,8 @@ public class ItemsTests : HubTest
         TrinketSwapObj stand = Object.Instantiate(Resources.Load<GameObject>("Items/TrinketSwap"), Player.transform.position, Quaternion.identity).GetComponent<TrinketSwapObj>();
         TrinketBonus offered = stand.Trinket;
         Engine.Step(60);
-        Push(18);
-        Push(14);
+        Push("Interact");
+        Push("Submit");
         Assert.Same(offered, PlayerItemManager.EquippedTrinket[0]);
         Assert.Equal("TRINKET_NONE", stand.Trinket.Bonus);
     }
@@ -387,7 +387,7 @@ public class ItemsTests : HubTest
         });
         Assert.False(spawner.activeSelf);
 
-        Push(18);
+        Push("Interact");
 
         Assert.Equal(new[] { worm }, book.objects);
         Assert.Equal("WormBoss", book.BossName.text);
