@@ -176,14 +176,14 @@ public class EnemySplitter : MonoBehaviour, iPoolable {
 
         if (other.tag == "Player")
         {
-            int enteringPlayerNum = other.GetComponent<PlayerController>().playerNum;
-            IEnumerator existing;
-            if (damagePlayers.TryGetValue(enteringPlayerNum, out existing) && existing != null)
+            int playerNum = other.GetComponent<PlayerController>().playerNum;
+            IEnumerator running;
+            if (damagePlayers.TryGetValue(playerNum, out running))
             {
-                StopCoroutine(existing);
+                StopCoroutine(running);
             }
-            damagePlayers[enteringPlayerNum] = DamagePlayer(enteringPlayerNum);
-            StartCoroutine(damagePlayers[enteringPlayerNum]);
+            damagePlayers[playerNum] = DamagePlayer(playerNum);
+            StartCoroutine(damagePlayers[playerNum]);
         }
         else if (other.gameObject.GetComponent<NugBuddy>())
         {
@@ -195,15 +195,12 @@ public class EnemySplitter : MonoBehaviour, iPoolable {
     {
         if (other.tag == "Player")
         {
-            int exitingPlayerNum = other.GetComponent<PlayerController>().playerNum;
-            IEnumerator exitingRoutine;
-            if (damagePlayers.TryGetValue(exitingPlayerNum, out exitingRoutine))
+            int playerNum = other.GetComponent<PlayerController>().playerNum;
+            IEnumerator running;
+            if (damagePlayers.TryGetValue(playerNum, out running))
             {
-                if (exitingRoutine != null)
-                {
-                    StopCoroutine(exitingRoutine);
-                }
-                damagePlayers.Remove(exitingPlayerNum);
+                StopCoroutine(running);
+                damagePlayers.Remove(playerNum);
             }
         }
     }
