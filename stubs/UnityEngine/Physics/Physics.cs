@@ -76,11 +76,7 @@ namespace UnityEngine
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = ~0,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            bool triggers = queryTriggerInteraction == QueryTriggerInteraction.Collide || (queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && QueriesHitTriggers);
-            return colliders.Where(c => Live(c) && (layerMask & (1 << c.gameObject.layer)) != 0 && (!c.isTrigger || triggers)
-                && c.WorldShape().Distance(position) <= radius).ToArray();
-        }
+            => colliders.Where(c => Queried(c, layerMask, queryTriggerInteraction) && c.WorldShape().Distance(position) <= radius).ToArray();
 
         static bool Nearest(Vector3 o, Vector3 dir, float radius, float maxDistance, int mask, QueryTriggerInteraction q, out RaycastHit hit)
         {
@@ -94,6 +90,13 @@ namespace UnityEngine
         // A prefab asset is not in the scene: its colliders take no part.
         static bool Live(Collider c) => c != null && c.enabled && c.gameObject.activeInHierarchy && !c.gameObject.isAsset;
 
+        // A live collider that a query with this layer mask and trigger setting reports.
+        static bool Queried(Collider c, int mask, QueryTriggerInteraction q)
+        {
+            bool triggers = q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && QueriesHitTriggers);
+            return Live(c) && (mask & (1 << c.gameObject.layer)) != 0 && (!c.isTrigger || triggers);
+        }
+
         // Sweeps a sphere of the given radius (0 = ray) along the ray. Colliders the sweep starts inside are skipped,
         // except by the *All queries, which report them at distance 0 with point zero, as Unity does.
         static List<RaycastHit> Cast(Vector3 o, Vector3 dir, float radius, float maxDistance, int mask, QueryTriggerInteraction q, bool all)
@@ -101,10 +104,9 @@ namespace UnityEngine
             var hits = new List<RaycastHit>();
             if (dir.sqrMagnitude < 1e-12f) return hits;
             Vector3 d = dir.normalized;
-            bool triggers = q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && QueriesHitTriggers);
             foreach (Collider c in colliders)
             {
-                if (!Live(c) || (mask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !triggers)) continue;
+                if (!Queried(c, mask, q)) continue;
                 Shape s = c.WorldShape();
                 if (s.Distance(o) <= radius)
                 {
