@@ -50,8 +50,8 @@ public class DungeonTeleporter : MonoBehaviour
     {
         if (other.tag == "Player")
         {
-            UI.UI_Manager.instance.ShowPlayerButton(true, 0);
-            PlayersManagementSystem.instance.GetPlayerController(0).TouchedTeleporter(this);
+            UI.UI_Manager.instance.ShowPlayerButton(true, other.GetComponent<PlayerController>().playerNum);
+            other.GetComponent<PlayerController>().TouchedTeleporter(this);
         }
     }
 
@@ -59,8 +59,8 @@ public class DungeonTeleporter : MonoBehaviour
     {
         if (other.tag == "Player")
         {
-            PlayersManagementSystem.instance.GetPlayerController(0).isTouchingDungeonTeleporter = false;
-            UI.UI_Manager.instance.ShowPlayerButton(false, 0);
+            other.GetComponent<PlayerController>().isTouchingDungeonTeleporter = false;
+            UI.UI_Manager.instance.ShowPlayerButton(false, other.GetComponent<PlayerController>().playerNum);
         }
     }
 }

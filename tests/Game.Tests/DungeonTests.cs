@@ -213,4 +213,26 @@ public class DungeonTests : FloorTest
         Assert.Equal(lair.x, second.transform.position.x, 1);
         Assert.Equal(lair.z, second.transform.position.z, 1);
     }
+
+    [Fact]
+    public void TheSecondCoopPlayerAloneAtTheBossTeleporterTakesBothToTheLair()
+    {
+        PlayersManagementSystem.instance.StartCoop();
+        Engine.Step(10);
+        Enter(Seed, waitForFadeIn: true);
+        PlayerController second = PlayersManagementSystem.instance.GetPlayerController(1);
+        Rewired.Player secondPad = Rewired.ReInput.players.GetPlayer(1);
+
+        Vector3 teleporter = Object.FindObjectOfType<DungeonTeleporter>().transform.position;
+        second.transform.position = new Vector3(teleporter.x, second.transform.position.y, teleporter.z);
+        Engine.Step(2);
+        Assert.False(Player.isTouchingDungeonTeleporter);
+        secondPad.SetActionState("Interact", true, 1f);
+        Engine.Step(1);
+        secondPad.SetActionState("Interact", false, 0f);
+        Engine.Step(2);
+        Vector3 lair = BossSpawnManager.instance.GetDebugBossLairTeleport().position;
+        Assert.Equal(lair.x, Player.transform.position.x, 1);
+        Assert.Equal(lair.z, Player.transform.position.z, 1);
+    }
 }
