@@ -338,7 +338,7 @@ namespace Enemies
 
         public List<EnemyObj> RollList(List<EnemyObj> list, PlayerDataManager.DifficultyTypes difficulty, Room r = null)
         {
-            float roomRatio = r._RoomNum / (LocalDungeonData.TotalRooms - 3f);
+            float roomRatio = r != null ? r._RoomNum / (LocalDungeonData.TotalRooms - 3f) : 0f;
 			int diffBonus = (int)difficulty;
 			if (roomRatio > 0.5f || PlayerDataManager.coopMode)
 			{
@@ -347,13 +347,13 @@ namespace Enemies
 				var enemy = _Groups[index]._EnemyList[UnityEngine.Random.Range(0, _Groups[index]._EnemyList.Count)];
 				list.Add(enemy);
 			}
-            if (RollIt(25 * diffBonus) && diffBonus > 1 && r.Size.x == 20)
+            if (RollIt(25 * diffBonus) && diffBonus > 1 && r != null && r.Size.x == 20)
             {
                 UnityEngine.Random.seed = SeedManager.seed + SeedManager.seedindex++;
                 EnemyObj e = list[UnityEngine.Random.Range(0, list.Count)];
                 list.Add(e);
             }
-			if (r.Size.x == 25)
+			if (r != null && r.Size.x == 25)
             {
                 UnityEngine.Random.seed = SeedManager.seed + SeedManager.seedindex++;
                 if (RollIt(20 * diffBonus * PlayersManagementSystem.instance.playerCount))

@@ -528,11 +528,13 @@ public class EnemiesTests : RoomTest
         Assert.Contains(EnemyPassive.None, passives);
         Assert.All(rolled.Where(e => e.Data.Type == EnemyType.Slime), e => Assert.Contains(e.Data.Passive, new[] { EnemyPassive.None, EnemyPassive.Overcharge }));
 
-        // an early medium room rolls none
+        // an early medium room rolls none, as does a group asked for with no room
         room._RoomNum = 2;
         for (int i = 0; i < 10; i++)
             Assert.All(enemies.SelectEnemyGroup(PlayerDataManager.DifficultyTypes.Medium, room).Where(e => e.Data.Passive != EnemyPassive.Custom),
                 e => Assert.Equal(EnemyPassive.None, e.Data.Passive));
+        Assert.All(enemies.SelectEnemyGroup(PlayerDataManager.DifficultyTypes.Medium).Where(e => e.Data.Passive != EnemyPassive.Custom),
+            e => Assert.Equal(EnemyPassive.None, e.Data.Passive));
     }
 
     [Fact]
