@@ -71,6 +71,7 @@ public class RangedAttackProjectile : MonoBehaviour
                         {
                             return;
                         }
+                        enemyData.DoDamage((int)damage, 0, "Ranged");
                         Quaternion angle = Quaternion.Euler(-90, transform.eulerAngles.y, 0);
                         Instantiate(hitSlime, transform.position, angle);
                     }
@@ -82,6 +83,7 @@ public class RangedAttackProjectile : MonoBehaviour
                         }
                         speed = 0;
                         isActive = false;
+                        bossPiece.DoDamage((int)damage, 0, "Ranged", false);
 
                         if (!(bossPiece.isInvincible))
                         {
