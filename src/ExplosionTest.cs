@@ -47,18 +47,18 @@ public class ExplosionTest : MonoBehaviour
         {
             if (noPlayer)
             {
-                targets[i].AddExplosionForce(Mathf.Min(strength), hitPos, 50f);
                 targets[i].isKinematic = false;
+                targets[i].AddExplosionForce(Mathf.Min(strength), hitPos, 50f);
             }
             else if (setPos)
             {
-                targets[i].AddExplosionForce(Mathf.Min(strength, PlayersManagementSystem.instance.GetPlayerManager(PlayersManagementSystem.instance.GetClosestPlayer(transform.position).playerNum).Damage * 10), hitPos, 50f);
                 targets[i].isKinematic = false;
+                targets[i].AddExplosionForce(Mathf.Min(strength, PlayersManagementSystem.instance.GetPlayerManager(PlayersManagementSystem.instance.GetClosestPlayer(transform.position).playerNum).Damage * 10), hitPos, 50f);
             }
             else
             {
-                targets[i].AddExplosionForce(Mathf.Min(1000, PlayersManagementSystem.instance.GetPlayerManager(PlayersManagementSystem.instance.GetClosestPlayer(transform.position).playerNum).Damage * 10), hitPos, 50f);
                 targets[i].isKinematic = false;
+                targets[i].AddExplosionForce(Mathf.Min(1000, PlayersManagementSystem.instance.GetPlayerManager(PlayersManagementSystem.instance.GetClosestPlayer(transform.position).playerNum).Damage * 10), hitPos, 50f);
             }
         }
     } 
