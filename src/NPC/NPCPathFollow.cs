@@ -17,6 +17,7 @@ namespace NPC
         public MoveSpeed curMoveSpeed = MoveSpeed.Still;
 
         private NpcNode targetNode;
+        private bool waiting;
 
         private void Start()
         {
@@ -34,7 +35,7 @@ namespace NPC
 
         private void Update()
         {
-            if (targetNode == null || curMoveSpeed == MoveSpeed.Still)
+            if (targetNode == null || curMoveSpeed == MoveSpeed.Still || waiting)
                 return;
 
             Vector3 target = targetNode.transform.position;
@@ -59,10 +60,13 @@ namespace NPC
                 StartCoroutine(GoOn(node.timeTillNextNode, node.moveSpeed));
         }
 
+        //The NPC holds the pace it goes on at while it waits, so talking in the meantime (which sets Still) still ends the walk
         private IEnumerator GoOn(float wait, MoveSpeed speed)
         {
-            yield return new WaitForSeconds(wait);
             curMoveSpeed = speed;
+            waiting = true;
+            yield return new WaitForSeconds(wait);
+            waiting = false;
             SetAnim();
         }
 
