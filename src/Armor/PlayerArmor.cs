@@ -29,7 +29,7 @@ namespace Armor
 
         public void ChangeItem(PlayerItem item, bool preview)
         {
-            string oldKeycode = string.Empty;
+            string oldKeycode = weaponKeycode;
 
             if (preview)
             {
@@ -46,17 +46,19 @@ namespace Armor
                     KeyCodeToGameObj(oldKeycode).SetActive(false);
                 }
                 KeyCodeToGameObj(item.Keycode).SetActive(true);
+                weaponKeycode = item.Keycode;
             }
         }
 
         public void ForceItemEquip(PlayerItem item)
         {
             KeyCodeToGameObj(item.Keycode).SetActive(true);
+            weaponKeycode = item.Keycode;
         }
 
         public void CancelItemPurchase(PlayerItem item)
         {
-            string oldKeycode = string.Empty;
+            string oldKeycode = weaponKeycode;
 
             KeyCodeToGameObj(item.Keycode).SetActive(false);
 
