@@ -869,6 +869,18 @@ namespace PlayerData
                 case BaseStatType.Luck:
                     _BonusStats.Luck += num;
                     break;
+                case BaseStatType.Knockback:
+                    _WeaponStats.Knockback += num;
+                    PlayersManagementSystem.instance.GetPlayerController(playerNum).swordHitDetector.knockbackForce = Knockback;
+                    break;
+                case BaseStatType.DashCooldown:
+                    _BaseStats.DashCooldown -= num;
+                    PlayersManagementSystem.instance.GetPlayerController(playerNum).dashCooldown = DashCooldown;
+                    break;
+                case BaseStatType.AttackSpeed:
+                    _WeaponStats.AttackSpeed += num;
+                    PlayersManagementSystem.instance.GetPlayerController(playerNum).PlayerAnimator.SetFloat("AttackSpeed", AttackSpeed);
+                    break;
                 case BaseStatType.ChargeCooldown:
                     _BonusStats.ChargeCooldown -= num;
                     break;
@@ -1875,6 +1887,9 @@ namespace PlayerData
                     break;
                 case BaseStatType.Speed:
                     Change_BaseStat(BaseStatType.Speed, amt);
+                    break;
+                case BaseStatType.AttackSpeed:
+                    Change_BaseStat(BaseStatType.AttackSpeed, amt);
                     break;
                 case BaseStatType.Knockback:
                     Change_BaseStat(BaseStatType.Knockback, amt);

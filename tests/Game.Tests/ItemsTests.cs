@@ -118,6 +118,23 @@ public class ItemsTests : HubTest
     }
 
     [Fact]
+    public void AStatBonusToAttackSpeedKnockbackOrDashCooldownIsAppliedAndTakenBackOff()
+    {
+        float attackSpeed = Manager.AttackSpeed, knockback = Manager.Knockback, dash = Manager.DashCooldown;
+        StatBonus[] bonuses = { Data.MASTER_STAT_BONUSES_LIST.Find(b => b.Type == PlayerManager.BaseStatType.AttackSpeed),
+            new StatBonus { Type = PlayerManager.BaseStatType.Knockback, Amount = 1f }, new StatBonus { Type = PlayerManager.BaseStatType.DashCooldown, Amount = 0.25f } };
+        foreach (StatBonus bonus in bonuses) Manager.AddStatBonus(bonus);
+
+        Assert.Equal(attackSpeed + 0.1f, Manager.AttackSpeed, 3);
+        Assert.Equal(knockback + 1f, Player.swordHitDetector.knockbackForce, 3);
+        Assert.Equal(dash - 0.25f, Player.dashCooldown, 3);
+        foreach (StatBonus bonus in bonuses) Manager.AddStatBonus(bonus, false);
+        Assert.Equal(attackSpeed, Manager.AttackSpeed, 3);
+        Assert.Equal(knockback, Manager.Knockback, 3);
+        Assert.Equal(dash, Manager.DashCooldown, 3);
+    }
+
+    [Fact]
     public void LootBoxesUnlockTheirKindOfItem()
     {
         Assert.Equal(LootBoxLoot.LootType.Dye, LootManager.GetLootBoxLoot(LootBoxTypes.Common)[0].Type);
